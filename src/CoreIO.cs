@@ -1,0 +1,156 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.IO;
+
+
+/// <summary>
+/// Loads the weapon and ship stat tables in Awake, so they are ready before other scripts run
+/// Start.
+/// </summary>
+public class CoreIO : MonoBehaviour 
+{
+
+	public List<CoreVarShips> VarShips;
+	
+	public Dictionary<string,CoreVarWeapons> weapons = new Dictionary<string, CoreVarWeapons>();
+	public Dictionary<string,CoreVarShips> ships = new Dictionary<string, CoreVarShips>();
+	/// <summary>
+	/// Splitting on spaces means a name containing a space shifts every later column.
+	/// </summary>
+	char[] delimiterChars = {' ', ',', ':'};
+	char[] trimChars = {'"'};
+	void  Awake ()
+	{
+		readWeapons();
+		readShips();
+	}
+	
+	void readWeapons()
+	{
+		StreamReader reader = new StreamReader(Application.dataPath + "/weapons.csv");
+
+		int itcount = 0;
+		// The first line is a header and is skipped.
+		string StrLine = reader.ReadLine();
+		while((StrLine = reader.ReadLine()) != null)
+		{
+			string[] arr = StrLine.Split(delimiterChars);
+			
+			CoreVarWeapons var = new CoreVarWeapons();
+
+
+
+
+			var.sdamage = float.Parse(arr[1]);
+			var.hdamage = float.Parse(arr[2]);
+			var.firingPause = float.Parse(arr[3]);
+			var.bulletLifetime = float.Parse(arr[4]);
+			var.firingCone = float.Parse(arr[5]);
+			var.burst = int.Parse(arr[6]);
+			var.burstPause = float.Parse(arr[7]);
+			var.bulletSpeed = float.Parse(arr[8]);
+			var.energyDrain = float.Parse(arr[9]);
+			var.turretTurnSpeed = float.Parse(arr[10]);
+			var.minRange = float.Parse(arr[11]);
+			var.maxRange = float.Parse(arr[12]);
+			var.hullType = arr[13];
+			if(arr[14] == "yes") var.isPrecise = true;
+			else var.isPrecise = false;
+			var.HP = float.Parse(arr[15]);
+			var.turretType = arr[16];
+			var.chanceToHit = int.Parse(arr[17]);
+			var.mp = int.Parse(arr[18]);
+			
+			// A duplicate name throws ArgumentException, and so does a bad number during parsing.
+			weapons.Add(arr[0], var);
+
+			itcount++;
+		}
+		
+		reader.Close();
+	}
+	void readShips()
+	{
+		StreamReader reader = new StreamReader(Application.dataPath + "/ships.csv");
+		
+		int itcount = 0;
+		string StrLine = reader.ReadLine();
+		while((StrLine = reader.ReadLine()) != null)
+		{
+			// Only quotes at the very start and end of the line are removed.
+			StrLine = StrLine.Trim(trimChars);
+			string[] arr = StrLine.Split(delimiterChars);
+			
+			CoreVarShips var = new CoreVarShips();
+			var.scanRange = float.Parse(arr[1]);
+			var.bufferDistance = float.Parse(arr[2]);
+			var.maxSpeed = float.Parse(arr[3]);
+			var.rotationSpeed = float.Parse(arr[4]);
+			var.acceleration = float.Parse(arr[5]);
+			var.minCamDistance = float.Parse(arr[6]);
+			var.maxCamDistance = float.Parse(arr[7]);
+			var.maxHull = float.Parse(arr[8]);
+			var.maxShield = float.Parse(arr[9]);
+			var.maxEnergy = float.Parse(arr[10]);
+			var.radius = float.Parse(arr[11]);
+			var.mp = int.Parse(arr[12]);
+			
+			ships.Add(arr[0], var);
+			// VarShips must already exist, from the Inspector or serialization.
+			VarShips.Add(var);
+			itcount++;
+		}
+		reader.Close ();
+	}
+}
+
+[System.Serializable]
+/// <summary>
+/// The class containing all the global weapons variables.
+/// Read in from the .csv file.
+/// </summary>
+public class CoreVarWeapons
+{
+	//Variables.
+	public float sdamage;
+	public float hdamage;
+	public float firingPause;
+	public float bulletLifetime;
+	public float firingCone;
+	public int burst;
+	public float burstPause;
+	public float bulletSpeed;
+	public float energyDrain;
+	public float turretTurnSpeed;
+	public float minRange;
+	public float maxRange;
+	public string hullType;
+	public bool isPrecise;
+	public float HP;
+	public string turretType;
+	public int chanceToHit;
+	public int mp;
+}
+
+[System.Serializable]
+/// <summary>
+/// The class containing all the global ship variables.
+/// Read in from the .csv file.
+/// </summary>
+public class CoreVarShips
+{
+	public float weaponRange;
+	public float scanRange;
+	public float bufferDistance;
+	public float maxSpeed;
+	public float rotationSpeed;
+	public float acceleration;
+	public float minCamDistance;
+	public float maxCamDistance;
+	public float maxHull;
+	public float maxShield;
+	public float maxEnergy;
+	public float targetBox;
+	public float radius;
+	public int mp;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour; its Start and Update are empty.
+/// </summary>
+public class FactionPackGen : MonoBehaviour {
+	
+	public FactionPackGen() { }
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
