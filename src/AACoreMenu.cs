@@ -23,7 +23,7 @@ public class AACoreMenu : MonoBehaviour
     public CanvasGroup buttonPanel;
 
     public Text startButtonText;
-    public Button startButton;
+    public UnityEngine.UI.Button startButton;
 
     public AudioClip MENUTHEME;
 

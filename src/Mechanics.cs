@@ -2,9 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using ABLineMaker;
+using static ABLineMaker;
 
-using ABCoreOrders;
+using static ABCoreOrders;
 
 using Holoville.HOTween;
 using Object = UnityEngine.Object;
@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 using PathologicalGames;
 
-using FF = FuryFramework;
+
 
 public class Mechanics : MonoBehaviour {
 	//calculated stuff to look after	

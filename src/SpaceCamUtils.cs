@@ -251,7 +251,7 @@ public static class SpaceCamUtils
     /// <summary>
     /// Calculates the GUI rectangle of the children of the given <paramref name="target"/>, as seen through the <paramref name="camera"/>.
     /// </summary>
-    public static Rect GuiRectOf( Camera camera, GameObject target )
+    public static Rect GuiRectOf( this Camera camera, GameObject target )
     {
         var leftMostScreenspace = float.MaxValue;
         var topMostScreenSpace = float.MaxValue;

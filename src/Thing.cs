@@ -73,7 +73,7 @@ public ObjectAttributes shipAttributes;
 	[HideInInspector] public bool isSelected;
 
 	public enum HullShapes{NA,FrigateHeavy1, CapitalCarrier, BattlecruiserLight1, CruiserLight1, FrigateLight1, MediumCorvette, BattleShip1, CruiserHeavy1, Leviathan, LightCarrier, MilitaryOutpost, Refinery, Outpost, Shipyard, JumpGate1, FrigateSupport1, Asteroid, FreighterClass1, BattleShip2C, FrigateLight2, BattleShip3C, BattlecruiserLight2, BattlecruiserHeavy1, FrigateHeavy2, FrigateBomber1, CruiserLight2, CruiserMedium2, CruiserHeavy2, BattleShip4C, FreighterClass2, FreighterClass3, BattleShip5, CruiserLight2b};
-	public enum HullTypes {Large, Small, Tiny, NA, Station, Capital};
+	public enum HullTypes {Large, Small, Tiny, NA, Station, Capital, Medium};
 
 	[System.Serializable]
 	public class FactionMaterials{

@@ -13,7 +13,7 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
     public Text Title;
     public Text Body;
     public CanvasGroup cg;
-    public List<Button> buttons;
+    public List<UnityEngine.UI.Button> buttons;
     private System.Action dAction;
     private RectTransform m_transform;
     private bool fWait;
@@ -49,7 +49,7 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
         // forceWait locks the buttons until the message has finished typing.
         if (fWait)
         {
-            foreach (Button b in buttons)
+            foreach (UnityEngine.UI.Button b in buttons)
             {
                 b.interactable = false;
             }
@@ -123,7 +123,7 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
     {
         if (fWait)
         {
-            foreach (Button b in buttons)
+            foreach (UnityEngine.UI.Button b in buttons)
             {
                 b.interactable = true;
             }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using FF;
-using AAFlotilla;
+using static AAFlotilla;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

@@ -1,0 +1,115 @@
+// Part of the plain stand-in of Unity's API (not Unity): MonoBehaviour, coroutines, Invoke, messages.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class YieldInstruction { }
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal IEnumerator routine;
+		internal string methodName;
+		internal bool done;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal object waitingFor;
+		internal float resumeAt;
+		internal int stepFrame = -1;
+	}
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress { get; internal set; }
+		public int priority { get; set; }
+		public bool allowSceneActivation { get; set; } = true;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool awoken, started, enabledCalled;
+		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+		[NonSerialized] internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
+		[NonSerialized] internal Engine.Callbacks callbacks;
+		public bool useGUILayout = true;
+
+		public static void print(object message) { Debug.Log(message); }
+
+		// ---- coroutines ----
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			Coroutine co = new Coroutine { routine = routine };
+			co.stack.Push(routine);
+			coroutines.Add(co);
+			Engine.AdvanceCoroutine(this, co);
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo m = Messages.FindMethod(GetType(), methodName);
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			Coroutine co = StartCoroutine(e);
+			co.methodName = methodName;
+			return co;
+		}
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
+		}
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in coroutines) if (c.routine == routine) c.done = true;
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
+
+		// ---- Invoke ----
+		public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation { method = methodName, at = Time.time + time, rate = -1 }); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			invokes.Add(new Engine.Invocation { method = methodName, at = Time.time + time, rate = repeatRate });
+		}
+		public void CancelInvoke() { invokes.Clear(); }
+		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
+		public bool IsInvoking() { return invokes.Count > 0; }
+		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
+	}
+
+	internal static class Messages
+	{
+		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+		internal static MethodInfo FindMethod(Type t, string name)
+		{
+			if (cache.TryGetValue((t, name), out MethodInfo m)) return m;
+			for (Type k = t; k != null && m == null; k = k.BaseType)
+				foreach (MethodInfo mi in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (mi.Name == name && mi.GetParameters().Length <= 1) { m = mi; break; }
+			cache[(t, name)] = m;
+			return m;
+		}
+
+		// Calls methodName on every script of go; true when some script has it.
+		internal static bool Send(GameObject go, string methodName, object value)
+		{
+			bool any = false;
+			foreach (Component c in go.components.ToArray()) {
+				if (!(c is MonoBehaviour) || c.destroyed) continue;
+				MethodInfo m = FindMethod(c.GetType(), methodName);
+				if (m == null) continue;
+				any = true;
+				ParameterInfo[] ps = m.GetParameters();
+				Engine.Call(c, m, ps.Length == 0 ? null : new[] { value });
+			}
+			return any;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Part of the plain stand-in of Unity's API (not Unity): the game clock, advanced by the host's fixed frame step.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static float timeSinceLevelLoad { get; internal set; }
+		public static float smoothDeltaTime { get { return deltaTime; } }
+		public static int frameCount { get; private set; }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float maximumDeltaTime { get; set; } = 0.3333333f;
+		public static float timeScale { get; set; } = 1f;
+
+		internal static void Advance(float step)
+		{
+			frameCount++;
+			unscaledDeltaTime = step;
+			unscaledTime += step;
+			realtimeSinceStartup += step;
+			deltaTime = step * timeScale;
+			time += deltaTime;
+			timeSinceLevelLoad += deltaTime;
+		}
+		internal static void Reset()
+		{
+			time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0;
+			frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f;
+		}
+	}
+}
