@@ -51,6 +51,10 @@ namespace UnityEngine
 			loadedLevel = 0; loadedLevelName = "";
 			Time.Reset();
 			Input.ResetAll();
+			Screen.ResetAll();
+			Resources.Clear();
+			Application.ClearCallbacks();
+			RenderStandIns.Reset();
 		}
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = (name, build); }
 		public static void LoadScene(int index)

@@ -220,9 +220,9 @@ namespace UnityEngine {
 			set { }
 		}
 
-		/// <summary>The labels drawn in the latest frame that drew any (text and rect, in drawing order).</summary>
+		/// <summary>The labels drawn by OnGUI in the current frame (text and rect, in drawing order).</summary>
 		public static IList<Internal_Label> Internal_Labels {
-			get { return labels.AsReadOnly(); }
+			get { return labelsFrame == Time.frameCount ? labels.AsReadOnly() : new List<Internal_Label>().AsReadOnly(); }
 		}
 
 		static void Record(Rect position, string text) {

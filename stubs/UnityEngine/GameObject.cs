@@ -59,12 +59,12 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return tag == t; }
 
 		// ---- components ----
-		internal Component AddComponentInternal(Type type, bool lifecycle)
+		internal Component AddComponentInternal(Type type, bool requirements)
 		{
-			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+			if (requirements) foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true)) {
 				RequireComponent r = (RequireComponent)a;
 				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponentInternal(req, lifecycle);
+					if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponentInternal(req, true);
 			}
 			Component c = (Component)CreateInstance(type);
 			c.m_gameObject = this;

@@ -29,6 +29,10 @@ namespace UnityEngine {
 		public bool enabled = true;
 		public bool isTrigger = false;
 
+		// Counts the colliders made, so that the queries know to gather them again.
+		internal static int s_Version;
+		public Collider() { s_Version++; }
+
 		// The nearest Rigidbody on this object or its parents.
 		public Rigidbody attachedRigidbody {
 			get {
@@ -354,24 +358,32 @@ namespace UnityEngine {
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = ~0;
 
-		// The enabled colliders on active objects in the mask's layers.
+		// Every Collider component of the scene's objects, gathered again each frame, or sooner when an object or a
+		// collider has been made since; the queries then filter them.
+		static readonly List<Collider> s_All = new List<Collider>();
+		static int s_Frame = -1, s_ObjectCount = -1, s_Version = -1;
 		static readonly List<Collider> s_Colliders = new List<Collider>();
 
+		// The enabled colliders on active objects in the mask's layers.
 		static List<Collider> Colliders(int layerMask) {
-			s_Colliders.Clear();
-			foreach (GameObject go in GameObject.all) {
-				if (go == null || (layerMask & (1 << go.layer)) == 0) continue;
-				List<Component> comps = go.components;
-				bool checkedActive = false;
-				for (int i = 0; i < comps.Count; i++) {
-					Collider c = comps[i] as Collider;
-					if (c == null || !c.enabled) continue;
-					if (!checkedActive) {
-						if (!go.activeInHierarchy) break;
-						checkedActive = true;
+			if (s_Frame != Time.frameCount || s_ObjectCount != GameObject.all.Count || s_Version != Collider.s_Version) {
+				s_Frame = Time.frameCount;
+				s_ObjectCount = GameObject.all.Count;
+				s_Version = Collider.s_Version;
+				s_All.Clear();
+				foreach (GameObject go in GameObject.all) {
+					foreach (Component comp in go.components) {
+						Collider c = comp as Collider;
+						if ((object)c != null) s_All.Add(c);
 					}
-					s_Colliders.Add(c);
 				}
+			}
+			s_Colliders.Clear();
+			foreach (Collider c in s_All) {
+				if (c == null || !c.enabled) continue;
+				GameObject go = c.gameObject;
+				if (go == null || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
+				s_Colliders.Add(c);
 			}
 			return s_Colliders;
 		}
