@@ -1,0 +1,6 @@
+// Stand-in for Unity Standard Assets' Noise And Grain image effect (plain camera component: it can be enabled and disabled, it changes no pixels).
+using UnityEngine;
+
+public class NoiseAndGrain : MonoBehaviour
+{
+}
