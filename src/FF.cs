@@ -94,7 +94,9 @@ namespace FF {
 					continue;
 				}
 				t.elapsed += deltaTime;
-				while (!t.removed && t.elapsed >= t.seconds) {
+				// The small allowance keeps rounding from putting a firing off by a frame, e.g. five
+				// steps of 0.02 summing to just under 0.1.
+				while (!t.removed && t.elapsed >= t.seconds - 0.0001f) {
 					t.elapsed -= t.seconds;
 					UnityEngine.Object owner = t.action.Target as UnityEngine.Object;
 					if ((object)owner != null && owner == null) {
