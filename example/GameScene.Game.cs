@@ -12,9 +12,9 @@ public static partial class GameScene
 	public static readonly Vector3 StationPosition = Vector3.zero;
 	public static readonly Vector3 PlanetPosition = new Vector3(0f, -60f, 600f);
 	public static readonly Vector3 MoonPosition = new Vector3(1600f, -60f, 1600f);
-	public static readonly Vector3 PlayerStart = new Vector3(0f, 0f, -150f);
+	public static readonly Vector3 PlayerStart = new Vector3(0f, 0f, -90f);
 	public static readonly Vector3 AsteroidsPosition = new Vector3(-300f, 0f, -300f);
-	public static readonly Vector3[] JumpPointPositions = { new Vector3(600f, 0f, 100f), new Vector3(-600f, 0f, 100f), new Vector3(0f, 0f, 700f) };
+	public static readonly Vector3[] JumpPointPositions = { new Vector3(450f, 0f, 100f), new Vector3(-450f, 0f, 100f), new Vector3(0f, 0f, 500f) };
 
 	// ---- scene 0: the menu ----
 
@@ -48,7 +48,7 @@ public static partial class GameScene
 		bb.gameObject.AddComponent<CanvasGroup>();
 		Stretch("TacticalIcons", bb.transform);
 		Canvas icons = MakeCanvas("UIIcons", 2);
-		Canvas boxes = MakeCanvas("UITargetBoxes", 0);
+		MakeCanvas("UITargetBoxes", 0);
 		Canvas ui = MakeCanvas("GameUI", 3);
 		Canvas messages = MakeCanvas("MessageCanvas", 10);
 
@@ -170,7 +170,8 @@ public static partial class GameScene
 		// The player's fleet, near the station.
 		AAPlayer player = aa.GetComponent<AAPlayer>();
 		player.faction = Mechanics.Factions.Player;
-		player.mentality = Mechanics.Mentality.None;
+		// Mining: the wings a carrier carries launch to mine (combat ships take no orders from it: the player gives them).
+		player.mentality = Mechanics.Mentality.Mining;
 		player.isPlayer = true;
 		player.StartingPlanet = planet.transform;
 		player.StartingLocation = Make("PlayerStart", null, PlayerStart).transform;

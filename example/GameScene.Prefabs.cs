@@ -12,7 +12,7 @@ public static partial class GameScene
 	/// </summary>
 	public class Prefabs
 	{
-		public Material hullTCN, hullAIM, hullINC, hullUPN, burnOut, line, holoBlue, holoRed, holoGreen, holoYellow;
+		public Material hullTCN, hullAIM, hullINC, hullUPN, shield, burnOut, line, holoBlue, holoRed, holoGreen, holoYellow;
 		public Transform laserMedium, cannonSmall, flak;
 		public Transform laserBeam, missile, missileExplosion, missileImpact, flakFire;
 		public List<Transform> hullHits = new List<Transform>(), shieldHits = new List<Transform>(), shipExplosions = new List<Transform>();
@@ -38,7 +38,8 @@ public static partial class GameScene
 	/// </summary>
 	static GameObject TargetBoxPrefab()
 	{
-		RectTransform root = UI("TargetBox", null, 0f, 0f, 40f, 40f, typeof(UITargetboxEvents));
+		// Off the screen until its ship's BBTargetBox places it.
+		RectTransform root = UI("TargetBox", null, -100f, -100f, 40f, 40f, typeof(UITargetboxEvents));
 		UITargetboxEvents events = root.GetComponent<UITargetboxEvents>();
 		Image click = Stretch("Click", root, typeof(Image)).GetComponent<Image>();
 		click.color = new Color(1f, 1f, 1f, 0f);
@@ -64,6 +65,7 @@ public static partial class GameScene
 		p.hullAIM = Mat("HullAIM");
 		p.hullINC = Mat("HullINC");
 		p.hullUPN = Mat("HullUPN");
+		p.shield = Mat("Shield");
 		p.burnOut = Mat("BurnOut");
 		p.line = Mat("Line");
 		p.holoBlue = Mat("HoloBlue");
@@ -178,10 +180,10 @@ public static partial class GameScene
 	}
 
 	/// <summary>
-	/// A ship: Thing, Mechanics, Move, Formation, BBTargetBox, AIAgent, FX and Abilities on the root with its
-	/// collider (tagged Hull); "Hull" (the drawn hull) with the turret mounts (Targeter, Aimer, Limiter) under
-	/// "HeavyTurrets"/"MediumTurrets"/"SmallTurrets" and the pods under "MissileTubes"; "Trail"; "FX" with its
-	/// explosion slots. Also its hologram for the astrometrics view.
+	/// A ship: Thing, Mechanics, Move, Formation, BBTargetBox, AIAgent, FX, Abilities and Forcefield on the root with
+	/// its collider (tagged Hull); "Hull" (the drawn hull) with the turret mounts (Targeter, Aimer, Limiter) under
+	/// "HeavyTurrets"/"MediumTurrets"/"SmallTurrets" and the pods under "MissileTubes"; "Shields" (the forcefield's
+	/// field); "Trail"; "FX" with its explosion slots. Also its hologram for the astrometrics view.
 	/// </summary>
 	static void ShipPrefab(Prefabs p, Thing.HullShapes shape, Thing.HullTypes type, AACore.ShipIcons cls, float radius, MountSpec[] mounts, int tubes)
 	{
@@ -222,6 +224,12 @@ public static partial class GameScene
 				ml.clearPoints.Add(Make("ClearPoint", pod.transform, new Vector3(0f, 0.5f, 5f)).gameObject);
 			}
 		}
+		// The shield: shown where the ship is hit while its shields hold.
+		GameObject shields = Make("Shields", root.transform);
+		Body(shields, Vector3.one * radius * 2.2f, p.shield);
+		shields.tag = "Shields";
+		shields.SetActive(false);
+		root.AddComponent<Forcefield>().Field = shields;
 		Make("Trail", root.transform, new Vector3(0f, 0f, -radius), typeof(TrailRenderer));
 		GameObject fx = Make("FX", root.transform);
 		for (int i = 0; i < 3; i++) Make("Explosion" + i, fx.transform, new Vector3((i - 1) * radius * 0.5f, 0f, (i - 1) * radius * 0.5f));

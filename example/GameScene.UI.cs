@@ -1,7 +1,6 @@
 // The start's scene: the menu (AACoreMenu, in both scenes), the message boxes and the game's panels.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEditor.Events;
 

@@ -119,22 +119,12 @@ public static partial class GameScene
 		return go;
 	}
 
-	static T Add<T>(GameObject go) where T : Component
-	{
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>
 	/// Makes the hierarchy an asset: Instantiate copies it; it never wakes and Find never sees it.
 	/// </summary>
 	static GameObject Prefab(GameObject root)
 	{
 		return Engine.Prefab(root);
-	}
-
-	static void SetLayer(GameObject go, int layer)
-	{
-		foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = layer;
 	}
 
 	// Blank art.

@@ -61,6 +61,7 @@ public class BBTargetBox : MonoBehaviour
 		// UITargetBoxes canvas, so that object must exist before Start runs.
 		targetBox = Instantiate(Resources.Load("TargetBox") as GameObject) as GameObject;
 		targetBox.transform.parent = tbcanvas;
+		setupEventTriggers();
 				
 		colliders = GetComponentsInChildren<Collider>();
 		aacore = (GameObject.Find("_AACore").GetComponent<AACore>());
@@ -134,7 +135,7 @@ public class BBTargetBox : MonoBehaviour
 		
 		
 		
-	void OnDespawn ()
+	void OnDespawned ()
 		{
 		enabled = false;
 		}
