@@ -241,18 +241,24 @@ public static partial class GameScene
 	}
 
 	/// <summary>
-	/// A carrier's bays: bay 0 launches, bay 1 docks; each has its dock point and the point before it (no doors,
-	/// so a bay opens at once).
+	/// A carrier's bays at its hull's sides: bay 0 launches, bay 1 docks; each has its dock point, the point before
+	/// it (outside the carrier's avoidance radius, so a ship can reach it) and two doors that slide apart.
 	/// </summary>
 	static void CarrierBays(GameObject carrier, float radius)
 	{
 		Carrier c = carrier.GetComponent<Carrier>();
 		string[] names = { "LaunchBay", "DockBay" };
 		for (int i = 0; i < 2; i++) {
-			GameObject bay = Make(names[i], carrier.transform, new Vector3(i == 0 ? radius * 0.5f : -radius * 0.5f, 0f, 0f));
+			GameObject bay = Make(names[i], carrier.transform, new Vector3(i == 0 ? radius : -radius, 0f, 0f));
 			Carrier.Bay b = new Carrier.Bay();
 			b.dockPos = Make("DockPos", bay.transform).gameObject;
-			b.preDockPos = Make("PreDockPos", bay.transform, new Vector3(i == 0 ? 4f : -4f, 0f, 0f)).gameObject;
+			b.preDockPos = Make("PreDockPos", bay.transform, new Vector3(i == 0 ? 5f : -5f, 0f, 0f)).gameObject;
+			b.doorLeft = Make("DoorLeft", bay.transform, new Vector3(0f, 0f, 1f));
+			b.doorLeftClosedPos = Make("DoorLeftClosed", bay.transform, new Vector3(0f, 0f, 1f));
+			b.doorLeftOpenPos = Make("DoorLeftOpen", bay.transform, new Vector3(0f, 0f, 3f));
+			b.doorRight = Make("DoorRight", bay.transform, new Vector3(0f, 0f, -1f));
+			b.doorRightClosedPos = Make("DoorRightClosed", bay.transform, new Vector3(0f, 0f, -1f));
+			b.doorRightOpenPos = Make("DoorRightOpen", bay.transform, new Vector3(0f, 0f, -3f));
 			c.bays.Add(b);
 		}
 	}

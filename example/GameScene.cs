@@ -1,7 +1,7 @@
 // The start's scene, built in code: what the editor's scene files held for the game's scripts. Scene 0 is the menu,
 // scene 1 the game with the "hold the station" mission. Public and static so that the tests build the very same scene.
 // GameScene.cs: the entry point, what the host sets up, and small makers; GameScene.Prefabs.cs: the prefabs and
-// resources; GameScene.UI.cs: the menu, message boxes and the game's panels; GameScene.Game.cs: scene 1.
+// resources; GameScene.UI.cs: the menu, message boxes and the game's panels; GameScene.Game.cs: the two scenes.
 // Art is a blank placeholder: empty sprites, materials, meshes and sounds.
 using System;
 using System.Collections.Generic;

@@ -205,8 +205,10 @@ public class Carrier : MonoBehaviour
 		nsThing.targetbox.showHPBar = !isDock;
 		nsThing.tacticalIcon.setVisible(!isDock);
 
-		// Only docking closes the dock bay and marks the ship Docked. Both paths disable or enable
-		// scripts and despawn the real ship.
+		// Both paths despawn the real ship and disable or enable scripts. Only docking closes the dock
+		// bay and marks the ship Docked (after the despawn, which clears the state).
+		despawnShipReal(ship);
+
 		if(isDock)
 		{
 			bays[1].bayAnimator.close(bays[1]);
@@ -215,8 +217,6 @@ public class Carrier : MonoBehaviour
 		}
 
 		enableScripts(ship, !isDock);
-
-		despawnShipReal(ship);
 	}
 
 	public void enableScripts(GameObject sp, bool b)
@@ -225,6 +225,7 @@ public class Carrier : MonoBehaviour
 		nsThing.mechanics.enabled = b;
 		nsThing.movement.enabled = b;
 		nsThing.targetbox.enabled = b;
+		nsThing.agent.enabled = b;
 	}
 
 	public void dock(GameObject ship)
@@ -312,6 +313,14 @@ public class Carrier : MonoBehaviour
 
 			Thing nsThing = bbcore.things[sp.shipReal.gameObject];
 			nsThing.setupFleetGridIcon(sp.shipIcon);
+			// Its icon in the carrier window, made once: it stays with the ship while it is docked.
+			if(nsThing._carrierIcon == null)
+			{
+				nsThing._carrierIcon = Instantiate(nsThing.tacIcon) as GameObject;
+				nsThing.carrierIcon = nsThing._carrierIcon.GetComponent<UIFleetIcon>();
+				nsThing.carrierIcon.setShip(nsThing.myColour, UIFleetIcon.IconType.WithBar, UIFleetIcon.UITask.Carrier);
+			}
+			nsThing.carrierIcon.ship = sp;
 			
 			nsThing.flotillaShip = sp;
 			nsThing.flotillaWing = fw;
@@ -330,6 +339,8 @@ public class Carrier : MonoBehaviour
 		}
 		
 		GameObject wingLeader = bbcore.createPack(tempWing);
+		if(wingLeaders.Contains(wingLeader) == false)
+			wingLeaders.Add(wingLeader);
 
 		if(fw.WICScript)
 		{

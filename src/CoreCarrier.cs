@@ -122,6 +122,7 @@ public class CoreCarrier : MonoBehaviour {
 	{
 		if(_selectedRow == null) return;
 		_selectedRow.wrStatus.sprite = iconLaunched;
+		_selectedCarrier.launch(core.things[_selectedWingLeader].flotillaWing);
 	}
 	
 	public void dockAll()
@@ -132,17 +133,18 @@ public class CoreCarrier : MonoBehaviour {
 		}
 		foreach(UIWingRow wr in WingRows)
 		{
-			wr.selImage.sprite = iconDocked;
+			wr.wrStatus.sprite = iconDocked;
 		}
 	}
 	
 	public void launchAll()
 	{
+		_selectedCarrier.launchAll();
 		foreach(GameObject go in _selectedCarrier.wingLeaders)
 		{
             foreach (UIWingRow wr in WingRows)
             {
-                wr.selImage.sprite = iconLaunched;
+                wr.wrStatus.sprite = iconLaunched;
             }
 		}
 	}

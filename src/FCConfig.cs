@@ -213,6 +213,7 @@ public class FCConfig : MonoBehaviour
         bloom = Camera.main.GetComponent<Bloom>();
         noise = Camera.main.GetComponent<NoiseAndGrain>();
         vignetting = Camera.main.GetComponent<Vignetting>();
+        seBloom = Camera.main.GetComponent<SENaturalBloomAndDirtyLens>();
 
         MouseInvert = false;
         mouseSpeed = 20.0f;

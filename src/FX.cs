@@ -52,9 +52,6 @@ public class FX : MonoBehaviour {
 
         Transform flash = transform.FindChild("FX");
 
-        wpStart.transform.parent = flash;
-        wpEnd.transform.parent = flash;
-
         if (flash != null)
         {
 
@@ -65,6 +62,10 @@ public class FX : MonoBehaviour {
                 ExplosionSlots.Add(child);
             }
         }
+
+        wpStart.transform.parent = flash;
+        wpEnd.transform.parent = flash;
+
         if (flash == null)
         {
             Debug.Log("No explosion FX points set for: " + gameObject.name);
@@ -307,6 +308,7 @@ public class FX : MonoBehaviour {
 
     public void BeginShipExplosion()
     {
+        shipExplosionCounter = 0;
         if (thing.hullType == Thing.HullTypes.Station)
         {
             FF.Time.AddTimer(1, 1, spawnBigBoom);
@@ -323,8 +325,7 @@ public class FX : MonoBehaviour {
     void SpawnNextExplosion()
     {
         Transform explodingMesh = core.fx.shipExplosions[Random.Range(0, core.fx.shipExplosions.Count)];
-        // Each call takes the next slot in turn, and the counter is never reset in this class, so
-        // it keeps counting on from the previous death if the ship is reused.
+        // Each call takes the next slot in turn.
         PoolManager.Pools["Particles"].Spawn(explodingMesh, ExplosionSlots[shipExplosionCounter].transform.position, Quaternion.identity, thing.ctransform);
         F3DAudioController.instance.Explosion(thing.ctransform.position);
         shipExplosionCounter++;

@@ -511,6 +511,7 @@ public ObjectAttributes shipAttributes;
 
 	
 	public void spawnTurrets(){
+		turretTransforms  = new List<Transform>();
 		Transform heavies = ctransform.FindChild("Hull").FindChild("HeavyTurrets");
 		if (ctransform.FindChild("Hull").FindChild("HeavyTurrets")) {
 			foreach (Transform t in heavies) {
@@ -560,9 +561,6 @@ public ObjectAttributes shipAttributes;
 	{
 		Targeter tar = turret.GetComponent<Targeter>();
 		Aimer aim = turret.GetComponent<Aimer>();
-		// This list is rebuilt on every mount, so after spawnTurrets it holds only the turrets of
-		// the last mount processed.
-		turretTransforms  = new List<Transform>();
 
 		bool gotRandom = false;
 		List<Transform> newWeapons = new List<Transform>();
@@ -703,7 +701,6 @@ public ObjectAttributes shipAttributes;
 		core.allIcons.Remove (fleetIcon);
 		Destroy(_tacticalIcon);
 		Destroy(_tacticalAlertIcon);
-		Destroy(_carrierIcon);
 	}
 	
 	public void setupFleetGridIcon (GameObject _fi)

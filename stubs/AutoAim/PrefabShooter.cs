@@ -97,6 +97,8 @@ public class PrefabShooter : MonoBehaviour {
 		Asteroid asteroid = target.GetComponent<Asteroid>();
 		if (asteroid) {
 			asteroid.OnHit(point);
+			// The game's addition: the ore the shot breaks off goes into the shooter's cargo.
+			if (thing.abilities) thing.abilities.mineOre(asteroid.asteroidStats.extractOre(m_hdamage));
 		}
 	}
 }
