@@ -303,16 +303,17 @@ public static partial class GameScene
 	}
 
 	/// <summary>
-	/// The orders panel (ABCoreOrders): move, guard and attack buttons, the missile count; the pointer over it is
-	/// over the panel (so clicks there give no orders in space).
+	/// The orders panel (ABCoreOrders): move, guard and attack buttons, the short jump (CoreAbility), the missile
+	/// count; the pointer over it is over the panel (so clicks there give no orders in space).
 	/// </summary>
 	static void MakeOrdersPanel(Canvas ui, ABCoreOrders orders)
 	{
-		Image panel = Img("OrdersPanel", ui.transform, 420f, 40f, 300f, 60f, true);
+		Image panel = Img("OrdersPanel", ui.transform, 465f, 40f, 390f, 60f, true);
 		Hover(panel.gameObject, orders.entersPanel, orders.leavesPanel, null);
 		MakeButton("MoveButton", panel.transform, 50f, 40f, 80f, 26f, "MOVE", orders.MoveOrder);
 		MakeButton("GuardButton", panel.transform, 140f, 40f, 80f, 26f, "GUARD", orders.GuardOrder);
 		MakeButton("AttackButton", panel.transform, 230f, 40f, 80f, 26f, "ATTACK", orders.AttackOrder);
+		MakeButton("JumpButton", panel.transform, 320f, 40f, 80f, 26f, "JUMP", orders.GetComponent<CoreAbility>().shortJump);
 		orders.missileStats = Label("MissileStats", panel.transform, 150f, 12f, 280f, 20f, "");
 		Transform grid = ui.transform.Find("GridButton");
 		UnityEventTools.AddPersistentListener(grid.GetComponent<UnityEngine.UI.Button>().onClick, orders.ShowBattleGrid);

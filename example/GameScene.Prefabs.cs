@@ -14,7 +14,7 @@ public static partial class GameScene
 	{
 		public Material hullTCN, hullAIM, hullINC, hullUPN, shield, burnOut, line, holoBlue, holoRed, holoGreen, holoYellow;
 		public Transform laserMedium, cannonSmall, flak;
-		public Transform laserBeam, missile, missileExplosion, missileImpact, flakFire;
+		public Transform laserBeam, missile, missileExplosion, missileImpact, flakFire, gatlingRound;
 		public List<Transform> hullHits = new List<Transform>(), shieldHits = new List<Transform>(), shipExplosions = new List<Transform>();
 		public Transform bigExplosion, warpInCruiser, warpInCapital, asteroidDust, asteroidDustSmall;
 		public Dictionary<Thing.HullShapes, Transform> ships = new Dictionary<Thing.HullShapes, Transform>();
@@ -96,6 +96,9 @@ public static partial class GameScene
 		missile.GetComponent<MissleFire>().explosion = p.missileExplosion;
 		missile.GetComponent<MissleFire>().explosionImpact = p.missileImpact;
 		p.missile = Prefab(missile).transform;
+		GameObject round = Make("GatlingRound", null, typeof(Projectile));
+		Body(round, new Vector3(0.1f, 0.1f, 0.6f), p.hullAIM);
+		p.gatlingRound = Prefab(round).transform;
 		p.laserMedium = TurretPrefab("LaserMedium", typeof(LaserEffect), true, p);
 		p.laserMedium.GetComponent<LaserEffect>().m_bulletPrefab = beam;
 		p.cannonSmall = TurretPrefab("CannonSmall", typeof(PrefabShooter), false, p);
@@ -231,6 +234,7 @@ public static partial class GameScene
 		shields.SetActive(false);
 		root.AddComponent<Forcefield>().Field = shields;
 		Make("Trail", root.transform, new Vector3(0f, 0f, -radius), typeof(TrailRenderer));
+		if (shape == Thing.HullShapes.FrigateLight1) FixedGuns(hull.transform, radius, p.gatlingRound);
 		GameObject fx = Make("FX", root.transform);
 		for (int i = 0; i < 3; i++) Make("Explosion" + i, fx.transform, new Vector3((i - 1) * radius * 0.5f, 0f, (i - 1) * radius * 0.5f));
 		p.ships[shape] = Prefab(root).transform;
@@ -238,6 +242,23 @@ public static partial class GameScene
 		GameObject fake = Make(name + "_Hologram", null);
 		Body(fake, new Vector3(radius * 1.2f, radius * 0.8f, radius * 2f), p.holoBlue);
 		p.fakes[shape] = Prefab(fake).transform;
+	}
+
+	/// <summary>
+	/// The fixed forward guns (FixedWeapons under "Hull"): two barrels at the bow, each with its muzzle flash (also
+	/// where the rounds leave from), firing the weapons.csv row of their type.
+	/// </summary>
+	static void FixedGuns(Transform hull, float radius, Transform round)
+	{
+		FixedWeapons fw = Make("FixedWeapons", hull, typeof(FixedWeapons)).GetComponent<FixedWeapons>();
+		for (int i = 0; i < 2; i++) {
+			FixedWeapons.Barrel b = new FixedWeapons.Barrel();
+			b.barrelGO = Make("Barrel" + i, fw.transform, new Vector3(i == 0 ? -0.8f : 0.8f, 0f, radius)).gameObject;
+			b.muzzleFlash = Make("MuzzleFlash", b.barrelGO.transform, new Vector3(0f, 0f, 0.5f)).gameObject;
+			b.projPrefab = round;
+			b.type = FixedWeapons.FixedWeaponsType.FixedGatling;
+			fw.barrels.Add(b);
+		}
 	}
 
 	/// <summary>

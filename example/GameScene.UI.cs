@@ -157,9 +157,11 @@ public static partial class GameScene
 		// The carrier window (hidden until a carrier's orders panel opens it).
 		CoreCarrier cc = core.GetComponent<CoreCarrier>();
 		RectTransform win = UI("CarrierWindow", root, Screen.width - 160f, 300f, 300f, 260f, typeof(Image), typeof(CanvasGroup), typeof(UIFader));
+		// Its fader only fades it: its buttons take clicks while it shows, and the pointer over it is over a panel.
 		win.GetComponent<CanvasGroup>().alpha = 0f;
-		win.GetComponent<CanvasGroup>().blocksRaycasts = false;
 		cc.fader = win.GetComponent<UIFader>();
+		ABCoreOrders orders = core.GetComponent<ABCoreOrders>();
+		Hover(win.gameObject, orders.entersPanel, orders.leavesPanel, null);
 		cc.WingGrid = UI("WingGrid", win, 150f, 170f, 280f, 120f).gameObject;
 		cc.SparesGrid = UI("SparesGrid", win, 150f, 80f, 280f, 40f).gameObject;
 		cc.WingRow = p.wingRow;

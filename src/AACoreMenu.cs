@@ -228,7 +228,7 @@ public class AACoreMenu : MonoBehaviour
                 LoadingBarBackground.active = true;
             }
 
-            LoadingBar.fillAmount = (int)(100 * async.progress);
+            LoadingBar.fillAmount = async.progress / 0.9f;
 
             // When this passes, FadeOut is called, and it keeps being called on every later frame
             // while async is set.

@@ -55,6 +55,7 @@ public class AsteroidFieldGen : MonoBehaviour
 			
 				coords = new Vector3 (transform.position.x + Random.Range (-xTheatreMax, xTheatreMax), transform.position.y + Random.Range (-yTheatreMax, yTheatreMax), transform.position.z + Random.Range (-zTheatreMax, zTheatreMax));
 			}
+			asteroidFields.Add (coords);
 
 			GenerateAsteroidCluster (coords, i);
 		}

@@ -137,7 +137,7 @@ public class FX : MonoBehaviour {
         {
             F3DPool.instance.Despawn(engineNoise.transform);
         }
-        F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.High);
+        engineNoise = F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.High);
 
         HOTween.To(this, 8, new TweenParms().Prop("engineGlow", 300f).OnStepComplete(setEnginesRunning));
     }
@@ -148,7 +148,7 @@ public class FX : MonoBehaviour {
         {
             F3DPool.instance.Despawn(engineNoise.transform);
         }
-        F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.Max);
+        engineNoise = F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.Max);
 
         // The warp variant reaches 700 glow in 1 second, against 300 over 8 seconds for a normal
         // start.
@@ -166,7 +166,7 @@ public class FX : MonoBehaviour {
         {
             F3DPool.instance.Despawn(engineNoise.transform);
         }
-        F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.Medium);
+        engineNoise = F3DAudioController.instance.setEngineNoise(thing.ctransform.position, thing.ctransform, thing.hullType, F3DAudioController.EngineNoise.Medium);
 
         HOTween.To(this, 4, new TweenParms().Prop("engineGlow", 10f).OnStepComplete(setEnginesDown));
     }

@@ -513,6 +513,7 @@ public class Move : MonoBehaviour
 					// right after vanishing.
 					this.ctransform.position = this.thing.fx.warpToPoint;
 					this.thing.fx.shortRangeJump = false;
+					this.thing.fx.Appear();
 				}
 			}
 			else
@@ -609,6 +610,7 @@ public class Move : MonoBehaviour
 			{
 				Debug.Log("READY FOR WARP!");
 				this.thing.movement.warpWhenReady = false;
+				this.shipState = ShipState.WarpOut;
 			}
 			switch (this.shipState)
 			{
@@ -699,6 +701,7 @@ public class Move : MonoBehaviour
 	public void WarpToMovepoint()
 	{
 		this.thing.fx.shortRangeJump = true;
+		this.thing.fx.warpToPoint = this.movePoint;
 		this.thing.movement.warpWhenReady = true;
 	}
 

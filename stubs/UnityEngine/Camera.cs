@@ -51,16 +51,23 @@ namespace UnityEngine {
 			get { return FindAll().OrderBy(c => c.depth).ToArray(); }
 		}
 
+		// The scene's cameras, found again each frame or when objects come or go (every renderer asks for them).
+		static readonly List<Camera> s_All = new List<Camera>();
+		static int s_AllFrame = -1, s_AllCount = -1;
+
 		static List<Camera> FindAll() {
-			var list = new List<Camera>();
-			foreach (GameObject go in GameObject.all) {
-				if (go == null) continue;
-				foreach (Component comp in go.components) {
-					Camera c = comp as Camera;
-					if (IsLive(c)) list.Add(c);
+			if (s_AllFrame != Time.frameCount || s_AllCount != GameObject.all.Count || s_All.Exists(c => c == null)) {
+				s_All.Clear();
+				foreach (GameObject go in GameObject.all) {
+					if (go == null) continue;
+					foreach (Component comp in go.components) {
+						if (comp is Camera c) s_All.Add(c);
+					}
 				}
+				s_AllFrame = Time.frameCount;
+				s_AllCount = GameObject.all.Count;
 			}
-			return list;
+			return s_All.FindAll(IsLive);
 		}
 
 		// ---- Projection. View space: x right, y up, z along transform.forward (depth). ----
