@@ -14,6 +14,8 @@ public static class Program
 		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 60f;
 		int scene = args.Length > 1 ? int.Parse(args[1]) : 1;
 		GameScene.Start(scene);
+		// The player's mouse rests mid-screen (at a corner the camera would scroll).
+		Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
 		Engine.Run(seconds);
 		Console.WriteLine("== After " + seconds + " s (frame " + Time.frameCount + ") ==");
 		Console.WriteLine("UI texts on screen:");

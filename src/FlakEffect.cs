@@ -87,8 +87,8 @@ public class FlakEffect : MonoBehaviour
 		
 		fireTime = Time.time;
 		m_lastShot = 0.0f;
-		m_aimer = GetComponent<Aimer>();
-		m_limiter = GetComponent<Limiter>();
+		m_aimer = transform.parent.GetComponent<Aimer>();
+		m_limiter = transform.parent.GetComponent<Limiter>();
 		
         if (m_aimer && m_aimer.enabled)
         {

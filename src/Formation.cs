@@ -85,6 +85,15 @@ public class Formation : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// A wing leader keeps its following wingmates' points on it as it moves, so they hold formation.
+	/// </summary>
+	void Update() {
+		if (position == Position.Wingleader && wing.Count > 0) {
+			configWingPoints();
+		}
+	}
+
+	/// <summary>
 	/// A ship back from the pool starts outside any wing or flotilla.
 	/// </summary>
 	void OnSpawned() {

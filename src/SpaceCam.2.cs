@@ -251,6 +251,8 @@ public class SpaceCam : MonoBehaviour
         // LookRotation needs lookAt to differ from position. Equal points give a zero direction
         // and no meaningful rotation.
         var rotation = Quaternion.LookRotation(lookAt - position, Vector3.up);
+        ClearTarget();
+        ClearAttachTo();
         BeginTransition(position, positionTime, rotation, rotationTime, null, null, SpaceCamMode.Flight);
     }
 

@@ -145,9 +145,8 @@ public class UIFader : MonoBehaviour
             {
                 if (PanelTimerID == -1)
                 {
-                    // Hiding waits two seconds on a timer. The returned id is not stored, so
-                    // PanelTimerID stays -1.
-                    FF.Time.AddTimer(2f, 1,hidePanel);
+                    // Hiding waits two seconds on a timer.
+                    PanelTimerID = FF.Time.AddTimer(2f, 1,hidePanel);
                 }
 
             }
