@@ -315,6 +315,8 @@ public static partial class GameScene
 		MakeButton("AttackButton", panel.transform, 230f, 40f, 80f, 26f, "ATTACK", orders.AttackOrder);
 		MakeButton("JumpButton", panel.transform, 320f, 40f, 80f, 26f, "JUMP", orders.GetComponent<CoreAbility>().shortJump);
 		orders.missileStats = Label("MissileStats", panel.transform, 150f, 12f, 280f, 20f, "");
+		// The fleet panel is a panel too: its pack rows take clicks, not the space behind them.
+		Hover(ui.transform.Find("FleetPanel").gameObject, orders.entersPanel, orders.leavesPanel, null);
 		Transform grid = ui.transform.Find("GridButton");
 		UnityEventTools.AddPersistentListener(grid.GetComponent<UnityEngine.UI.Button>().onClick, orders.ShowBattleGrid);
 	}

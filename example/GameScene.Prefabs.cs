@@ -337,11 +337,12 @@ public static partial class GameScene
 	{
 		RectTransform root = UI(name, null, 0f, 0f, 28f, 28f, typeof(Image), typeof(UIFleetIcon));
 		UIFleetIcon icon = root.GetComponent<UIFleetIcon>();
-		root.GetComponent<Image>().raycastTarget = true;
+		// The pointer is taken by the shown icon, so a hidden tactical icon leaves its ship's target box clickable.
+		root.GetComponent<Image>().raycastTarget = false;
 		Hover(root.gameObject, icon.MouseOver, icon.MouseExit, icon.OnClick);
-		Img("Icon", root, 14f, 16f, 24f, 24f);
-		Img("MissileIcon", root, 14f, 16f, 24f, 24f).gameObject.SetActive(false);
-		Img("CarrierIcon", root, 14f, 16f, 24f, 24f).gameObject.SetActive(false);
+		Img("Icon", root, 14f, 16f, 24f, 24f, true);
+		Img("MissileIcon", root, 14f, 16f, 24f, 24f, true).gameObject.SetActive(false);
+		Img("CarrierIcon", root, 14f, 16f, 24f, 24f, true).gameObject.SetActive(false);
 		Img("Bar", root, 14f, 2f, 28f, 4f);
 		return Prefab(root.gameObject);
 	}
@@ -356,8 +357,8 @@ public static partial class GameScene
 		UIPack pack = root.GetComponent<UIPack>();
 		root.GetComponent<Image>().raycastTarget = true;
 		Hover(root.gameObject, pack.MouseOver, pack.MouseExit, pack.MouseClick);
-		pack.packLeaderGO = UI("PackLeader", root, 50f, 18f, 30f, 30f).gameObject;
-		pack.wingGridGO = UI("WingGrid", root, 140f, 18f, 120f, 30f).gameObject;
+		pack.packLeaderGO = UI("PackLeader", root, 50f, 18f, 30f, 30f, typeof(HorizontalLayoutGroup)).gameObject;
+		pack.wingGridGO = UI("WingGrid", root, 140f, 18f, 120f, 30f, typeof(HorizontalLayoutGroup)).gameObject;
 		Image state = Img("State", root, 16f, 18f, 24f, 24f, true);
 		UnityEditor.Events.UnityEventTools.AddPersistentListener(state.gameObject.AddComponent<UnityEngine.UI.Button>().onClick, pack.click);
 		pack.stateImage = state;

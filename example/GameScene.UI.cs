@@ -95,13 +95,13 @@ public static partial class GameScene
 		Transform root = ui.transform;
 		CoreUX ux = core.GetComponent<CoreUX>();
 
-		// Fleet panel: the pack rows and the loose fleet icons over a backdrop.
+		// Fleet panel: the pack rows (one under another) and the loose fleet icons (in a row) over a backdrop.
 		RectTransform fleet = UI("FleetPanel", root, 130f, 150f, 240f, 260f);
 		core.bgWindow = Stretch("FleetBackground", fleet, typeof(Image)).gameObject;
 		core.bgWindow.GetComponent<Image>().raycastTarget = false;
 		core.bgWindow.SetActive(false);
-		core.packGrid = UI("PackGrid", fleet, 120f, 160f, 240f, 200f).gameObject;
-		core.detachedGrid = UI("DetachedGrid", fleet, 120f, 30f, 240f, 40f).gameObject;
+		core.packGrid = UI("PackGrid", fleet, 120f, 160f, 240f, 200f, typeof(VerticalLayoutGroup)).gameObject;
+		core.detachedGrid = UI("DetachedGrid", fleet, 120f, 30f, 240f, 40f, typeof(HorizontalLayoutGroup)).gameObject;
 		core.fleetPanels = new List<GameObject> { fleet.gameObject };
 
 		// Flotilla hot bar: one button per flotilla (the first free one takes the next player flotilla).

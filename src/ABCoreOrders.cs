@@ -31,6 +31,7 @@ public class ABCoreOrders : MonoBehaviour {
 	public AAFlotilla hoverTargetFlotillaIcon;
 	MonoBehaviour hoverIcon;
 	bool hoverFromIcon;
+	bool overPanelArea; // the pointer is inside a panel's area, whatever icon it is over
 
 	public bool showBattleGrid;
 
@@ -493,8 +494,7 @@ public class ABCoreOrders : MonoBehaviour {
 
 	public void entersPanel () {
 		isMouseOverPanel = true;
-		hoverIcon = null;
-		hoverFromIcon = false;
+		overPanelArea = true;
 	}
 
 	public void entersPanel (AAFlotilla flotilla) {
@@ -510,8 +510,10 @@ public class ABCoreOrders : MonoBehaviour {
 		hoverFromIcon = true;
 	}
 
+	// Leaving an icon inside a panel leaves the pointer over that panel.
 	public void leavesPanel () {
-		isMouseOverPanel = false;
+		overPanelArea = overPanelArea && hoverFromIcon;
+		isMouseOverPanel = overPanelArea;
 		hoverTargetFlotillaIcon = null;
 		hoverIcon = null;
 		hoverFromIcon = false;

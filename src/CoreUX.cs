@@ -445,7 +445,7 @@ public class CoreUX : MonoBehaviour {
 		}
 	}
 	
-	private void TabSelectorFlotilla() {
+	private void TabSelectorFlotilla(int skipped = 0) {
 		if(core.getWLs(Mechanics.Factions.Player).Count > 0) {
 			if(Input.GetKey (KeyCode.LeftShift)) {
 				if(tabCounter > 0) {
@@ -461,10 +461,10 @@ public class CoreUX : MonoBehaviour {
 			}
 			GameObject tmp = core.getWLs(Mechanics.Factions.Player)[tabCounter].gameObject;
 			// Entries whose formation marks a flotilla leader, and small hulls, are skipped by
-			// recursing, and each skip advances the counter one more step.
+			// recursing, and each skip advances the counter one more step, until every entry was tried.
 			if((!Input.GetKey(KeyCode.LeftControl) && core.things[tmp].formation.flotillaLeader) || 
 				(!Input.GetKey(KeyCode.LeftControl) && core.things[tmp].hullType == Thing.HullTypes.Small)) {
-				TabSelectorFlotilla();
+				if(skipped < core.getWLs(Mechanics.Factions.Player).Count - 1) TabSelectorFlotilla(skipped + 1);
 				return;
 			}
 			core.things[tmp].flotilla.selectFlotilla(true);

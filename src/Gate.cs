@@ -223,7 +223,9 @@ public class Gate : MonoBehaviour {
         // Each ship heads to a random point within 50 units of launchPos, so launched ships spread
         // out instead of stacking.
         t.movement.movePoint = launchPos.transform.position + Random.insideUnitSphere * 50;
+        t.movement.launchPoint = launchPos.transform;
         t.movement.shipState = Move.ShipState.Launching;
+        t.agent.enabled = true;
         t.mechanics.controlAllTurrets(true);
         t.tacticalIcon.setVisible(true);
     }

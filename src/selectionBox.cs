@@ -48,16 +48,16 @@ public class selectionBox : MonoBehaviour {
     private bool compareVectors(Vector3 A, Vector3 B) {
         bool b = false;
         float epsilon = 0.1f;
-        if (A.x < B.x + epsilon || A.x < B.x - epsilon) {
+        if (A.x > B.x + epsilon || A.x < B.x - epsilon) {
             b = true;
         }
-        if (A.y < B.y + epsilon || A.y < B.y - epsilon) {
+        if (A.y > B.y + epsilon || A.y < B.y - epsilon) {
             b = true;
         }
-        if (A.z < B.z + epsilon || A.z < B.z - epsilon) {
+        if (A.z > B.z + epsilon || A.z < B.z - epsilon) {
             b = true;
         }
-        return b;
+        return !b;
     }
 
     public void animatePulsingFloat() {
