@@ -111,13 +111,16 @@ public class ControlTests
 		}
 		Assert.DoesNotContain(enemy, core.things[diamond].mechanics.targetList);
 
-		// Without a selected ship a Control box targets nothing.
+		// Without a selected ship a Control box targets nothing (and fails nowhere).
+		string error = null;
+		Application.hostLog = (c, st, t) => { if (t == LogType.Exception) error = c; };
 		Click(new Vector2(300f, 650f));
 		Assert.Null(core.orders.selectedShip);
 		Drag(e - new Vector2(25f, 25f), e + new Vector2(25f, 25f), KeyCode.LeftControl);
 		Assert.DoesNotContain(enemy, core.things[diamond].mechanics.targetList);
+		Assert.Null(error);
 
-		// No box while the camera flies (backwards here) or while an order waits for its target.
+		// No box while the camera flies (backwards here).
 		Input.SetKey(KeyCode.S, true);
 		Frames(15);
 		Drag(new Vector2(400f, 250f), new Vector2(900f, 500f));
@@ -152,7 +155,6 @@ public class ControlTests
 		((RectTransform)bar.transform).sizeDelta = new Vector2(100f, 30f);
 		((RectTransform)bar.transform).anchoredPosition = new Vector2(0f, -20f);
 		UIBBShipIcon icon = bar.GetComponent<UIBBShipIcon>();
-		icon.Highlight = new GameObject("Highlight", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
 		icon.setupIcon(core.things[diamond].formation.wing[0]);
 		EventTrigger.Entry click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
 		click.callback.AddListener(d => icon.OnClick());
@@ -216,6 +218,19 @@ public class ControlTests
 		Assert.Equal(diamond, core.orders.selectedShip);
 		Assert.Equal(Move.ShipState.Moving, dm.shipState);
 		Assert.Equal(core.orders.tempMovePoint, dm.movePoints.Last());
+
+		// Left Control and a click on the icon of a wing guarding its carrier docks the wing.
+		Key(KeyCode.Alpha2);
+		GameObject miner = core.getWLs(Mechanics.Factions.Player)[3].gameObject;
+		for (int i = 0; i < 400 && !core.things[miner].movement.isAvailable(); i++) Frames(1);
+		Click(Row(miner));
+		Click(Button("GuardButton"));
+		Click(Screen(carrier));
+		UIPack minerPack = core.things[miner].wingIconContainer;
+		Assert.Equal(CoreUX.IconTypes.GuardPassive, minerPack.icon);
+		Click(minerPack.stateImage.transform.position, KeyCode.LeftControl);
+		Assert.Equal(CoreUX.IconTypes.Docked, minerPack.icon);
+		Assert.Equal(Move.ShipState.MovingToDock, core.things[core.things[miner].formation.wing[0]].movement.shipState);
 	}
 
 	[Fact]
