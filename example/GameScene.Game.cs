@@ -9,7 +9,8 @@ using UnityEditor.Events;
 public static partial class GameScene
 {
 	// Where things are (world units).
-	public static readonly Vector3 StationPosition = Vector3.zero;
+	// The station stands off the origin: a ship's agent takes a zero target position for none (AIAgent).
+	public static readonly Vector3 StationPosition = new Vector3(0f, 0f, 20f);
 	public static readonly Vector3 PlanetPosition = new Vector3(0f, -60f, 600f);
 	public static readonly Vector3 MoonPosition = new Vector3(1600f, -60f, 1600f);
 	public static readonly Vector3 PlayerStart = new Vector3(0f, 0f, -90f);

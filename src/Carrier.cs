@@ -271,6 +271,7 @@ public class Carrier : MonoBehaviour
 
 		Thing nsThing = bbcore.things[nextDock];
 		nsThing.movement.launchPoint = bays[1].preDockPos.transform;
+		nsThing.movement.isFollowingWL = false;
 		nsThing.movement.shipState = Move.ShipState.MovingToDock;
 		dockBusy = true;
 	}

@@ -168,6 +168,15 @@ public class Mechanics : MonoBehaviour {
         isEnabled = true;
         targetList.Clear();
         targetedByList.Clear();
+        // Start ran in the first life only: a ship back from the pool drops its old target and, once
+        // its spawner has set it up, turns its turrets and its range check on again.
+        if (thing != null)
+        {
+            target = null;
+            thing.movement.currentTarget = null;
+            Invoke("initNPC", 0f);
+            if (!supportCraft) IRETimer = FF.Time.AddTimer(1, checkInRangeEnemies);
+        }
     }
 
     public Renderer[] meshRenderers;

@@ -109,6 +109,7 @@ public ObjectAttributes shipAttributes;
 
 	public Image MISSIONBAR;
 	public System.Action MISSION_ACTION; 
+	int rechargeTimer;
 	
 	/// <summary>
 	/// Order matters: references must exist before turrets spawn, turrets must spawn before MP and
@@ -157,8 +158,10 @@ public ObjectAttributes shipAttributes;
 		//MP of ship
 		mechanics.weaponsRange = getMaxWeaponsRange();
 		getMPtotal ();
-		// Energy and health bars refresh only from this timer, not every frame.
-		FF.Time.AddTimer(1f, RechargeStats);
+		// Energy and health bars refresh only from this timer, not every frame; one timer a ship, also
+		// when the pool hands it out again.
+		FF.Time.RemoveTimer(rechargeTimer);
+		rechargeTimer = FF.Time.AddTimer(1f, RechargeStats);
 	}
 	
 	public void SPEAKMessage(string s){
