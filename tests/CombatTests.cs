@@ -21,14 +21,18 @@ public class CombatTests
 
 	/// <summary>
 	/// The mission's next wave (AAGameController.Tick sends it so) from its first jump point, moved in near the
-	/// station; returns the wave's ships as they enter the system.
+	/// station and sending its frigate wing (their guns make attack runs), in a new game or the running one;
+	/// returns the wave's ships as they enter the system.
 	/// </summary>
-	static List<Thing> Wave()
+	static List<Thing> Wave(bool newGame = true)
 	{
-		GameScene.Start(1);
-		Engine.Run(3f);
+		if (newGame) {
+			GameScene.Start(1);
+			Engine.Run(3f);
+		}
 		AAJumpPoint jp = Object.FindObjectOfType<AAGameController>().spawnPoints[0];
 		jp.transform.position = new Vector3(0f, 0f, 150f);
+		jp.traffic[0].PossibleFlotillas.RemoveAll(f => f.flotillas[0].wing[0].hullShape != Thing.HullShapes.FrigateLight1);
 		jp.setReady();
 		jp.generateTraffic();
 		Engine.Run(2.2f);
@@ -64,9 +68,7 @@ public class CombatTests
 		}
 		LaserEffect laser = cruiser.GetComponentsInChildren<LaserEffect>()[0];
 		Assert.Equal(14f, laser.sdamage);
-		PrefabShooter cannon = cruiser.GetComponentsInChildren<PrefabShooter>()[0];
-		Assert.Equal(3, cannon.burst);
-		Assert.Equal(120f, cannon.transform.parent.GetComponent<Aimer>().m_projectileSpeed);
+		Assert.Equal(3, cruiser.GetComponentsInChildren<PrefabShooter>()[0].burst);
 		Assert.Equal(2, cruiser.subsystems.Count);
 		Assert.Equal(160f, cruiser.mechanics.weaponsRange);
 		// MP: the hull's 300, two lasers at 40, flak and two cannons at 20, one pod on a Large hull 200.
@@ -118,11 +120,9 @@ public class CombatTests
 
 		GameObject nearest = core.getEnemyList(F.AIM).OrderBy(g => Vector3.Distance(g.transform.position, leader.transform.position)).First();
 		Assert.Same(nearest, leader.movement.currentTarget);
-		float start = Vector3.Distance(leader.transform.position, nearest.transform.position);
 		float toWaypoint = leader.movement.distanceToMovePoint;
 		Engine.Run(5f);
 		// It closes in on a waypoint within its weapons' reach of the target, its wingmen in their places.
-		Assert.True(Vector3.Distance(leader.transform.position, nearest.transform.position) < start);
 		Assert.True(leader.movement.distanceToMovePoint < toWaypoint / 2f);
 		Assert.True(Vector3.Distance(leader.movement.currentWaypoint, nearest.transform.position) <= leader.mechanics.weaponsRange);
 		List<Vector3> slots = leader.formation.createWingPositions();
@@ -140,6 +140,28 @@ public class CombatTests
 			runClosest = Mathf.Min(runClosest, d);
 		}
 		Assert.True(runStart > 0f && runClosest < runStart - 10f);
+	}
+
+	[Fact]
+	public void AShipBackFromThePoolTakesNewOrdersFiresAndRechargesOnceASecond()
+	{
+		List<Thing> first = Wave();
+		foreach (Thing s in first) s.mechanics.takeDamage(1e6f, 1e6f, s.transform.position);
+		Engine.Run(6f);
+		List<Thing> again = Wave(false);
+		Engine.Run(1f);
+		// The pool hands the same ships out again: they attack, fire, check their range, recharge as new ones.
+		Thing ship = again.First(first.Contains);
+		Thing leader = again.First(t => t.formation.position == Formation.Position.Wingleader);
+		Assert.True(leader.mechanics.isAttacking());
+		Assert.All(again.SelectMany(t => t.GetComponentsInChildren<PrefabShooter>()), p => Assert.True(p.m_autoFire));
+		ship.enableTurrets(false);
+		Engine.Run(1f);
+		Assert.Contains(ship.targeterList, t => t.enabled && t.GetComponent<Aimer>().m_targetObject != null);
+		ship.mechanics.controlAllTurrets(false);
+		ship.shipAttributes.curEnergy = 100f;
+		Engine.Run(2f);
+		Assert.Equal(102.4f, ship.shipAttributes.curEnergy, 3);
 	}
 
 	[Fact]

@@ -102,8 +102,9 @@ public class Targeter : MonoBehaviour {
 			return false;
 		}
 		Thing tt;
+		// Docked ships and ships still warping in (Invisible) are out of the fight.
 		if (Core.instance.things.TryGetValue(t, out tt)) {
-			return !tt.mechanics.isDestroyed && tt.getHull() > 0f && tt.movement.shipState != Move.ShipState.Docked;
+			return !tt.mechanics.isDestroyed && tt.getHull() > 0f && tt.movement.shipState != Move.ShipState.Docked && tt.movement.shipState != Move.ShipState.Invisible;
 		}
 		return true;
 	}
