@@ -158,16 +158,9 @@ namespace UnityEngine {
 		}
 	}
 
-	public class BoxCollider : Collider {
-		public Vector3 center = Vector3.zero;
-		public Vector3 size = Vector3.one;
-
-		void World(out Vector3 c, out Quaternion rot, out Vector3 half) {
-			Transform t = transform;
-			c = t.TransformPoint(center);
-			rot = t.rotation;
-			half = Abs(Vector3.Scale(size, t.lossyScale)) * 0.5f;
-		}
+	// The box-shaped colliders: a box in the world, given by World.
+	public abstract class BoxShapedCollider : Collider {
+		internal abstract void World(out Vector3 c, out Quaternion rot, out Vector3 half);
 
 		internal override bool Internal_Raycast(Vector3 origin, Vector3 dir, float maxDistance, float inflate, out float t, out Vector3 normal) {
 			Vector3 c, half; Quaternion rot;
@@ -188,9 +181,21 @@ namespace UnityEngine {
 		}
 	}
 
+	public class BoxCollider : BoxShapedCollider {
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+
+		internal override void World(out Vector3 c, out Quaternion rot, out Vector3 half) {
+			Transform t = transform;
+			c = t.TransformPoint(center);
+			rot = t.rotation;
+			half = Abs(Vector3.Scale(size, t.lossyScale)) * 0.5f;
+		}
+	}
+
 	// A mesh collider is its renderer's world bounds, or a unit box on its transform when those are empty.
-	public class MeshCollider : Collider {
-		void World(out Vector3 c, out Quaternion rot, out Vector3 half) {
+	public class MeshCollider : BoxShapedCollider {
+		internal override void World(out Vector3 c, out Quaternion rot, out Vector3 half) {
 			Renderer r = GetComponent<Renderer>();
 			if (r != null) {
 				Bounds b = r.bounds;
@@ -205,24 +210,6 @@ namespace UnityEngine {
 			c = t.position;
 			rot = t.rotation;
 			half = Abs(t.lossyScale) * 0.5f;
-		}
-
-		internal override bool Internal_Raycast(Vector3 origin, Vector3 dir, float maxDistance, float inflate, out float t, out Vector3 normal) {
-			Vector3 c, half; Quaternion rot;
-			World(out c, out rot, out half);
-			return RayBox(origin, dir, c, rot, half + Vector3.one * inflate, maxDistance, out t, out normal);
-		}
-
-		internal override bool Internal_Overlaps(Vector3 p, float qr) {
-			Vector3 c, half; Quaternion rot;
-			World(out c, out rot, out half);
-			return (ClosestOnBox(p, c, rot, half) - p).sqrMagnitude <= qr * qr;
-		}
-
-		internal override Bounds Internal_Bounds() {
-			Vector3 c, half; Quaternion rot;
-			World(out c, out rot, out half);
-			return BoxBounds(c, rot, half);
 		}
 	}
 
