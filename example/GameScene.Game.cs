@@ -305,7 +305,7 @@ public static partial class GameScene
 
 	/// <summary>
 	/// The orders panel (ABCoreOrders): move, guard and attack buttons, the short jump (CoreAbility), the missile
-	/// count; the pointer over it is over the panel (so clicks there give no orders in space).
+	/// count and launch button; the pointer over it is over the panel (so clicks there give no orders in space).
 	/// </summary>
 	static void MakeOrdersPanel(Canvas ui, ABCoreOrders orders)
 	{
@@ -315,6 +315,7 @@ public static partial class GameScene
 		MakeButton("GuardButton", panel.transform, 140f, 40f, 80f, 26f, "GUARD", orders.GuardOrder);
 		MakeButton("AttackButton", panel.transform, 230f, 40f, 80f, 26f, "ATTACK", orders.AttackOrder);
 		MakeButton("JumpButton", panel.transform, 320f, 40f, 80f, 26f, "JUMP", orders.GetComponent<CoreAbility>().shortJump);
+		MakeButton("MissileButton", panel.transform, 340f, 12f, 80f, 20f, "FIRE", orders.LaunchMissiles);
 		orders.missileStats = Label("MissileStats", panel.transform, 150f, 12f, 280f, 20f, "");
 		// The fleet panel is a panel too: its pack rows take clicks, not the space behind them.
 		Hover(ui.transform.Find("FleetPanel").gameObject, orders.entersPanel, orders.leavesPanel, null);

@@ -172,6 +172,7 @@ public class ABCoreOrders : MonoBehaviour {
 			mv.shipState = Move.ShipState.Moving;
 			mv.packFormUp();
 			core.moveWing(wl);
+			t.uiAlert(UIAlert.AlertType.Move);
 			if (t.wingIconContainer) {
 				t.wingIconContainer.setIcon(mv.autoAttack ? CoreUX.IconTypes.MovingAggressive : CoreUX.IconTypes.MovingPassive);
 			}
@@ -194,6 +195,7 @@ public class ABCoreOrders : MonoBehaviour {
 			t.movement.clearMovePoints();
 			t.movement.isFollowingFL = false;
 			t.movement.SetGuard(target, Move.ShipState.Guarding);
+			t.uiAlert(UIAlert.AlertType.Yes);
 		}
 	}
 
@@ -210,8 +212,22 @@ public class ABCoreOrders : MonoBehaviour {
 				continue;
 			}
 			t.mechanics.packAttackTarget(target);
+			t.uiAlert(UIAlert.AlertType.Target);
 			if (t.wingIconContainer) {
 				t.wingIconContainer.setIcon(CoreUX.IconTypes.Attack);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The panel's missile button: every ship of the selected wings launches from each of its launchers.
+	/// </summary>
+	public void LaunchMissiles () {
+		foreach (GameObject wl in selectedWingLeaders()) {
+			core.things[wl].uiAlert(UIAlert.AlertType.Yes);
+			core.things[wl].launchMissiles();
+			foreach (GameObject w in core.things[wl].formation.wing) {
+				core.things[w].launchMissiles();
 			}
 		}
 	}

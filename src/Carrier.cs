@@ -278,7 +278,7 @@ public class Carrier : MonoBehaviour
 
 	public void launch(AAFlotilla.FlotillaWing fw)
 	{
-		StartCoroutine(spawnWingReal(fw));
+		if(isDocked(fw)) StartCoroutine(spawnWingReal(fw));
 	}
 
 	public void launchAll()

@@ -298,8 +298,8 @@ public class Core : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Makes the ships one wing: the first leads, the others fly in its wing. Returns the leader,
-	/// or null for an empty list.
+	/// Makes the ships one wing: the first leads, the others fly in its wing; each shows the Pack
+	/// alert. Returns the leader, or null for an empty list.
 	/// </summary>
 	public GameObject createPack(List<GameObject> ships) {
 		if (ships == null || ships.Count == 0) {
@@ -323,6 +323,9 @@ public class Core : MonoBehaviour {
 			f.wingLeader = leader;
 			f.wing.Clear();
 			lf.wing.Add(ship);
+		}
+		foreach (GameObject ship in ships) {
+			ship.GetComponent<Thing>().uiAlert(UIAlert.AlertType.Pack);
 		}
 		return leader;
 	}

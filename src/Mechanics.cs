@@ -758,8 +758,8 @@ public class Mechanics : MonoBehaviour {
 		    thing.flotilla.destroyShip(thing.flotillaShip);
 		}
 		
-		// If this ship still led a flotilla, a new leader is set up.
-		if (thing.formation.flotilla.Count > 0)
+		// While the flotilla has live wings, its first live ship leads it and the other wing leaders follow it.
+		if (thing.flotilla && thing.flotilla.flotillaWingsLive.Count > 0 && thing.flotilla.flotillaWingsLive[0].wing[0].shipReal)
 		{
             thing.flotilla.setupRealFlotillaLeader();
 		}

@@ -348,4 +348,23 @@ public class CarrierTests
 		Engine.Run(0.5f);
 		Assert.Equal(Move.ShipState.Moving, cruiser.movement.shipState);
 	}
+
+	[Fact]
+	public void LaunchAndLaunchAllLeaveAWingThatIsOutAsItIs()
+	{
+		GameScene.Start(1);
+		Engine.Run(18f);
+		Carrier carrier;
+		AAFlotilla.FlotillaShip[] wing = MiningWing(out carrier);
+		Transform[] out1 = wing.Select(s => s.shipReal).ToArray();
+		int ships = Hub.getFactionList(Mechanics.Factions.Player).Count;
+		ClickShip(carrier);
+		Click(Assert.Single(Rows()).transform);
+		Click("LaunchButton");
+		Click("LaunchAllButton");
+		Engine.Run(1f);
+		Assert.Equal(out1, wing.Select(s => s.shipReal).ToArray());
+		Assert.Equal(ships, Hub.getFactionList(Mechanics.Factions.Player).Count);
+		Assert.Single(carrier.wingLeaders);
+	}
 }

@@ -325,4 +325,24 @@ public class ControlTests
 		Key(KeyCode.Tab);
 		Assert.Null(core.orders.selectedShip);
 	}
+
+	[Fact]
+	public void AnOrderShowsItsAlertOnTheWingsThatTakeItAndARepackedWingShowsPack()
+	{
+		Play();
+		GameObject enemy = Enemy(new Vector3(-40f, 0f, -40f));
+		UIAlert alert = core.things[diamond].tacticalAlertIcon;
+		Click(Row(diamond));
+		Click(Button("MoveButton"));
+		Click(new Vector2(200f, 400f));
+		Assert.True(alert.image.enabled);
+		Assert.Equal(alert.Move, alert.image.sprite);
+		Click(Button("AttackButton"));
+		Click(Screen(enemy));
+		Assert.Equal(alert.Target, alert.image.sprite);
+		Thing wingman = core.things[core.things[diamond].formation.wing[0]];
+		wingman.mechanics.takeDamage(1e6f, 1e6f, wingman.transform.position);
+		Frames(1);
+		Assert.Equal(alert.Pack, alert.image.sprite);
+	}
 }

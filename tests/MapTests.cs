@@ -317,4 +317,23 @@ public class MapTests
 		Camera.main.transform.position = station.position + new Vector3(0f, 0f, -550f);
 		Assert.False(fade.withinRangeOfCamera());
 	}
+
+	[Fact]
+	public void AFlotillaWhoseLeaderDiesIsLedByItsFirstLiveShipAndTheOtherWingLeadersFollowIt()
+	{
+		Begin();
+		Engine.Run(2.2f);
+		AAFlotilla alpha = aacore.GetComponent<AAPlayer>().UIIcons[0].script.flotilla;
+		List<Thing> w0 = Wing(alpha, 0), w1 = Wing(alpha, 1);
+		Kill(w1[0]);
+		Engine.Run(0.2f);
+		Assert.Equal(w0[0].gameObject, w1[1].formation.flotillaLeader);
+		Kill(w0[0]);
+		Engine.Run(0.2f);
+		Assert.Equal(w0[1].transform, alpha.flotillaLeader.shipReal);
+		Assert.Equal(w0[1].transform, alpha.transform.parent);
+		Assert.Equal(w0[1].gameObject, w1[1].formation.flotillaLeader);
+		Engine.Run(10f);
+		Assert.True(alpha.gameObject.activeInHierarchy);
+	}
 }

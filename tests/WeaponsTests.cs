@@ -235,4 +235,21 @@ public class WeaponsTests
 		Engine.Run(1f);
 		Assert.DoesNotContain(ship.GetComponentsInChildren<ParticleSystem>(true), p => p.name.StartsWith("ShipExplosion"));
 	}
+
+	[Fact]
+	public void TheOrdersPanelsMissileButtonFiresTheSelectedWingsLaunchersAndTheCountGoesDown()
+	{
+		StartGame();
+		Thing cruiser = PlayerShip(Thing.HullShapes.CruiserLight1, true);
+		Spawn(Thing.HullShapes.CruiserLight1, cruiser.ctransform.position + new Vector3(0f, 0f, -150f), Quaternion.identity, Mechanics.Factions.AIM);
+		Engine.Step();
+		UnityEngine.UI.Button button = GameObject.Find("OrdersPanel").transform.Find("MissileButton").GetComponent<UnityEngine.UI.Button>();
+		button.onClick.Invoke();
+		Assert.Empty(core.getMissiles(Mechanics.Factions.AIM));
+		core.orders.updatePanel(cruiser.gameObject);
+		Assert.Equal("MISSILES 46", core.orders.missileStats.text);
+		button.onClick.Invoke();
+		Assert.Equal(3, core.getMissiles(Mechanics.Factions.AIM).Count);
+		Assert.Equal("MISSILES 43", core.orders.missileStats.text);
+	}
 }
