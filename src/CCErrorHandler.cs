@@ -54,9 +54,9 @@ void Start() {
 		TYPE = type;
 		
 		
-			// Every log entry is recorded, but only exceptions pause play, block input and show
-			// the box.
-			if (type == LogType.Exception) {
+			// Every log entry is recorded, but only the first exception pauses play, blocks input and
+			// shows the box.
+			if (type == LogType.Exception && !called) {
 
 			called = true;
 

@@ -14,6 +14,8 @@ public class CoreAbility : MonoBehaviour
 	}
 	public void shortJump()
 	{
+		if (core.orders.selectedShip == null)
+			return;
 		Thing thing = core.things[core.orders.selectedShip];
 		// The jump costs 75% of maxEnergy, e.g. 75 out of 100. If the energy cannot be drained,
 		// the warp does not happen.

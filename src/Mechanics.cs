@@ -159,8 +159,9 @@ public class Mechanics : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Called when the ship comes back from the pool. It clears the destroyed state and both target
-    /// lists that the earlier life left behind.
+    /// Called when the ship comes back from the pool. It clears the destroyed state, both target
+    /// lists and the target that the earlier life left behind, and sets the ship up again as Start
+    /// did: turrets (not for fighters) and the range check.
     /// </summary>
     public void OnSpawned()
     {
@@ -174,7 +175,7 @@ public class Mechanics : MonoBehaviour {
         {
             target = null;
             thing.movement.currentTarget = null;
-            Invoke("initNPC", 0f);
+            if (!thing.isFighter) Invoke("initNPC", 0f);
             if (!supportCraft) IRETimer = FF.Time.AddTimer(1, checkInRangeEnemies);
         }
     }

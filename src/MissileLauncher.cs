@@ -139,6 +139,10 @@ public class MissileLauncher : MonoBehaviour {
 	private int lpCounter;
 	
 	public void launchMissile() {
+		// A destroyed ship's launchers fire no more, though its timers run until it is despawned.
+		if(thing.mechanics.isDestroyed) {
+			return;
+		}
 		target = getTarget ();
 
 		if(!target) {

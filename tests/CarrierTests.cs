@@ -348,4 +348,34 @@ public class CarrierTests
 		Engine.Run(0.5f);
 		Assert.Equal(Move.ShipState.Moving, cruiser.movement.shipState);
 	}
+
+	[Fact]
+	public void JumpWithNothingSelectedDoesNothing()
+	{
+		GameScene.Start(1);
+		Engine.Run(8f);
+		Assert.Null(Hub.orders.selectedShip);
+		Click("JumpButton");
+		Assert.False(CCErrorHandler.instance.called);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AFighterBackFromThePoolIsSetUpAsInItsFirstLife()
+	{
+		GameScene.Start(1);
+		Engine.Run(2f);
+		Transform prefab = ShipPrefab(Thing.HullShapes.FrigateLight1);
+		prefab.GetComponent<Thing>().isFighter = true;
+		var ships = new List<Thing>();
+		var lives = new List<bool[]>();
+		for (int life = 0; life < 2; life++) {
+			ships.Add(Hub.things[Hub.generateShips(new List<Transform> { prefab }, 1, new Vector3(0f, 0f, 300f), Quaternion.identity, Mechanics.Factions.AIM)[0]]);
+			Engine.Step();
+			lives.Add(ships[life].GetComponentsInChildren<Targeter>().Select(t => t.m_switchToClosest).ToArray());
+			ships[life].mechanics.despawnShip();
+		}
+		Assert.Same(ships[0], ships[1]);
+		Assert.Equal(lives[0], lives[1]);
+	}
 }

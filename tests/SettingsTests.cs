@@ -159,6 +159,30 @@ public class SettingsTests
 		Assert.Equal(0f, Time.timeScale);
 	}
 
+	public class Faultier : MonoBehaviour
+	{
+		void Update() { throw new InvalidOperationException("again"); }
+	}
+
+	[Fact]
+	public void AnExceptionEveryFrameShowsTheFirstInTheBoxWhichTypesOutAndCloses()
+	{
+		GameScene.Start(1);
+		Engine.Run(1f);
+		UIMessageBox box = CCErrorHandler.instance.MessageBox;
+		new GameObject("faulty", typeof(Faultier));
+		Engine.Run(6f);
+		Assert.StartsWith("InvalidOperationException: again\n\n", box.Body.text);
+		Assert.Equal(1f, box.cg.alpha);
+		for (int i = 0; i < 3; i++) {
+			Input.SetMousePosition(box.transform.Find("OKButton").position);
+			Input.SetMouseButton(0, i == 1);
+			Engine.Step();
+		}
+		Engine.Run(1f);
+		Assert.Equal(0f, box.cg.alpha);
+	}
+
 	[Fact]
 	public void TheFpsLabelAveragesOverASecond()
 	{

@@ -188,6 +188,18 @@ public class WeaponsTests
 	}
 
 	[Fact]
+	public void ADestroyedShipsLaunchersFireNoMore()
+	{
+		StartGame();
+		Thing ship = Spawn(Thing.HullShapes.FrigateLight1, new Vector3(150f, 0f, 0f), Quaternion.identity, Mechanics.Factions.AIM);
+		Engine.Run(2f);
+		ship.mechanics.takeDamage(ship.shipAttributes.curShield, ship.shipAttributes.curHull, ship.ctransform.position);
+		Engine.Run(3f);
+		Assert.Equal(8, ship.mlauncherList[0].loadedMissile.ammo);
+		Assert.Empty(core.allMissiles);
+	}
+
+	[Fact]
 	public void DestroyingTheStationRunsTheMissionActionTellsItsAttackersAndClearsTheMissilesAimedAtIt()
 	{
 		StartGame();
