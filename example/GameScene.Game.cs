@@ -127,7 +127,7 @@ public static partial class GameScene
 		aap.movePoint = p.movePoint;
 		aacore.prefabs = aap;
 		aacore.blankFlotillaPrefab = p.flotilla;
-		aacore.FlotillaPrefab = p.flotilla;
+		aacore.FlotillaPrefab = p.trafficFlotilla;
 		aacore.generateNoOfFlotillas = 0;
 		aacore.Sun = sun.transform;
 		aacore.PlanetGridPrefab = p.planetGrid;
@@ -197,8 +197,9 @@ public static partial class GameScene
 		field.numberOfFields = 1; field.clustersPerField = 2; field.asteroidsPerCluster = 4;
 		field.clustersMinimumDistance = 20; field.asteroidsMinimumDistance = 50;
 		AAAsteroidFieldGenerator clusters = Make("AsteroidClusters", null, AsteroidsPosition, typeof(AAAsteroidFieldGenerator)).GetComponent<AAAsteroidFieldGenerator>();
-		clusters.showAsteriods = false;
-		clusters.mediumAsteroid = p.asteroid;
+		clusters.showAsteriods = true;
+		clusters.showOnLayer = AAAsteroidFieldGenerator.Layer.ShowInAstrometics;
+		clusters.mediumAsteroid = p.aaAsteroid;
 		clusters.xTheatreMax = 200; clusters.yTheatreMax = 40; clusters.zTheatreMax = 200;
 		clusters.xClusterMax = 50f; clusters.yClusterMax = 10f; clusters.zClusterMax = 50f;
 		clusters.numberOfFields = 1; clusters.clustersPerField = 3; clusters.asteroidsPerCluster = 4;

@@ -20,8 +20,8 @@ public static partial class GameScene
 		public Dictionary<Thing.HullShapes, Transform> ships = new Dictionary<Thing.HullShapes, Transform>();
 		public Dictionary<Thing.HullShapes, Transform> fakes = new Dictionary<Thing.HullShapes, Transform>();
 		public Dictionary<AACore.WingFormation, Transform> wingFormations = new Dictionary<AACore.WingFormation, Transform>();
-		public GameObject flotilla, flotillaIcon, shipIcon, tacticalIcon, packRow, wingRow, alert, planetGrid, movePoint;
-		public GameObject asteroid, asteroidCluster;
+		public GameObject flotilla, trafficFlotilla, flotillaIcon, shipIcon, tacticalIcon, packRow, wingRow, alert, planetGrid, movePoint;
+		public GameObject asteroid, asteroidCluster, aaAsteroid;
 	}
 
 	// ---- Resources (loaded by path; they outlive the scenes) ----
@@ -138,10 +138,12 @@ public static partial class GameScene
 		p.wingFormations[AACore.WingFormation.Arrow] = FormationPrefab("Arrow", 10f);
 		p.wingFormations[AACore.WingFormation.Capital] = FormationPrefab("Capital", 30f);
 		p.flotilla = FlotillaPrefab();
+		p.trafficFlotilla = FlotillaPrefab(Wing(AACore.WingFormation.Arrow, Thing.HullShapes.FrigateLight1, Thing.HullShapes.FrigateLight1, Thing.HullShapes.FrigateLight1));
 
 		// Asteroids
 		p.asteroidCluster = Prefab(Make("AsteroidCluster", null));
 		p.asteroid = AsteroidPrefab(p);
+		p.aaAsteroid = AAAsteroidPrefab(p);
 		return p;
 	}
 
@@ -296,17 +298,19 @@ public static partial class GameScene
 	}
 
 	/// <summary>
-	/// A flotilla (blank: its spawner fills it and calls InitFlotilla) with the points of its wings under "Wings".
+	/// A flotilla with the points of its wings under "Wings": blank (its spawner fills it and calls InitFlotilla), or
+	/// given its wings, one that sets itself up (what installations and traffic spawn).
 	/// </summary>
-	static GameObject FlotillaPrefab()
+	static GameObject FlotillaPrefab(params AAFlotilla.FlotillaWingConfig[] config)
 	{
 		GameObject root = Make("Flotilla", null, typeof(AAFlotilla), typeof(AATargetBox));
 		AAFlotilla f = root.GetComponent<AAFlotilla>();
-		f.blank = true;
+		f.blank = config.Length == 0;
+		f.flotillaWingsConfig = new List<AAFlotilla.FlotillaWingConfig>(config);
 		f.autoPatrol = false;
 		// What a player flotilla's wings start with (AAPlayer sets the flotilla's mentality only after
 		// InitFlotilla): a mining mentality makes the wings a carrier carries launch to mine.
-		f.mentality = Mechanics.Mentality.Mining;
+		if (f.blank) f.mentality = Mechanics.Mentality.Mining;
 		GameObject wings = Make("Wings", root.transform);
 		Vector3[] points = { Vector3.zero, new Vector3(40f, 0f, -30f), new Vector3(-40f, 0f, -30f), new Vector3(0f, 0f, -60f) };
 		for (int i = 0; i < points.Length; i++) Make("Wing" + i, wings.transform, points[i]);
@@ -379,7 +383,7 @@ public static partial class GameScene
 		e.eventID = EventTriggerType.PointerClick;
 		UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(e.callback, row.selected, true);
 		root.gameObject.AddComponent<EventTrigger>().triggers.Add(e);
-		row.wrGrid = UI("Grid", root, 120f, 18f, 160f, 30f);
+		row.wrGrid = UI("Grid", root, 120f, 18f, 160f, 30f, typeof(HorizontalLayoutGroup));
 		row.wrStatus = Img("Status", root, 16f, 18f, 24f, 24f);
 		return Prefab(root.gameObject);
 	}
@@ -438,6 +442,16 @@ public static partial class GameScene
 		a.asteroidShards = shards.transform;
 		a.dustFX = p.asteroidDust;
 		a.dustFXSmall = p.asteroidDustSmall;
+		return Prefab(root);
+	}
+
+	/// <summary>
+	/// An astrometrics asteroid (what AAAsteroidFieldGenerator makes): AAAsteroid on the drawn rock.
+	/// </summary>
+	static GameObject AAAsteroidPrefab(Prefabs p)
+	{
+		GameObject root = Make("AAAsteroid", null, typeof(AAAsteroid));
+		Body(root, Vector3.one * 2f, p.hullUPN);
 		return Prefab(root);
 	}
 }

@@ -94,6 +94,7 @@ public static partial class GameScene
 	{
 		Transform root = ui.transform;
 		CoreUX ux = core.GetComponent<CoreUX>();
+		ABCoreOrders orders = core.GetComponent<ABCoreOrders>();
 
 		// Fleet panel: the pack rows (one under another) and the loose fleet icons (in a row) over a backdrop.
 		RectTransform fleet = UI("FleetPanel", root, 130f, 150f, 240f, 260f);
@@ -104,8 +105,9 @@ public static partial class GameScene
 		core.detachedGrid = UI("DetachedGrid", fleet, 120f, 30f, 240f, 40f, typeof(HorizontalLayoutGroup)).gameObject;
 		core.fleetPanels = new List<GameObject> { fleet.gameObject };
 
-		// Flotilla hot bar: one button per flotilla (the first free one takes the next player flotilla).
+		// Flotilla hot bar: one button per flotilla (the first free one takes the next player flotilla); a panel.
 		RectTransform bar = UI("FlotillaBar", root, 130f, Screen.height - 30f, 240f, 40f);
+		Hover(bar.gameObject, orders.entersPanel, orders.leavesPanel, null);
 		string[] symbols = { "α", "β", "γ", "δ" };
 		player.UIIcons = new List<AAPlayer.FlotillaIcons>();
 		for (int i = 0; i < symbols.Length; i++) {
@@ -133,11 +135,12 @@ public static partial class GameScene
 		cp.uiElements.Crystal2 = Label("Crystal2", res, 187f, 12f, 70f, 24f, "0");
 		cp.uiElements.Crew = Label("Crew", res, 262f, 12f, 70f, 24f, "0");
 
-		// The battle grid's button, with a tooltip.
+		// The battle grid's button, with a tooltip; a panel too.
 		UnityEngine.UI.Button gridButton = MakeButton("GridButton", root, Screen.width - 60f, 40f, 100f, 30f, "GRID", null);
 		gridButton.gameObject.AddComponent<UITooltipHook>().pivotPoint = UITooltipHook.Pivot.BottomRight;
 		UITooltipHook hook = gridButton.GetComponent<UITooltipHook>();
 		Hover(gridButton.gameObject, hook.OnHoverEnter, hook.OnHoverExit, null);
+		Hover(gridButton.gameObject, orders.entersPanel, orders.leavesPanel, null);
 		ux.tooltips = new List<CoreUX.TooltipText> {
 			new CoreUX.TooltipText { targetObject = gridButton.transform, title = "Battle grid", description = "Shows or hides the tactical grid.", shortcut1 = "", shortcut2 = "" },
 		};
@@ -160,9 +163,8 @@ public static partial class GameScene
 		// Its fader only fades it: its buttons take clicks while it shows, and the pointer over it is over a panel.
 		win.GetComponent<CanvasGroup>().alpha = 0f;
 		cc.fader = win.GetComponent<UIFader>();
-		ABCoreOrders orders = core.GetComponent<ABCoreOrders>();
 		Hover(win.gameObject, orders.entersPanel, orders.leavesPanel, null);
-		cc.WingGrid = UI("WingGrid", win, 150f, 170f, 280f, 120f).gameObject;
+		cc.WingGrid = UI("WingGrid", win, 150f, 170f, 280f, 120f, typeof(VerticalLayoutGroup)).gameObject;
 		cc.SparesGrid = UI("SparesGrid", win, 150f, 80f, 280f, 40f).gameObject;
 		cc.WingRow = p.wingRow;
 		cc.iconDocked = Sprite("Docked");

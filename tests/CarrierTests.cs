@@ -29,12 +29,24 @@ public class CarrierTests
 		Engine.Step();
 	}
 
-	// Near the top right corner: the carrier window's rows lie partly off the screen's bottom left.
+	// Near the top right corner.
 	static void Click(Transform ui)
+	{
+		Rect r = Box(ui);
+		ClickAt(new Vector3(r.xMax - 10f, r.yMax - 5f, 0f));
+	}
+
+	// A UI element's rectangle on the screen.
+	static Rect Box(Transform ui)
 	{
 		Vector3[] c = new Vector3[4];
 		((RectTransform)ui).GetWorldCorners(c);
-		ClickAt(new Vector3(c[2].x - 10f, c[2].y - 5f, 0f));
+		return Rect.MinMaxRect(c[0].x, c[0].y, c[2].x, c[2].y);
+	}
+
+	static bool Inside(Rect outer, Rect inner)
+	{
+		return inner.xMin >= outer.xMin && inner.xMax <= outer.xMax && inner.yMin >= outer.yMin && inner.yMax <= outer.yMax;
 	}
 
 	static void Click(string name) { Click(GameObject.Find(name).transform); }
@@ -119,6 +131,23 @@ public class CarrierTests
 		Vector3[] from = { wing[0].shipReal.position, wing[1].shipReal.position };
 		Engine.Run(2f);
 		for (int i = 0; i < 2; i++) Assert.True(Vector3.Distance(from[i], wing[i].shipReal.position) > 1.5f);
+	}
+
+	[Fact]
+	public void TheCarrierWindowsRowsLieInsideItWithTheirIconsSideBySide()
+	{
+		GameScene.Start(1);
+		Engine.Run(18f);
+		Carrier carrier;
+		MiningWing(out carrier);
+		ClickShip(carrier);
+		Engine.Step();
+		UIWingRow row = Assert.Single(Rows());
+		Rect r = Box(row.transform);
+		Assert.True(Inside(Box(Hub.carrier.WingGrid.transform), r));
+		Rect[] icons = row.wrGrid.Cast<Transform>().Select(Box).ToArray();
+		Assert.Equal(2, icons.Length);
+		Assert.True(Inside(r, icons[0]) && Inside(r, icons[1]) && icons[1].xMin >= icons[0].xMax);
 	}
 
 	[Fact]

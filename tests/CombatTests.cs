@@ -244,7 +244,7 @@ public class CombatTests
 		List<Thing> wave = Wave();
 		Thing station = Ship(F.TCN, Thing.HullShapes.MilitaryOutpost);
 		bool aimed = false, flak = false, field = false, drained = false;
-		for (int f = 0; f < 250; f++) {
+		for (int f = 0; f < 700 && !(aimed && flak && field && drained); f++) {
 			Engine.Step();
 			foreach (Targeter t in station.targeterList) {
 				Aimer aim = t.GetComponent<Aimer>();

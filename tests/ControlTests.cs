@@ -234,6 +234,21 @@ public class ControlTests
 	}
 
 	[Fact]
+	public void TheGridButtonAndAFreeHotBarButtonAreOverAPanelAndKeepTheSelection()
+	{
+		Play();
+		Key(KeyCode.Alpha1);
+		RectTransform ring = core.ux.aagrid.wtransform;
+		Click(GameObject.Find("GridButton").transform.position);
+		Assert.True(core.orders.showBattleGrid);
+		Assert.Equal(cruiser, core.orders.selectedShip);
+		Assert.True(ring.gameObject.activeSelf);
+		Click(GameObject.Find("Flotilla2").transform.position);
+		Assert.Equal(cruiser, core.orders.selectedShip);
+		Assert.True(core.things[cruiser].mechanics.GUIOnMe && ring.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void SpacePausesDotAndCommaSetTheSpeedEscapeOpensTheMenuAndIgnoredInputsDoNothing()
 	{
 		GameScene.Start(1);

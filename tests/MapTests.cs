@@ -155,17 +155,11 @@ public class MapTests
 		Begin();
 		AAPlanet nova = aacore.TARGET_PLANET;
 		Transform outpost = GameObject.Find("Stage1Spawn").GetComponent<BBTimedSpawn>().toSpawn;
-		AAJumpPoint jp = GameObject.Find("JumpPointEast").GetComponent<AAJumpPoint>();
 		AAInstallation station = null, depot = null;
 		StationGen gen = null;
 		Engine.Build(() => {
 			GameObject icon = new GameObject("StationIcon", typeof(RectTransform), typeof(AAIcon));
 			new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(icon.transform, false);
-			// A flotilla that sets itself up: three frigates.
-			GameObject flotilla = (GameObject)Object.Instantiate(aacore.blankFlotillaPrefab);
-			flotilla.GetComponent<AAFlotilla>().blank = false;
-			flotilla.GetComponent<AAFlotilla>().flotillaWingsConfig = jp.traffic[0].PossibleFlotillas[0].flotillas;
-			aacore.FlotillaPrefab = Engine.Prefab(flotilla);
 			station = new GameObject("Outpost", typeof(AAInstallation), typeof(AAMiningInstallation)).GetComponent<AAInstallation>();
 			station.transform.position = nova.transform.position + new Vector3(0f, 0f, -200f);
 			station.StationIcon = Engine.Prefab(icon);
@@ -227,19 +221,13 @@ public class MapTests
 	{
 		Begin();
 		AsteroidFieldGen field = GameObject.Find("AsteroidField").GetComponent<AsteroidFieldGen>(), spaced = null;
-		AAAsteroidFieldGenerator clusters = GameObject.Find("AsteroidClusters").GetComponent<AAAsteroidFieldGenerator>(), shown = null;
+		AAAsteroidFieldGenerator clusters = GameObject.Find("AsteroidClusters").GetComponent<AAAsteroidFieldGenerator>();
 		Engine.Build(() => {
 			// Four fields of one cluster each (on its field's centre), at least 60 apart.
 			spaced = new GameObject("Spaced", typeof(AsteroidFieldGen)).GetComponent<AsteroidFieldGen>();
 			spaced.asteroidField = field.asteroidField;
 			spaced.xTheatreMax = 200; spaced.zTheatreMax = 200;
 			spaced.numberOfFields = 4; spaced.clustersPerField = 1; spaced.asteroidsMinimumDistance = 60;
-			// Astrometrics asteroids, on their layer.
-			shown = new GameObject("Shown", typeof(AAAsteroidFieldGenerator)).GetComponent<AAAsteroidFieldGenerator>();
-			shown.mediumAsteroid = Engine.Prefab(new GameObject("AARock", typeof(AAAsteroid)));
-			shown.showAsteriods = true;
-			shown.showOnLayer = AAAsteroidFieldGenerator.Layer.ShowInAstrometics;
-			shown.numberOfFields = 2; shown.clustersPerField = 2; shown.asteroidsPerCluster = 3;
 		});
 		Engine.Run(0.1f);
 
@@ -263,8 +251,9 @@ public class MapTests
 		Assert.Equal(3, clusters.asteroidClusters.Count);
 		Assert.All(clusters.asteroidClusters, c => Assert.True(Within(c, at, 125f, 25f, 125f)));
 		Assert.Contains(aacore.getMinePosition(), clusters.asteroidClusters);
+		// Its astrometrics asteroids, four a cluster, on their layer.
 		Assert.Equal(12, aacore.asteroids.Count);
-		Assert.All(aacore.asteroids, a => Assert.True(a.gameObject.layer == 30 && a.ctransform == a.transform && a.transform.parent == shown.transform));
+		Assert.All(aacore.asteroids, a => Assert.True(a.gameObject.layer == 30 && a.ctransform == a.transform && a.transform.parent == clusters.transform));
 	}
 
 	[Fact]
