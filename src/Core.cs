@@ -456,12 +456,6 @@ public class Core : MonoBehaviour {
 	}
 
 	public void SetLayerRecursively(GameObject go, int layerNumber) {
-		if (go == null) {
-			return;
-		}
-		// Passing true includes inactive children in the layer change.
-		foreach (Transform trans in go.GetComponentsInChildren<Transform>(true)) {
-			trans.gameObject.layer = layerNumber;
-		}
+		Gate.SetLayerRecursively(go, layerNumber);
 	}
 }

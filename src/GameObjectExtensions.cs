@@ -24,12 +24,6 @@ public static class GameObjectExtensions {
 	}
 
 	public static void SetLayerRecursively(this GameObject go, int layerNumber) {
-		if (go == null) {
-			return;
-		}
-		// Passing true includes inactive children in the layer change.
-		foreach (Transform trans in go.GetComponentsInChildren<Transform>(true)) {
-			trans.gameObject.layer = layerNumber;
-		}
+		Gate.SetLayerRecursively(go, layerNumber);
 	}
 }

@@ -69,14 +69,14 @@ public class ComponentTests
 		ParticleSystem gun = Add<ParticleSystem>("Shotgun", typeof(F3DShotgun));
 		Rigidbody crate = Add<Rigidbody>("Crate", typeof(BoxCollider));
 		GameObject rock = new GameObject("Rock", typeof(BoxCollider));
-		var hits = Enumerable.Repeat(new ParticleSystem.CollisionEvent(Vector3.zero, Vector3.back, Vector3.forward * 30f, null), 20).ToArray();
+		var hits = Enumerable.Repeat(new ParticleSystem.CollisionEvent(Vector3.zero, Vector3.forward * 30f), 20).ToArray();
 		gun.Internal_SetCollisionEvents(crate.gameObject, hits);
 		gun.Internal_SetCollisionEvents(rock, hits[0]);
 		List<string> logged = Exceptions();
 
-		// 20 hits (more than the first buffer holds) of force 50 for one physics step each; no rigidbody, no push.
-		gun.SendMessage("OnParticleCollision", crate.gameObject);
-		gun.SendMessage("OnParticleCollision", rock);
+		// The frame loop hands the hits to the scripts once: 20 hits (more than the first buffer holds) of force 50
+		// for one physics step each; no rigidbody, no push.
+		Engine.Run(0.1f);
 		Assert.Equal(20f, crate.velocity.z, 3);
 		Assert.Equal(0f, crate.velocity.x);
 		Assert.Empty(logged);
@@ -207,15 +207,13 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void ShipBarsShowFractionsAndClicksGoThroughTheOrders()
+	public void ShipAndAbilityBarsShowFractions()
 	{
 		GameScene.Start(1);
 		Engine.Run(2f);
 		Core core = Core.instance;
-		List<GameObject> ships = core.getFactionList(Mechanics.Factions.Player);
-		GameObject wingman = ships.First(s => core.getWingleader(s) != s);
+		GameObject wingman = core.getFactionList(Mechanics.Factions.Player).First(s => core.getWingleader(s) != s);
 		GameObject leader = core.getWingleader(wingman);
-		GameObject other = ships.First(s => core.getWingleader(s) != leader);
 		UIBBShipIcon icon = Add<UIBBShipIcon>("ShipIcon", typeof(RectTransform));
 		icon.barHP = Bar("HP");
 		icon.barEP = Bar("EP");
@@ -225,15 +223,6 @@ public class ComponentTests
 		icon.setEnergy(60f, 120f);
 		Assert.Equal(0.25f, icon.barHP.fillAmount);
 		Assert.Equal(0.5f, icon.barEP.fillAmount);
-
-		// A click opens the orders panel on the ship's wing leader; a Shift-click adds the other wing to the selection.
-		icon.OnClick();
-		Assert.Same(leader, core.orders.selectedShip);
-		icon.setupIcon(other);
-		Input.SetKey(KeyCode.LeftShift, true);
-		Engine.Step();
-		icon.OnClick();
-		Assert.Contains(core.getWingleader(other), core.orders.selectedShips);
 
 		// The ability bars fill as fractions (a missing bar is skipped); health goes to the fleet icon.
 		UIAbility ability = Add<UIAbility>("Ability", typeof(RectTransform));

@@ -4,9 +4,6 @@ using UnityEngine;
 public class Forcefield : MonoBehaviour {
 
 	public GameObject Field;
-
-	public Vector3 hitPoint;
-	public float hitPower;
 	public float hitAlpha;			// 1 at a hit, fading to 0
 	public float fadeTime = 0.5f;
 
@@ -24,8 +21,6 @@ public class Forcefield : MonoBehaviour {
 		if (mechanics && mechanics.shieldsDown) {
 			return;
 		}
-		hitPoint = point;
-		this.hitPower = hitPower;
 		this.hitAlpha = hitAlpha;
 		if (!Field.activeSelf) {
 			Field.SetActive(true);

@@ -20,7 +20,6 @@ public class F3DAudioController : MonoBehaviour {
     }
 
     public string lastSound;
-    public Vector3 lastPosition;
     public int soundCount;
 
     void Awake() {
@@ -29,7 +28,6 @@ public class F3DAudioController : MonoBehaviour {
 
     void Play(string sound, Vector3 pos) {
         lastSound = sound;
-        lastPosition = pos;
         soundCount++;
     }
 
@@ -56,7 +54,6 @@ public class F3DAudioController : MonoBehaviour {
         AudioSource source = go.AddComponent<AudioSource>();
         source.loop = true;
         source.volume = noise == EngineNoise.Max ? 1f : (noise == EngineNoise.High ? 0.75f : 0.5f);
-        source.pitch = hullType == Thing.HullTypes.Tiny || hullType == Thing.HullTypes.Small ? 1.5f : 1f;
         source.Play();
         Play("EngineNoise" + noise, pos);
         return source;

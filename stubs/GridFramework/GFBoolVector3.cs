@@ -1,19 +1,8 @@
-// Stand-in for Grid Framework's GFBoolVector3 (plain): one flag per axis.
+// Stand-in for Grid Framework's GFBoolVector3 (plain: the flags are read by nothing here, so none is kept).
 [System.Serializable]
 public class GFBoolVector3
 {
-	public bool x;
-	public bool y;
-	public bool z;
-
-	public GFBoolVector3()
-	{
-	}
-
 	public GFBoolVector3(bool x, bool y, bool z)
 	{
-		this.x = x;
-		this.y = y;
-		this.z = z;
 	}
 }

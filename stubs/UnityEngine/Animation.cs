@@ -12,13 +12,7 @@ namespace UnityEngine {
 	public sealed class AnimationClip : Object {
 		/// <summary>Seconds. Settable so the host can give its blank clips a length.</summary>
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool legacy = true;
-
-		public AnimationClip() {
-			name = "";
-		}
 	}
 
 	public sealed class AnimationState {
@@ -29,17 +23,11 @@ namespace UnityEngine {
 
 		public string name;
 		public AnimationClip clip;
-		public float weight = 1f;
 		public int layer;
 		public WrapMode wrapMode = WrapMode.Default;
 
 		public float length {
 			get { return clip == null ? 0f : clip.length; }
-		}
-
-		public float speed {
-			get { return m_Speed; }
-			set { float t = time; m_Speed = value; time = t; }
 		}
 
 		WrapMode EffectiveWrap() {
@@ -71,40 +59,17 @@ namespace UnityEngine {
 				else if (!value) playing = false;
 			}
 		}
-
-		public float time {
-			get { Refresh(); return playing ? (Time.time - startTime) * m_Speed : 0f; }
-			set { startTime = Time.time - (m_Speed == 0f ? 0f : value / m_Speed); }
-		}
-
-		public float normalizedTime {
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable {
 		[SerializeField] internal AnimationClip m_Clip;
 		[SerializeField] internal List<AnimationClip> m_Clips = new List<AnimationClip>();
 		[SerializeField] internal List<string> m_ClipNames = new List<string>();
-		[SerializeField] internal bool m_PlayAutomatically = true;
 		[SerializeField] internal WrapMode m_WrapMode = WrapMode.Default;
 
 		// Built on first use from the serialized clips, so a copied object has its own states.
 		[NonSerialized] List<AnimationState> states;
-
-		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool animatePhysics;
-
-		/// <summary>The default clip, played by Play().</summary>
-		public AnimationClip clip {
-			get { return m_Clip; }
-			set {
-				m_Clip = value;
-				if (value != null && GetState(value.name) == null) AddState(value, value.name);
-			}
-		}
 
 		List<AnimationState> States() {
 			if (states == null) {
@@ -135,45 +100,11 @@ namespace UnityEngine {
 			return s;
 		}
 
-		public AnimationState this[string name] {
-			get { return GetState(name); }
-		}
-
-		public void AddClip(AnimationClip clip, string newName) {
-			if (clip == null) return;
-			AnimationState s = GetState(newName);
-			if (s != null) s.clip = clip;
-			else AddState(clip, newName);
-			m_Clips.Add(clip);
-			m_ClipNames.Add(newName);
-		}
-
-		public void RemoveClip(string clipName) {
-			AnimationState s = GetState(clipName);
-			if (s != null) states.Remove(s);
-			int i = m_ClipNames.IndexOf(clipName);
-			if (i >= 0) { m_ClipNames.RemoveAt(i); if (i < m_Clips.Count) m_Clips.RemoveAt(i); }
-		}
-
-		public AnimationClip GetClip(string name) {
-			AnimationState s = GetState(name);
-			return s == null ? null : s.clip;
-		}
-
-		public int GetClipCount() {
-			return States().Count;
-		}
-
 		public bool isPlaying {
 			get {
 				foreach (AnimationState s in States()) if (s.enabled) return true;
 				return false;
 			}
-		}
-
-		public bool IsPlaying(string name) {
-			AnimationState s = GetState(name);
-			return s != null && s.enabled;
 		}
 
 		/// <summary>Plays the default clip; false when there is none.</summary>
@@ -199,39 +130,6 @@ namespace UnityEngine {
 			}
 			s.Start();
 			return true;
-		}
-
-		public void CrossFade(string animation) {
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength) {
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) {
-			Play(animation, mode);
-		}
-
-		public void Stop() {
-			foreach (AnimationState s in States()) s.playing = false;
-		}
-
-		public void Stop(string name) {
-			AnimationState s = GetState(name);
-			if (s != null) s.playing = false;
-		}
-
-		public void Rewind() {
-			foreach (AnimationState s in States()) s.time = 0f;
-		}
-
-		public void Rewind(string name) {
-			AnimationState s = GetState(name);
-			if (s != null) s.time = 0f;
-		}
-
-		public void Sample() {
 		}
 
 		public IEnumerator GetEnumerator() {

@@ -120,10 +120,6 @@ namespace UnityEngine {
 			return FromView(new Vector3(x * th * aspect * z, y * th * z, z));
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-		}
-
 		// From the near plane through the point.
 		public Ray ViewportPointToRay(Vector3 position) {
 			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));

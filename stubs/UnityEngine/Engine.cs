@@ -18,7 +18,6 @@ namespace UnityEngine
 		static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
 		static int pendingLevel = -1;
 		internal static int loadedLevel;
-		internal static string loadedLevelName = "";
 		static AsyncOperation pendingAsync;
 
 		public sealed class Invocation { public string method; public float at; public float rate; }
@@ -48,13 +47,14 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.all.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			GameObject.all.Clear(); behaviours.Clear(); pendingAwake.Clear(); pendingDestroy.Clear(); scenes.Clear();
 			pendingLevel = -1; pendingAsync = null; quitRequested = false; deferAwake = false;
-			loadedLevel = 0; loadedLevelName = "";
+			loadedLevel = 0;
 			Time.Reset();
 			Input.ResetAll();
 			Screen.ResetAll();
 			Resources.Clear();
 			Application.ClearCallbacks();
 			RenderStandIns.Reset();
+			ParticleSystem.Internal_Reset();
 		}
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = (name, build); }
 		public static void LoadScene(int index)
@@ -62,7 +62,6 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.all.ToArray())
 				if (go.transform.parent == null && !go.dontDestroyOnLoad && !go.isPrefab) DestroyNow(go);
 			loadedLevel = index;
-			loadedLevelName = scenes.ContainsKey(index) ? scenes[index].name : "";
 			Time.timeSinceLevelLoad = 0;
 			Build(scenes[index].build);
 			foreach (GameObject go in GameObject.all.ToArray()) if (go.activeInHierarchy) Messages.Send(go, "OnLevelWasLoaded", index);
@@ -101,6 +100,7 @@ namespace UnityEngine
 			Input.Internal_BeginFrame();
 			RunStarts();
 			foreach (MonoBehaviour mb in Live()) if (mb.callbacks.fixedUpdate != null) Call(mb, mb.callbacks.fixedUpdate, null);
+			ParticleSystem.Internal_SendCollisions();
 			Guard(MouseEvents.Internal_Dispatch);
 			Guard(EventSystems.EventSystem.Internal_Dispatch);
 			RunStarts();

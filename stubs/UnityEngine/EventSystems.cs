@@ -20,21 +20,7 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public class BaseEventData {
-		bool m_Used;
-
 		public BaseEventData(EventSystem eventSystem) {
-		}
-
-		public bool used {
-			get { return m_Used; }
-		}
-
-		public void Use() {
-			m_Used = true;
-		}
-
-		public void Reset() {
-			m_Used = false;
 		}
 	}
 
@@ -50,7 +36,6 @@ namespace UnityEngine.EventSystems {
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) {
 			eligibleForClick = false;
-			pointerId = -1;
 			position = Vector2.zero;
 			delta = Vector2.zero;
 			pressPosition = Vector2.zero;
@@ -59,13 +44,9 @@ namespace UnityEngine.EventSystems {
 			scrollDelta = Vector2.zero;
 			dragging = false;
 		}
-
-		public GameObject pointerEnter { get; set; }
-		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick { get; set; }
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
@@ -218,11 +199,6 @@ namespace UnityEngine.EventSystems {
 
 		[SerializeField] int m_DragThreshold = 5;
 
-		public static EventSystem current {
-			get { return s_Current; }
-			set { s_Current = value; }
-		}
-
 		public int pixelDragThreshold {
 			get { return m_DragThreshold; }
 			set { m_DragThreshold = value; }
@@ -240,16 +216,6 @@ namespace UnityEngine.EventSystems {
 		protected override void OnDisable() {
 			if (s_Current == this) s_Current = null;
 			base.OnDisable();
-		}
-
-		// True while the mouse is over a UI element (the last dispatch's hit).
-		public bool IsPointerOverGameObject() {
-			return IsPointerOverGameObject(-1);
-		}
-
-		public bool IsPointerOverGameObject(int pointerId) {
-			if (!ReferenceEquals(s_Owner, this)) return false;
-			return s_Enter != null;
 		}
 
 		// ---- Pointer dispatch (the standalone input module's mouse part) ----
@@ -282,7 +248,6 @@ namespace UnityEngine.EventSystems {
 				s_Buttons = new PointerEventData[3];
 				for (int b = 0; b < 3; b++) {
 					s_Buttons[b] = new PointerEventData(es);
-					s_Buttons[b].pointerId = -1 - b;
 					s_Buttons[b].button = (PointerEventData.InputButton)b;
 				}
 			}
@@ -298,11 +263,9 @@ namespace UnityEngine.EventSystems {
 
 			for (int b = 0; b < 3; b++) {
 				PointerEventData d = s_Buttons[b];
-				d.Reset();
 				d.position = pos;
 				d.delta = delta;
 				d.scrollDelta = b == 0 ? new Vector2(0f, wheel) : Vector2.zero;
-				d.pointerEnter = s_Enter;
 			}
 
 			PointerEventData left = s_Buttons[0];
@@ -341,7 +304,6 @@ namespace UnityEngine.EventSystems {
 					d.clickCount = 1;
 				}
 				d.pointerPress = newPressed;
-				d.rawPointerPress = over;
 				d.clickTime = time;
 
 				d.pointerDrag = GetEventHandler<IDragHandler>(over);
@@ -361,7 +323,6 @@ namespace UnityEngine.EventSystems {
 
 				d.eligibleForClick = false;
 				d.pointerPress = null;
-				d.rawPointerPress = null;
 
 				if (d.pointerDrag != null && d.dragging) Execute<IEndDragHandler>(d.pointerDrag, h => h.OnEndDrag(d));
 				d.dragging = false;
@@ -389,7 +350,6 @@ namespace UnityEngine.EventSystems {
 					Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
 					d.eligibleForClick = false;
 					d.pointerPress = null;
-					d.rawPointerPress = null;
 				}
 				Execute<IDragHandler>(d.pointerDrag, h => h.OnDrag(d));
 			}
@@ -433,7 +393,6 @@ namespace UnityEngine.EventSystems {
 			s_Enter = go;
 			if (s_Buttons == null) return;
 			foreach (PointerEventData d in s_Buttons) {
-				d.pointerEnter = go;
 				d.hovered.Clear();
 				d.hovered.AddRange(s_Hovered);
 			}

@@ -40,7 +40,6 @@ namespace UnityEngine
 			}
 		}
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool isStatic;
 
 		public void SetActive(bool value)
 		{
@@ -50,21 +49,13 @@ namespace UnityEngine
 			bool after = activeInHierarchy;
 			if (before != after) Engine.ActivationChanged(this, after);
 		}
-		[Obsolete] public void SetActiveRecursively(bool state)
-		{
-			SetActive(state);
-			foreach (Transform c in transform) c.gameObject.SetActiveRecursively(state);
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		// ---- components ----
 		internal Component AddComponentInternal(Type type, bool requirements)
 		{
 			if (requirements) foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				RequireComponent r = (RequireComponent)a;
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponentInternal(req, true);
+				Type req = ((RequireComponent)a).m_Type0;
+				if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponentInternal(req, true);
 			}
 			Component c = (Component)CreateInstance(type);
 			c.m_gameObject = this;
@@ -97,17 +88,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public Component[] GetComponents(Type type)
-		{
-			var r = new List<Component>();
-			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
-			return r.ToArray();
-		}
 		public T[] GetComponents<T>()
 		{
 			var r = new List<T>();
@@ -133,12 +113,6 @@ namespace UnityEngine
 			CollectInChildren(r, includeInactive);
 			return r.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			var r = new List<Component>();
-			CollectInChildren(r, includeInactive);
-			return r.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-		}
 		void CollectInChildren<T>(List<T> r, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return;
@@ -153,24 +127,13 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var r = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent) r.AddRange(t.gameObject.GetComponents<T>());
-			return r.ToArray();
-		}
-
 		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
@@ -183,12 +146,6 @@ namespace UnityEngine
 			bool any = Messages.Send(this, methodName, parameter);
 			foreach (Transform ch in transform) any |= ch.gameObject.Broadcast(methodName, parameter);
 			return any;
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = transform; t != null; t = t.parent) any |= Messages.Send(t.gameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		// ---- find ----
@@ -209,12 +166,6 @@ namespace UnityEngine
 			foreach (GameObject go in all) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in all) if (go.tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return all.FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray();
@@ -227,18 +178,13 @@ namespace UnityEngine
 			go.AddComponent<MeshRenderer>();
 			switch (type) {
 				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-				case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
 				default: go.AddComponent<BoxCollider>(); break;
 			}
 			return go;
 		}
 
 		[Obsolete] public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		[Obsolete] public Collider collider { get { return GetComponent<Collider>(); } }
 		[Obsolete] public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		[Obsolete] public Camera camera { get { return GetComponent<Camera>(); } }
-		[Obsolete] public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		[Obsolete] public Light light { get { return GetComponent<Light>(); } }
 		[Obsolete] public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 }

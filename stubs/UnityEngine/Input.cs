@@ -1,6 +1,5 @@
-// Stand-in for Unity's Input, KeyCode, Touch and TouchPhase (keys, mouse and touches fed by the host between frames).
+// Stand-in for Unity's Input, KeyCode, Touch and TouchPhase (keys and mouse fed by the host between frames; no touch screen).
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine {
@@ -255,7 +254,6 @@ namespace UnityEngine {
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -269,18 +267,14 @@ namespace UnityEngine {
 		static Vector3 hostMouse;
 		static float hostScroll;
 		static readonly StringBuilder hostText = new StringBuilder();
-		class Finger { public int id; public Vector2 position; public bool released; }
-		static readonly List<Finger> hostFingers = new List<Finger>();
 
 		// What the scripts see during a frame, latched by Internal_BeginFrame.
 		static readonly bool[] held = new bool[KeyCount];
 		static readonly bool[] down = new bool[KeyCount];
 		static readonly bool[] up = new bool[KeyCount];
-		static bool anyHeld, anyDown;
 		static Vector3 mouse, mouseDelta;
 		static float scroll;
 		static string text = "";
-		static readonly List<Touch> touches = new List<Touch>();
 
 		// ---- What the scripts call ----
 
@@ -293,9 +287,6 @@ namespace UnityEngine {
 		public static bool GetMouseButtonUp(int button) { return button >= 0 && button <= 6 && GetKeyUp(KeyCode.Mouse0 + button); }
 
 		public static Vector3 mousePosition { get { return mouse; } }
-
-		public static bool anyKey { get { return anyHeld; } }
-		public static bool anyKeyDown { get { return anyDown; } }
 
 		public static string inputString { get { return text; } }
 
@@ -320,9 +311,9 @@ namespace UnityEngine {
 			return v;
 		}
 
-		public static int touchCount { get { return touches.Count; } }
+		public static int touchCount { get { return 0; } }
 
-		public static Touch GetTouch(int index) { return touches[index]; }
+		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
 
 		// ---- The host's feeding API (between frames; takes effect at the next frame) ----
 
@@ -356,21 +347,6 @@ namespace UnityEngine {
 			if (s != null) hostText.Append(s);
 		}
 
-		// Puts a finger down (Began) or moves it (Moved/Stationary).
-		public static void SetTouch(int fingerId, Vector2 position) {
-			Finger f = hostFingers.Find(x => x.id == fingerId && !x.released);
-			if (f == null) {
-				f = new Finger { id = fingerId };
-				hostFingers.Add(f);
-			}
-			f.position = position;
-		}
-
-		// Lifts a finger (Ended for one frame).
-		public static void EndTouch(int fingerId) {
-			foreach (Finger f in hostFingers) if (f.id == fingerId) f.released = true;
-		}
-
 		// Everything released, mouse at (0,0), nothing typed; also forgets the mouse-over state of the OnMouse events.
 		public static void ResetAll() {
 			Array.Clear(hostHeld, 0, KeyCount);
@@ -378,13 +354,10 @@ namespace UnityEngine {
 			Array.Clear(held, 0, KeyCount);
 			Array.Clear(down, 0, KeyCount);
 			Array.Clear(up, 0, KeyCount);
-			anyHeld = anyDown = false;
 			hostMouse = mouse = mouseDelta = Vector3.zero;
 			hostScroll = scroll = 0f;
 			hostText.Length = 0;
 			text = "";
-			hostFingers.Clear();
-			touches.Clear();
 			MouseEvents.Internal_Reset();
 		}
 
@@ -392,15 +365,12 @@ namespace UnityEngine {
 
 		// Latches the host's state for this frame: Down and Up are true for exactly one frame after a change.
 		internal static void Internal_BeginFrame() {
-			anyHeld = anyDown = false;
 			for (int k = 0; k < KeyCount; k++) {
 				bool now = hostHeld[k] || hostPressed[k];
 				hostPressed[k] = false;
 				down[k] = now && !held[k];
 				up[k] = !now && held[k];
 				held[k] = now;
-				anyHeld |= now;
-				anyDown |= down[k];
 			}
 			mouseDelta = hostMouse - mouse;
 			mouse = hostMouse;
@@ -408,31 +378,12 @@ namespace UnityEngine {
 			hostScroll = 0f;
 			text = hostText.ToString();
 			hostText.Length = 0;
-			LatchTouches();
-		}
-
-		static void LatchTouches() {
-			var next = new List<Touch>();
-			foreach (Finger f in hostFingers.ToArray()) {
-				int i = touches.FindIndex(t => t.fingerId == f.id && t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
-				if (i < 0) {
-					next.Add(new Touch { fingerId = f.id, position = f.position, deltaPosition = Vector2.zero, phase = TouchPhase.Began });
-					continue;
-				}
-				Vector2 d = f.position - touches[i].position;
-				TouchPhase phase = f.released ? TouchPhase.Ended : (d.x != 0f || d.y != 0f ? TouchPhase.Moved : TouchPhase.Stationary);
-				next.Add(new Touch { fingerId = f.id, position = f.position, deltaPosition = d, phase = phase });
-				if (f.released) hostFingers.Remove(f);
-			}
-			touches.Clear();
-			touches.AddRange(next);
 		}
 
 		// The frame's one-frame values are spent.
 		internal static void Internal_EndFrame() {
 			Array.Clear(down, 0, KeyCount);
 			Array.Clear(up, 0, KeyCount);
-			anyDown = false;
 			mouseDelta = Vector3.zero;
 			scroll = 0f;
 			text = "";

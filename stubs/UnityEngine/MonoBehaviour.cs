@@ -13,11 +13,8 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
@@ -28,7 +25,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 
@@ -38,14 +34,13 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		[NonSerialized] internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
 		[NonSerialized] internal Engine.Callbacks callbacks;
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
 		// ---- coroutines ----
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { routine = routine };
+			Coroutine co = new Coroutine();
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Engine.AdvanceCoroutine(this, co);
@@ -58,30 +53,11 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
 			Coroutine co = StartCoroutine(e);
-			co.methodName = methodName;
 			return co;
 		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
-		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines) if (c.routine == routine) c.done = true;
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
 		// ---- Invoke ----
 		public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation { method = methodName, at = Time.time + time, rate = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new Engine.Invocation { method = methodName, at = Time.time + time, rate = repeatRate });
-		}
-		public void CancelInvoke() { invokes.Clear(); }
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking() { return invokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
 	}
 
 	internal static class Messages

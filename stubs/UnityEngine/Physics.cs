@@ -9,7 +9,6 @@ namespace UnityEngine {
 	public struct RaycastHit {
 		internal Collider m_Collider;
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 
 		public Collider collider { get { return m_Collider; } }
@@ -27,11 +26,9 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled = true;
-		public bool isTrigger = false;
 
 		// Counts the colliders made, so that the queries know to gather them again.
 		internal static int s_Version;
-		public Collider() { s_Version++; }
 
 		// The nearest Rigidbody on this object or its parents.
 		public Rigidbody attachedRigidbody {
@@ -193,113 +190,11 @@ namespace UnityEngine {
 		}
 	}
 
-	// A mesh collider is its renderer's world bounds, or a unit box on its transform when those are empty.
-	public class MeshCollider : BoxShapedCollider {
-		internal override void World(out Vector3 c, out Quaternion rot, out Vector3 half) {
-			Renderer r = GetComponent<Renderer>();
-			if (r != null) {
-				Bounds b = r.bounds;
-				if (b.size != Vector3.zero) {
-					c = b.center;
-					rot = Quaternion.identity;
-					half = b.extents;
-					return;
-				}
-			}
-			Transform t = transform;
-			c = t.position;
-			rot = t.rotation;
-			half = Abs(t.lossyScale) * 0.5f;
-		}
-	}
-
-	public class CapsuleCollider : Collider {
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		// The segment p0..p1 and the radius, in world space.
-		void World(out Vector3 p0, out Vector3 p1, out float r) {
-			Transform t = transform;
-			Vector3 c = t.TransformPoint(center);
-			Vector3 s = Abs(t.lossyScale);
-			Vector3 axis;
-			float along, across;
-			if (direction == 0) { axis = Vector3.right; along = s.x; across = Math.Max(s.y, s.z); }
-			else if (direction == 2) { axis = Vector3.forward; along = s.z; across = Math.Max(s.x, s.y); }
-			else { axis = Vector3.up; along = s.y; across = Math.Max(s.x, s.z); }
-			r = radius * across;
-			float hh = Math.Max(height * along * 0.5f - r, 0f);
-			Vector3 a = t.rotation * axis;
-			p0 = c - a * hh;
-			p1 = c + a * hh;
-		}
-
-		static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b) {
-			Vector3 ab = b - a;
-			float len2 = ab.sqrMagnitude;
-			if (len2 < 1e-12f) return a;
-			float k = Math.Clamp(Vector3.Dot(p - a, ab) / len2, 0f, 1f);
-			return a + ab * k;
-		}
-
-		internal override bool Internal_Raycast(Vector3 origin, Vector3 dir, float maxDistance, float inflate, out float t, out Vector3 normal) {
-			Vector3 p0, p1; float r;
-			World(out p0, out p1, out r);
-			r += inflate;
-			t = 0f;
-			normal = Vector3.zero;
-			if ((ClosestOnSegment(origin, p0, p1) - origin).sqrMagnitude <= r * r) return false;
-			bool found = false;
-			float best = maxDistance;
-			float ts; Vector3 ns;
-			if (RaySphere(origin, dir, p0, r, best, out ts, out ns)) { found = true; best = ts; t = ts; normal = ns; }
-			if (RaySphere(origin, dir, p1, r, best, out ts, out ns) && (!found || ts < best)) { found = true; best = ts; t = ts; normal = ns; }
-			// The cylinder between the two end spheres.
-			Vector3 ab = p1 - p0;
-			float len = ab.magnitude;
-			if (len > 1e-6f) {
-				Vector3 a = ab / len;
-				Vector3 o = origin - p0;
-				Vector3 dp = dir - a * Vector3.Dot(dir, a);
-				Vector3 op = o - a * Vector3.Dot(o, a);
-				float A = Vector3.Dot(dp, dp), B = 2f * Vector3.Dot(op, dp), C = Vector3.Dot(op, op) - r * r;
-				float disc = B * B - 4f * A * C;
-				if (A > 1e-12f && disc >= 0f) {
-					float tc = (-B - (float)Math.Sqrt(disc)) / (2f * A);
-					float s = Vector3.Dot(o + dir * tc, a);
-					if (tc >= 0f && tc <= best && s >= 0f && s <= len) {
-						found = true;
-						t = tc;
-						normal = (op + dp * tc).normalized;
-					}
-				}
-			}
-			return found;
-		}
-
-		internal override bool Internal_Overlaps(Vector3 p, float qr) {
-			Vector3 p0, p1; float r;
-			World(out p0, out p1, out r);
-			return (ClosestOnSegment(p, p0, p1) - p).sqrMagnitude <= (r + qr) * (r + qr);
-		}
-
-		internal override Bounds Internal_Bounds() {
-			Vector3 p0, p1; float r;
-			World(out p0, out p1, out r);
-			Bounds b = new Bounds(p0, Vector3.one * (2f * r));
-			b.Encapsulate(new Bounds(p1, Vector3.one * (2f * r)));
-			return b;
-		}
-	}
-
 	// State only: forces change the velocities; nothing moves the body.
 	public class Rigidbody : Component {
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public bool useGravity = true;
 		public bool isKinematic = false;
 
 		Vector3 Change(Vector3 force, ForceMode mode) {
@@ -379,7 +274,6 @@ namespace UnityEngine {
 			RaycastHit hit = new RaycastHit();
 			hit.m_Collider = c;
 			hit.distance = t;
-			hit.normal = normal;
 			hit.point = origin + dir * t - normal * radius;
 			return hit;
 		}
@@ -403,45 +297,12 @@ namespace UnityEngine {
 			return found;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Cast(origin, direction, 0f, out hit, distance, layerMask);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 			return Cast(origin, direction, 0f, out hitInfo, distance, layerMask);
 		}
 
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, 0f, out hit, distance, layerMask);
-		}
-
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 			return Cast(ray.origin, ray.direction, 0f, out hitInfo, distance, layerMask);
-		}
-
-		// Every hit along the ray, nearest first.
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			var hits = new List<RaycastHit>();
-			float len = direction.magnitude;
-			if (!(len > 1e-9f) || !(distance >= 0f)) return hits.ToArray();
-			Vector3 dir = direction / len;
-			foreach (Collider c in Colliders(layerMask)) {
-				float t; Vector3 n;
-				if (c.Internal_Raycast(origin, dir, distance, 0f, out t, out n)) hits.Add(MakeHit(c, origin, dir, t, n, 0f));
-			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits.ToArray();
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) {

@@ -164,10 +164,6 @@ namespace UnityEngine {
 			return true;
 		}
 
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) {
-			return RectangleContainsScreenPoint(rect, screenPoint, null);
-		}
-
 		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) {
 			Vector2 local;
 			if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local)) return false;
@@ -197,28 +193,9 @@ namespace UnityEngine {
 			set { m_RenderMode = value; Internal_Sync(); }
 		}
 
-		public Camera worldCamera {
-			get { return m_Camera; }
-			set { m_Camera = value; Internal_Sync(); }
-		}
-
 		public int sortingOrder {
 			get { return m_SortingOrder; }
 			set { m_SortingOrder = value; }
-		}
-
-		public float scaleFactor {
-			get { return m_ScaleFactor; }
-			set { m_ScaleFactor = value > 0f ? value : 1f; Internal_Sync(); }
-		}
-
-		// The topmost canvas of the nest this one belongs to; it decides how the nest is drawn.
-		public Canvas rootCanvas {
-			get {
-				Canvas c = this;
-				for (Canvas p = ParentCanvas(); p != null; p = p.ParentCanvas()) c = p;
-				return c;
-			}
 		}
 
 		Canvas ParentCanvas() {

@@ -263,29 +263,8 @@ namespace UnityEngine.Events {
 
 		internal abstract Type[] Internal_ArgumentTypes { get; }
 
-		public int GetPersistentEventCount() {
-			return Internal_PersistentCalls.Count;
-		}
-
-		public string GetPersistentMethodName(int index) {
-			return Internal_PersistentCalls[index].m_MethodName;
-		}
-
-		public Object GetPersistentTarget(int index) {
-			return Internal_PersistentCalls[index].m_Target;
-		}
-
-		// Removes the listeners added at run time (persistent calls stay, as in Unity).
-		public void RemoveAllListeners() {
-			RuntimeCalls.Clear();
-		}
-
 		protected void AddCall(Delegate call) {
 			if (call != null) RuntimeCalls.Add(call);
-		}
-
-		protected void RemoveCall(Delegate call) {
-			if (call != null) RuntimeCalls.RemoveAll(d => d.Equals(call));
 		}
 
 		protected void InvokeAll(object[] args, Action<Delegate> runtimeCall) {
@@ -304,10 +283,6 @@ namespace UnityEngine.Events {
 			AddCall(call);
 		}
 
-		public void RemoveListener(UnityAction call) {
-			RemoveCall(call);
-		}
-
 		public void Invoke() {
 			InvokeAll(new object[0], d => ((UnityAction)d)());
 		}
@@ -319,10 +294,6 @@ namespace UnityEngine.Events {
 
 		public void AddListener(UnityAction<T0> call) {
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call) {
-			RemoveCall(call);
 		}
 
 		public void Invoke(T0 arg0) {
@@ -355,41 +326,13 @@ namespace UnityEditor.Events {
 			unityEvent.Internal_PersistentCalls.Add(Make(call, PersistentListenerMode.EventDefined));
 		}
 
-		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) {
-			unityEvent.Internal_PersistentCalls.Add(Make(call, PersistentListenerMode.EventDefined));
-		}
-
 		public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) {
 			unityEvent.Internal_PersistentCalls.Add(Make(call, PersistentListenerMode.Void));
-		}
-
-		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) {
-			PersistentCall pc = Make(call, PersistentListenerMode.Int);
-			pc.m_Arguments.m_IntArgument = argument;
-			unityEvent.Internal_PersistentCalls.Add(pc);
-		}
-
-		public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) {
-			PersistentCall pc = Make(call, PersistentListenerMode.Float);
-			pc.m_Arguments.m_FloatArgument = argument;
-			unityEvent.Internal_PersistentCalls.Add(pc);
-		}
-
-		public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) {
-			PersistentCall pc = Make(call, PersistentListenerMode.String);
-			pc.m_Arguments.m_StringArgument = argument ?? "";
-			unityEvent.Internal_PersistentCalls.Add(pc);
 		}
 
 		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) {
 			PersistentCall pc = Make(call, PersistentListenerMode.Bool);
 			pc.m_Arguments.m_BoolArgument = argument;
-			unityEvent.Internal_PersistentCalls.Add(pc);
-		}
-
-		public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : Object {
-			PersistentCall pc = Make(call, PersistentListenerMode.Object);
-			pc.m_Arguments.m_ObjectArgument = argument;
 			unityEvent.Internal_PersistentCalls.Add(pc);
 		}
 	}

@@ -10,8 +10,6 @@ namespace Vectrosity
 		public string name;
 		public Vector2[] points2;
 		public Vector3[] points3;
-		public Material material;
-		public float lineWidth;
 		public LineType lineType;
 		public bool active = true;
 		public Color color = Color.white;
@@ -21,8 +19,6 @@ namespace Vectrosity
 		{
 			this.name = name;
 			points2 = points;
-			this.material = material;
-			lineWidth = width;
 			this.lineType = lineType;
 		}
 
@@ -30,8 +26,6 @@ namespace Vectrosity
 		{
 			this.name = name;
 			points3 = points;
-			this.material = material;
-			lineWidth = width;
 			this.lineType = lineType;
 		}
 
