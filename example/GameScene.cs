@@ -27,7 +27,6 @@ public static partial class GameScene
 		Engine.Reset();
 		Application.dataPath = DataFolder();
 		UnityEngine.Random.seed = Seed;
-		NameLayers();
 		Engine.Build(RegisterResources);
 		Engine.RegisterScene(0, "Menu", BuildMenuScene);
 		Engine.RegisterScene(1, "Game", BuildGameScene);
@@ -79,18 +78,7 @@ public static partial class GameScene
 		return dir;
 	}
 
-	public const int LayerBackground = 10, LayerAsteroids = 30;
-
-	static void NameLayers()
-	{
-		LayerMask.SetLayerName(LayerBackground, "Background");
-		LayerMask.SetLayerName((int)Mechanics.Factions.Player, "Player");
-		LayerMask.SetLayerName((int)Mechanics.Factions.AIM, "AIM");
-		LayerMask.SetLayerName((int)Mechanics.Factions.TCN, "TCN");
-		LayerMask.SetLayerName((int)Mechanics.Factions.INC, "INC");
-		LayerMask.SetLayerName((int)Mechanics.Factions.UPN, "UPN");
-		LayerMask.SetLayerName(LayerAsteroids, "Asteroids");
-	}
+	public const int LayerBackground = 10;
 
 	/// <summary>
 	/// The pools the scripts spawn from, made afresh with each scene (the old instances went with the old scene).

@@ -14,9 +14,6 @@ public class PrefabShooter : MonoBehaviour {
 	public float m_chanceToHit = 100f;		// percent
 	public string m_firingMessage = string.Empty;	// sent to this object at each shot
 
-	public int shotsFired;
-	public int shotsHit;
-
 	float nextShot;
 	int burstCounter;
 
@@ -55,7 +52,6 @@ public class PrefabShooter : MonoBehaviour {
 	}
 
 	void Fire(Aimer aimer, Thing thing) {
-		shotsFired++;
 		Vector3 muzzle = aimer.m_gunObject ? aimer.m_gunObject.transform.position : transform.position;
 		if (F3DAudioController.instance) {
 			F3DAudioController.instance.VulcanShot(muzzle);
@@ -66,7 +62,6 @@ public class PrefabShooter : MonoBehaviour {
 		if (Random.Range(0, 100) >= m_chanceToHit) {
 			return;
 		}
-		shotsHit++;
 
 		// What the shot meets on the target's layer, else the target itself.
 		GameObject target = aimer.m_targetObject;

@@ -4,8 +4,7 @@ using UnityEngine;
 public class Forcefield : MonoBehaviour {
 
 	public GameObject Field;
-	public float hitAlpha;			// 1 at a hit, fading to 0
-	public float fadeTime = 0.5f;
+	public float hitAlpha;			// 1 at a hit, fading to 0 over half a second
 
 	bool shownByHit;
 
@@ -32,7 +31,7 @@ public class Forcefield : MonoBehaviour {
 		if (hitAlpha <= 0f) {
 			return;
 		}
-		hitAlpha -= Time.deltaTime / fadeTime;
+		hitAlpha -= Time.deltaTime * 2f;
 		if (hitAlpha <= 0f) {
 			hitAlpha = 0f;
 			if (shownByHit && Field) {

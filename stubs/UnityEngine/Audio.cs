@@ -25,13 +25,11 @@ namespace UnityEngine {
 		[SerializeField] internal AudioClip m_Clip;
 		[SerializeField] internal bool m_Loop;
 		[SerializeField] internal float m_Volume = 1f;
-		[SerializeField] internal float m_Pitch = 1f;
 
 		// Playback runs on unscaled time: pausing the game (timeScale 0) does not pause sound.
 		[NonSerialized] State state = State.Stopped;
 		[NonSerialized] float startReal;        // Time.unscaledTime at position 0 of the current play
 		[NonSerialized] float pausedPosition;
-		[NonSerialized] float oneShotsUntil = -1f;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
@@ -39,26 +37,19 @@ namespace UnityEngine {
 
 		float Position() {
 			if (state == State.Paused) return pausedPosition;
-			if (state == State.Playing) return (Time.unscaledTime - startReal) * Mathf.Abs(m_Pitch);
+			if (state == State.Playing) return Time.unscaledTime - startReal;
 			return 0f;
 		}
 
-		// A clip that does not loop ends when its length has passed; a looping one plays until stopped.
+		// A clip that does not loop ends when its length has passed; a looping one plays until paused.
 		void Refresh() {
 			if (state == State.Playing && (m_Clip == null || (!m_Loop && Position() > m_Clip.length))) state = State.Stopped;
-			if (state != State.Stopped && (!enabled || gameObject == null || !gameObject.activeInHierarchy)) {
-				state = State.Stopped;
-				oneShotsUntil = -1f;
-			}
+			if (state != State.Stopped && (!enabled || gameObject == null || !gameObject.activeInHierarchy)) state = State.Stopped;
 		}
 
-		/// <summary>True from Play until Stop or Pause (or the end of a clip that does not loop), and while one-shots sound.</summary>
+		/// <summary>True from Play until Pause (or the end of a clip that does not loop).</summary>
 		public bool isPlaying {
-			get {
-				Refresh();
-				if (state == State.Playing) return true;
-				return oneShotsUntil >= 0f && Time.unscaledTime <= oneShotsUntil && enabled && gameObject != null && gameObject.activeInHierarchy;
-			}
+			get { Refresh(); return state == State.Playing; }
 		}
 
 		/// <summary>Starts the clip from its beginning; after Pause it resumes where it was.</summary>
@@ -83,7 +74,7 @@ namespace UnityEngine {
 
 		public void UnPause() {
 			if (state != State.Paused) return;
-			startReal = Time.unscaledTime - pausedPosition / (m_Pitch == 0f ? 1f : Mathf.Abs(m_Pitch));
+			startReal = Time.unscaledTime - pausedPosition;
 			state = State.Playing;
 		}
 	}

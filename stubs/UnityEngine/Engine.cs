@@ -62,7 +62,6 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.all.ToArray())
 				if (go.transform.parent == null && !go.dontDestroyOnLoad && !go.isPrefab) DestroyNow(go);
 			loadedLevel = index;
-			Time.timeSinceLevelLoad = 0;
 			Build(scenes[index].build);
 			foreach (GameObject go in GameObject.all.ToArray()) if (go.activeInHierarchy) Messages.Send(go, "OnLevelWasLoaded", index);
 		}

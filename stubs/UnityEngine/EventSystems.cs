@@ -32,15 +32,12 @@ namespace UnityEngine.EventSystems {
 		}
 
 		GameObject m_PointerPress;
-		GameObject m_LastPress;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) {
 			eligibleForClick = false;
 			position = Vector2.zero;
 			delta = Vector2.zero;
 			pressPosition = Vector2.zero;
-			clickTime = 0f;
-			clickCount = 0;
 			scrollDelta = Vector2.zero;
 			dragging = false;
 		}
@@ -50,8 +47,6 @@ namespace UnityEngine.EventSystems {
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public Vector2 scrollDelta { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
@@ -59,15 +54,7 @@ namespace UnityEngine.EventSystems {
 		// The object that got the press (its down handler, else its click handler).
 		public GameObject pointerPress {
 			get { return m_PointerPress; }
-			set {
-				if (m_PointerPress == value) return;
-				m_LastPress = m_PointerPress;
-				m_PointerPress = value;
-			}
-		}
-
-		public GameObject lastPress {
-			get { return m_LastPress; }
+			set { m_PointerPress = value; }
 		}
 
 		public bool IsPointerMoving() {
@@ -296,15 +283,7 @@ namespace UnityEngine.EventSystems {
 				GameObject newPressed = ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(d));
 				if (newPressed == null) newPressed = GetEventHandler<IPointerClickHandler>(over);
 
-				float time = Time.unscaledTime;
-				if (newPressed == d.lastPress) {
-					if (time - d.clickTime < 0.3f) ++d.clickCount;
-					else d.clickCount = 1;
-				} else {
-					d.clickCount = 1;
-				}
 				d.pointerPress = newPressed;
-				d.clickTime = time;
 
 				d.pointerDrag = GetEventHandler<IDragHandler>(over);
 				if (d.pointerDrag != null) Execute<IInitializePotentialDragHandler>(d.pointerDrag, h => h.OnInitializePotentialDrag(d));

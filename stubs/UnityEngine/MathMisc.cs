@@ -243,20 +243,7 @@ namespace UnityEngine {
 	}
 
 	public struct LayerMask {
-		static readonly string[] s_names = NewTable();
 		int m_Mask;
-
-		static string[] NewTable() {
-			string[] t = new string[32];
-			t[0] = "Default"; t[1] = "TransparentFX"; t[2] = "Ignore Raycast"; t[4] = "Water"; t[5] = "UI";
-			return t;
-		}
-
-		// Host API: names a layer (as the project's tag manager would).
-		public static void SetLayerName(int layer, string name) {
-			if (layer < 0 || layer > 31) throw new ArgumentOutOfRangeException("layer");
-			s_names[layer] = string.IsNullOrEmpty(name) ? null : name;
-		}
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 	}

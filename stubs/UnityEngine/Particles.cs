@@ -21,31 +21,12 @@ namespace UnityEngine {
 			public Vector3 velocity { get { return m_Velocity; } }
 		}
 
-		enum State { Stopped, Playing }
-
-		[SerializeField] internal float m_Duration = 5f;
-		[SerializeField] internal bool m_Loop = true;
-		[SerializeField] internal float m_StartDelay;
-		[SerializeField] internal float m_StartLifetime = 5f;
-		[SerializeField] internal float m_PlaybackSpeed = 1f;
-
-		// Runtime state: not copied by Instantiate.
-		[NonSerialized] State state = State.Stopped;
-		[NonSerialized] float playStart;        // Time.time the current play began
+		// Runtime state: not copied by Instantiate. A system loops: it plays until stopped.
+		[NonSerialized] bool playing;
 		[NonSerialized] Dictionary<GameObject, CollisionEvent[]> collisions;
 
-		float Elapsed() {
-			if (state == State.Playing) return (Time.time - playStart) * m_PlaybackSpeed;
-			return 0f;
-		}
-
-		// A system that does not loop ends once its duration and the last particles' lifetime have passed.
-		void Refresh() {
-			if (state == State.Playing && !m_Loop && Elapsed() > m_Duration + m_StartDelay + m_StartLifetime) state = State.Stopped;
-		}
-
 		public bool isPlaying {
-			get { Refresh(); return state == State.Playing; }
+			get { return playing; }
 		}
 
 		List<ParticleSystem> Systems(bool withChildren) {
@@ -60,20 +41,13 @@ namespace UnityEngine {
 		public void Play() { Play(true); }
 
 		public void Play(bool withChildren) {
-			foreach (ParticleSystem p in Systems(withChildren)) p.PlayOne();
-		}
-
-		void PlayOne() {
-			Refresh();
-			if (state == State.Playing) return;
-			playStart = Time.time;
-			state = State.Playing;
+			foreach (ParticleSystem p in Systems(withChildren)) p.playing = true;
 		}
 
 		public void Stop() { Stop(true); }
 
 		public void Stop(bool withChildren) {
-			foreach (ParticleSystem p in Systems(withChildren)) p.state = State.Stopped;
+			foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
 		}
 
 		/// <summary>Size an array must have to take every collision event of this system.</summary>

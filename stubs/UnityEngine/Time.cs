@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get; internal set; }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
@@ -21,11 +20,10 @@ namespace UnityEngine
 			realtimeSinceStartup += step;
 			deltaTime = step * timeScale;
 			time += deltaTime;
-			timeSinceLevelLoad += deltaTime;
 		}
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0;
+			time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0;
 			frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f;
 		}
 	}
