@@ -20,21 +20,7 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public class BaseEventData {
-		bool m_Used;
-
 		public BaseEventData(EventSystem eventSystem) {
-		}
-
-		public bool used {
-			get { return m_Used; }
-		}
-
-		public void Use() {
-			m_Used = true;
-		}
-
-		public void Reset() {
-			m_Used = false;
 		}
 	}
 
@@ -46,31 +32,21 @@ namespace UnityEngine.EventSystems {
 		}
 
 		GameObject m_PointerPress;
-		GameObject m_LastPress;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) {
 			eligibleForClick = false;
-			pointerId = -1;
 			position = Vector2.zero;
 			delta = Vector2.zero;
 			pressPosition = Vector2.zero;
-			clickTime = 0f;
-			clickCount = 0;
 			scrollDelta = Vector2.zero;
 			dragging = false;
 		}
-
-		public GameObject pointerEnter { get; set; }
-		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick { get; set; }
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public Vector2 scrollDelta { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
@@ -78,15 +54,7 @@ namespace UnityEngine.EventSystems {
 		// The object that got the press (its down handler, else its click handler).
 		public GameObject pointerPress {
 			get { return m_PointerPress; }
-			set {
-				if (m_PointerPress == value) return;
-				m_LastPress = m_PointerPress;
-				m_PointerPress = value;
-			}
-		}
-
-		public GameObject lastPress {
-			get { return m_LastPress; }
+			set { m_PointerPress = value; }
 		}
 
 		public bool IsPointerMoving() {
@@ -218,11 +186,6 @@ namespace UnityEngine.EventSystems {
 
 		[SerializeField] int m_DragThreshold = 5;
 
-		public static EventSystem current {
-			get { return s_Current; }
-			set { s_Current = value; }
-		}
-
 		public int pixelDragThreshold {
 			get { return m_DragThreshold; }
 			set { m_DragThreshold = value; }
@@ -240,16 +203,6 @@ namespace UnityEngine.EventSystems {
 		protected override void OnDisable() {
 			if (s_Current == this) s_Current = null;
 			base.OnDisable();
-		}
-
-		// True while the mouse is over a UI element (the last dispatch's hit).
-		public bool IsPointerOverGameObject() {
-			return IsPointerOverGameObject(-1);
-		}
-
-		public bool IsPointerOverGameObject(int pointerId) {
-			if (!ReferenceEquals(s_Owner, this)) return false;
-			return s_Enter != null;
 		}
 
 		// ---- Pointer dispatch (the standalone input module's mouse part) ----
@@ -282,7 +235,6 @@ namespace UnityEngine.EventSystems {
 				s_Buttons = new PointerEventData[3];
 				for (int b = 0; b < 3; b++) {
 					s_Buttons[b] = new PointerEventData(es);
-					s_Buttons[b].pointerId = -1 - b;
 					s_Buttons[b].button = (PointerEventData.InputButton)b;
 				}
 			}
@@ -298,11 +250,9 @@ namespace UnityEngine.EventSystems {
 
 			for (int b = 0; b < 3; b++) {
 				PointerEventData d = s_Buttons[b];
-				d.Reset();
 				d.position = pos;
 				d.delta = delta;
 				d.scrollDelta = b == 0 ? new Vector2(0f, wheel) : Vector2.zero;
-				d.pointerEnter = s_Enter;
 			}
 
 			PointerEventData left = s_Buttons[0];
@@ -333,16 +283,7 @@ namespace UnityEngine.EventSystems {
 				GameObject newPressed = ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(d));
 				if (newPressed == null) newPressed = GetEventHandler<IPointerClickHandler>(over);
 
-				float time = Time.unscaledTime;
-				if (newPressed == d.lastPress) {
-					if (time - d.clickTime < 0.3f) ++d.clickCount;
-					else d.clickCount = 1;
-				} else {
-					d.clickCount = 1;
-				}
 				d.pointerPress = newPressed;
-				d.rawPointerPress = over;
-				d.clickTime = time;
 
 				d.pointerDrag = GetEventHandler<IDragHandler>(over);
 				if (d.pointerDrag != null) Execute<IInitializePotentialDragHandler>(d.pointerDrag, h => h.OnInitializePotentialDrag(d));
@@ -361,7 +302,6 @@ namespace UnityEngine.EventSystems {
 
 				d.eligibleForClick = false;
 				d.pointerPress = null;
-				d.rawPointerPress = null;
 
 				if (d.pointerDrag != null && d.dragging) Execute<IEndDragHandler>(d.pointerDrag, h => h.OnEndDrag(d));
 				d.dragging = false;
@@ -389,7 +329,6 @@ namespace UnityEngine.EventSystems {
 					Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
 					d.eligibleForClick = false;
 					d.pointerPress = null;
-					d.rawPointerPress = null;
 				}
 				Execute<IDragHandler>(d.pointerDrag, h => h.OnDrag(d));
 			}
@@ -433,7 +372,6 @@ namespace UnityEngine.EventSystems {
 			s_Enter = go;
 			if (s_Buttons == null) return;
 			foreach (PointerEventData d in s_Buttons) {
-				d.pointerEnter = go;
 				d.hovered.Clear();
 				d.hovered.AddRange(s_Hovered);
 			}
