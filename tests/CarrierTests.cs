@@ -41,7 +41,7 @@ public class CarrierTests
 	{
 		Vector3[] c = new Vector3[4];
 		((RectTransform)ui).GetWorldCorners(c);
-		return Rect.MinMaxRect(c[0].x, c[0].y, c[2].x, c[2].y);
+		return new Rect(c[0].x, c[0].y, c[2].x - c[0].x, c[2].y - c[0].y);
 	}
 
 	static bool Inside(Rect outer, Rect inner)
