@@ -38,16 +38,13 @@ namespace UnityEngine.EventSystems {
 			position = Vector2.zero;
 			delta = Vector2.zero;
 			pressPosition = Vector2.zero;
-			scrollDelta = Vector2.zero;
 			dragging = false;
 		}
 		public GameObject pointerDrag { get; set; }
-		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 
@@ -59,10 +56,6 @@ namespace UnityEngine.EventSystems {
 
 		public bool IsPointerMoving() {
 			return delta.sqrMagnitude > 0f;
-		}
-
-		public bool IsScrolling() {
-			return scrollDelta.sqrMagnitude > 0f;
 		}
 	}
 
@@ -89,28 +82,8 @@ namespace UnityEngine.EventSystems {
 		void OnPointerClick(PointerEventData eventData);
 	}
 
-	public interface IInitializePotentialDragHandler : IEventSystemHandler {
-		void OnInitializePotentialDrag(PointerEventData eventData);
-	}
-
-	public interface IBeginDragHandler : IEventSystemHandler {
-		void OnBeginDrag(PointerEventData eventData);
-	}
-
 	public interface IDragHandler : IEventSystemHandler {
 		void OnDrag(PointerEventData eventData);
-	}
-
-	public interface IEndDragHandler : IEventSystemHandler {
-		void OnEndDrag(PointerEventData eventData);
-	}
-
-	public interface IDropHandler : IEventSystemHandler {
-		void OnDrop(PointerEventData eventData);
-	}
-
-	public interface IScrollHandler : IEventSystemHandler {
-		void OnScroll(PointerEventData eventData);
 	}
 
 	// Unity's values. The pointer kinds fire; the selection and navigation kinds (no keyboard navigation here) never do.
@@ -136,7 +109,7 @@ namespace UnityEngine.EventSystems {
 
 	// Calls the entries of the event's kind. It takes every pointer event, so none of them goes on to its parents.
 	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
-		IPointerClickHandler, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler, IScrollHandler {
+		IPointerClickHandler, IDragHandler {
 
 		[Serializable]
 		public class TriggerEvent : UnityEvent<BaseEventData> {
@@ -170,16 +143,11 @@ namespace UnityEngine.EventSystems {
 		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
 		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
 		public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { Execute(EventTriggerType.InitializePotentialDrag, eventData); }
-		public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
 		public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
-		public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
-		public virtual void OnDrop(PointerEventData eventData) { Execute(EventTriggerType.Drop, eventData); }
-		public virtual void OnScroll(PointerEventData eventData) { Execute(EventTriggerType.Scroll, eventData); }
 	}
 
 	// The scene's event system. While one is enabled, the frame loop's Internal_Dispatch sends the mouse's events (Input:
-	// mousePosition, buttons 0..2, "Mouse ScrollWheel") to the topmost UI element under it. No GraphicRaycaster or input
+	// mousePosition, buttons 0..2) to the topmost UI element under it. No GraphicRaycaster or input
 	// module components are needed: every enabled Graphic with raycastTarget on an enabled canvas is a target.
 	public class EventSystem : UIBehaviour {
 		static EventSystem s_Current;
@@ -244,7 +212,6 @@ namespace UnityEngine.EventSystems {
 			Vector2 delta = s_HasLastPosition ? pos - s_LastPosition : Vector2.zero;
 			s_LastPosition = pos;
 			s_HasLastPosition = true;
-			float wheel = Input.GetAxis("Mouse ScrollWheel");
 
 			GameObject over = Raycast(pos);
 
@@ -252,7 +219,6 @@ namespace UnityEngine.EventSystems {
 				PointerEventData d = s_Buttons[b];
 				d.position = pos;
 				d.delta = delta;
-				d.scrollDelta = b == 0 ? new Vector2(0f, wheel) : Vector2.zero;
 			}
 
 			PointerEventData left = s_Buttons[0];
@@ -262,11 +228,6 @@ namespace UnityEngine.EventSystems {
 			for (int b = 1; b < 3; b++) {
 				ProcessPress(b, s_Buttons[b], over);
 				ProcessDrag(s_Buttons[b], es);
-			}
-
-			if (left.IsScrolling()) {
-				GameObject scrollHandler = GetEventHandler<IScrollHandler>(over);
-				Execute<IScrollHandler>(scrollHandler, h => h.OnScroll(left));
 			}
 		}
 
@@ -286,7 +247,6 @@ namespace UnityEngine.EventSystems {
 				d.pointerPress = newPressed;
 
 				d.pointerDrag = GetEventHandler<IDragHandler>(over);
-				if (d.pointerDrag != null) Execute<IInitializePotentialDragHandler>(d.pointerDrag, h => h.OnInitializePotentialDrag(d));
 			}
 
 			if (Input.GetMouseButtonUp(button)) {
@@ -296,14 +256,11 @@ namespace UnityEngine.EventSystems {
 				GameObject upHandler = GetEventHandler<IPointerClickHandler>(over);
 				if (d.pointerPress != null && d.pointerPress == upHandler && d.eligibleForClick) {
 					Execute<IPointerClickHandler>(d.pointerPress, h => h.OnPointerClick(d));
-				} else if (d.pointerDrag != null && d.dragging) {
-					ExecuteHierarchy<IDropHandler>(over, h => h.OnDrop(d));
 				}
 
 				d.eligibleForClick = false;
 				d.pointerPress = null;
 
-				if (d.pointerDrag != null && d.dragging) Execute<IEndDragHandler>(d.pointerDrag, h => h.OnEndDrag(d));
 				d.dragging = false;
 				d.pointerDrag = null;
 
@@ -319,7 +276,6 @@ namespace UnityEngine.EventSystems {
 			if (!d.IsPointerMoving() || d.pointerDrag == null) return;
 
 			if (!d.dragging && (d.pressPosition - d.position).sqrMagnitude >= (float)es.pixelDragThreshold * es.pixelDragThreshold) {
-				Execute<IBeginDragHandler>(d.pointerDrag, h => h.OnBeginDrag(d));
 				d.dragging = true;
 			}
 
@@ -340,7 +296,7 @@ namespace UnityEngine.EventSystems {
 				foreach (GameObject h in s_Hovered.ToArray()) Execute<IPointerExitHandler>(h, x => x.OnPointerExit(d));
 				s_Hovered.Clear();
 				if (newEnter == null) {
-					SetEnter(null);
+					s_Enter = null;
 					return;
 				}
 			}
@@ -358,22 +314,13 @@ namespace UnityEngine.EventSystems {
 				}
 			}
 
-			SetEnter(newEnter);
+			s_Enter = newEnter;
 			if (newEnter != null) {
 				for (Transform t = newEnter.transform; t != null && t.gameObject != commonRoot; t = t.parent) {
 					GameObject g = t.gameObject;
 					Execute<IPointerEnterHandler>(g, x => x.OnPointerEnter(d));
 					s_Hovered.Add(g);
 				}
-			}
-		}
-
-		static void SetEnter(GameObject go) {
-			s_Enter = go;
-			if (s_Buttons == null) return;
-			foreach (PointerEventData d in s_Buttons) {
-				d.hovered.Clear();
-				d.hovered.AddRange(s_Hovered);
 			}
 		}
 

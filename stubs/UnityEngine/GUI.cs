@@ -1,11 +1,8 @@
-// Stand-in for Unity's immediate-mode GUI (labels), GUIStyle, GUIContent, GUIElement/GUITexture, TextEditor, GUIUtility and Font (plain state, nothing drawn).
+// Stand-in for Unity's immediate-mode GUI (labels), GUIStyle, GUIContent, GUIElement/GUITexture, TextEditor, GUIUtility (plain state, nothing drawn).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-
-	public sealed class Font : Object {
-	}
 
 	[Serializable]
 	public class GUIContent {
