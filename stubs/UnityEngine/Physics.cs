@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
 	public struct RaycastHit {
 		internal Collider m_Collider;
 		public Vector3 point;
@@ -197,31 +195,22 @@ namespace UnityEngine {
 		public float mass = 1f;
 		public bool isKinematic = false;
 
-		Vector3 Change(Vector3 force, ForceMode mode) {
-			float m = mass > 0f ? mass : 1f;
-			switch (mode) {
-			case ForceMode.Impulse: return force / m;
-			case ForceMode.VelocityChange: return force;
-			case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
-			default: return force / m * Time.fixedDeltaTime;
-			}
+		// A force over one physics step.
+		Vector3 Change(Vector3 force) {
+			return force / (mass > 0f ? mass : 1f) * Time.fixedDeltaTime;
 		}
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
-			if (!isKinematic) velocity += Change(force, mode);
+		public void AddForce(Vector3 force) {
+			if (!isKinematic) velocity += Change(force);
 		}
 
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
-			if (!isKinematic) angularVelocity += Change(torque, mode);
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) {
-			AddForce(force, mode);
-			AddTorque(Vector3.Cross(position - transform.position, force), mode);
+		public void AddForceAtPosition(Vector3 force, Vector3 position) {
+			AddForce(force);
+			if (!isKinematic) angularVelocity += Change(Vector3.Cross(position - transform.position, force));
 		}
 
 		// Away from the explosion, falling off linearly to zero at the radius (no falloff when the radius is 0).
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force) {
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) {
 			Vector3 p = transform.position;
 			float dist = (p - explosionPosition).magnitude;
 			float f = explosionForce;
@@ -229,9 +218,9 @@ namespace UnityEngine {
 				if (dist >= explosionRadius) return;
 				f *= 1f - dist / explosionRadius;
 			}
-			Vector3 dir = p - (explosionPosition - Vector3.up * upwardsModifier);
+			Vector3 dir = p - explosionPosition;
 			if (dir.sqrMagnitude < 1e-12f) dir = Vector3.up;
-			AddForce(dir.normalized * f, mode);
+			AddForce(dir.normalized * f);
 		}
 	}
 
