@@ -574,9 +574,11 @@ public class AAFlotilla : MonoBehaviour
 		
 		foreach (FlotillaShip fs in wing.wing)
 		{
-			// Every remaining ship must have a real instance, or this throws.
-			pg.Add (fs.shipReal.gameObject);
+			// A docked ship has no real instance; its carrier packs it when it launches.
+			if (fs.shipReal != null) pg.Add (fs.shipReal.gameObject);
 		}
+		
+		if (pg.Count == 0) return;
 		
 		GameObject qk = bbcore.createPack(pg);
 		

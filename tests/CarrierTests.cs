@@ -426,4 +426,28 @@ public class CarrierTests
 		Assert.Same(ships[0], ships[1]);
 		Assert.Equal(lives[0], lives[1]);
 	}
+
+	[Fact]
+	public void AWingShipDestroyedWhileItsWingmateIsDockedLeavesTheWingmateToLaunch()
+	{
+		GameScene.Start(1);
+		Engine.Run(18f);
+		Carrier carrier;
+		AAFlotilla.FlotillaShip[] wing = MiningWing(out carrier);
+		ClickShip(carrier);
+		Click(Assert.Single(Rows()).transform);
+		Click("DockButton");
+		for (int i = 0; i < 2000 && wing.All(s => s.shipReal != null); i++) Engine.Step();
+		AAFlotilla.FlotillaShip docked = wing.Single(s => s.shipReal == null);
+		Thing other = Real(wing.Single(s => s != docked));
+		other.mechanics.takeDamage(1e6f, 1e6f, other.ctransform.position);
+		Engine.Step();
+		Assert.False(CCErrorHandler.instance.called);
+		Assert.Equal(new[] { docked }, carrier.wings[0].wing);
+		ClickShip(carrier);
+		Click(Assert.Single(Rows()).transform);
+		Click("LaunchButton");
+		Engine.Run(12f);
+		Assert.Equal(Move.ShipState.Mining, State(docked));
+	}
 }
