@@ -41,6 +41,11 @@ public class AAInstallation : MonoBehaviour {
 
 	void Start() {
 
+		// Dock may have run Start already; the engine's own call then does nothing.
+		if (iconScript) {
+			return;
+		}
+
 		aacore = GameObject.Find ("_AACore").GetComponent<AACore>();
 
 		canvas = GameObject.Find ("UIIcons").transform;

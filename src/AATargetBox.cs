@@ -43,6 +43,9 @@ public class AATargetBox : MonoBehaviour {
     public bool onScreen;
     public bool isSelected;
     void Start() {
+        // setNaturalColour may have run Start already; the engine's own call then does nothing.
+        if ((bool) ebHPimage)
+            return;
         targetBox = (GameObject) Instantiate(Resources.Load("TargetBox") as GameObject);
         canvas = GameObject.Find("UITargetBoxes").transform;
         targetBox.transform.parent = canvas;
