@@ -308,9 +308,6 @@ public static partial class GameScene
 		f.blank = config.Length == 0;
 		f.flotillaWingsConfig = new List<AAFlotilla.FlotillaWingConfig>(config);
 		f.autoPatrol = false;
-		// What a player flotilla's wings start with (AAPlayer sets the flotilla's mentality only after
-		// InitFlotilla): a mining mentality makes the wings a carrier carries launch to mine.
-		if (f.blank) f.mentality = Mechanics.Mentality.Mining;
 		GameObject wings = Make("Wings", root.transform);
 		Vector3[] points = { Vector3.zero, new Vector3(40f, 0f, -30f), new Vector3(-40f, 0f, -30f), new Vector3(0f, 0f, -60f) };
 		for (int i = 0; i < points.Length; i++) Make("Wing" + i, wings.transform, points[i]);

@@ -325,4 +325,44 @@ public class MapTests
 		Engine.Run(10f);
 		Assert.True(alpha.gameObject.activeInHierarchy);
 	}
+
+	[Fact]
+	public void AStationDockedToAndATargetBoxColouredBeforeTheirStartAreSetUpOnce()
+	{
+		Begin();
+		Engine.Run(1.2f);
+		AAFlotilla alpha = aacore.GetComponent<AAPlayer>().UIIcons[0].script.flotilla;
+		int boxes = GameObject.Find("UITargetBoxes").transform.childCount, lines = aacore.linemaker.TLLines.Count;
+		alpha.gameObject.AddComponent<AATargetBox>().setNaturalColour(Color.white);
+		Engine.Step();
+		Assert.Equal(boxes + 1, GameObject.Find("UITargetBoxes").transform.childCount);
+		Assert.Equal(lines + 3, aacore.linemaker.TLLines.Count);
+		Engine.Build(() => {
+			GameObject icon = new GameObject("StationIcon", typeof(RectTransform), typeof(AAIcon));
+			new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(icon.transform, false);
+			AAInstallation station = new GameObject("Outpost", typeof(AAInstallation)).GetComponent<AAInstallation>();
+			station.StationIcon = Engine.Prefab(icon);
+			station.OrbitPoint = aacore.TARGET_PLANET.transform;
+			station.generateNoOfFlotillas = 1;
+			station.Dock(new GameObject("Docked").transform);
+		});
+		Engine.Step();
+		Assert.Single(Object.FindObjectsOfType<AAIcon>());
+		Assert.Single(aacore.TARGET_PLANET.orbitingFlotillas, f => f.faction != Mechanics.Factions.Player);
+	}
+
+	[Fact]
+	public void AFleetStartingAtARandomPlanetSpawnsAsFarFromItAsItsStartingLocationIsFromItsStartingPlanet()
+	{
+		Begin();
+		AAPlayer player = aacore.GetComponent<AAPlayer>();
+		player.randomStartLocation = true;
+		player.StartingPlanet = GameObject.Find("Nova Moon").transform;
+		Vector3 offset = player.StartingLocation.position - player.StartingPlanet.position;
+		Engine.Run(1.1f);
+		AAFlotilla[] flotillas = player.UIIcons.Take(2).Select(i => i.script.flotilla).ToArray();
+		Assert.Contains(flotillas, f => f.orbitingPlanet.name != "Nova Moon");
+		for (int i = 0; i < 2; i++)
+			Assert.Equal(offset + new Vector3(0f, 15f * i, 0f), flotillas[i].transform.position - flotillas[i].orbitingPlanet.transform.position);
+	}
 }
