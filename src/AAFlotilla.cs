@@ -507,10 +507,10 @@ public class AAFlotilla : MonoBehaviour
 		// Requires a spawned real ship; fs.shipReal must not be null.
 		ships.Remove(fs.shipReal.gameObject);
 
-		int counter = 0;
 		// remove from the wing
 		foreach (FlotillaWing fw in flotillaWingsLive.ToArray())
 		{
+			int counter = 0;
 			foreach (FlotillaShip f in fw.wing.ToArray())
 			{
 				if (fs == f)
@@ -540,8 +540,8 @@ public class AAFlotilla : MonoBehaviour
 					{
 						if (faction == Mechanics.Factions.Player)
 						{
-							// counter counts every ship visited across all wings, so only the very
-							// first ship of the first wing counts as the leader here.
+							// counter counts the ships visited in this wing, so its first ship is
+							// the wing leader.
 							if (counter == 0)
 							{
 								F3DAudioController.instance.WingleaderDestroyed();
@@ -879,9 +879,10 @@ public class AAFlotilla : MonoBehaviour
 		flotillaLeader = flotillaWingsLive[0].wing[0];
 		Thing ts = bbcore.things[flotillaLeader.shipReal.gameObject];
 		
+		// set again on each loss and re-spawn, so cleared first
+		ts.formation.wingPositions.Clear();
 		foreach(Transform tt in wingFormationPoints)
 		{
-			// wingPositions is not cleared, so each respawn appends the formation points again.
 			ts.formation.wingPositions.Add(tt.gameObject);
 		}
 		
@@ -974,11 +975,11 @@ public class AAFlotilla : MonoBehaviour
 				}
 				
 				FF.Time.AddTimer(0.5f,1,bbcore.things[f.wing[a].shipReal.gameObject].fx.Appear);
-				
-				// wings only begin entering system AFTER the parent places them, now add half a second for the visual fx    
-				FF.Time.AddTimer(1.0f,1,EnterSystem);
 			}
 		}
+		
+		// wings only begin entering system AFTER the parent places them, now add half a second for the visual fx    
+		FF.Time.AddTimer(1.0f,1,EnterSystem);
 	}
 
 	public void despawnFakeShip (FlotillaShip fs)
