@@ -29,8 +29,8 @@ public class UIFader : MonoBehaviour
 	private Holoville.HOTween.Tweener fader;
 	
     /// <summary>
-    /// Setting the same value again does nothing. A change starts a fade, and vis flips at once
-    /// instead of when the tween ends.
+    /// Setting the same value again does nothing. A change starts a fade that replaces a fade still
+    /// running, and vis flips at once instead of when the tween ends.
     /// </summary>
     public bool visible_fade
     {
@@ -257,6 +257,7 @@ public class UIFader : MonoBehaviour
             Start();
         }
 
+        if (fader != null) { fader.Kill(); }
         float alpha = 1f;
 
         // A docked pack fades in only to half opacity.
@@ -276,6 +277,7 @@ public class UIFader : MonoBehaviour
     IEnumerator FadeOut()
     {
 
+        if (fader != null) { fader.Kill(); }
         fader = HOTween.To(cg, 0.3f, new TweenParms().
             Prop("alpha", 0d).
             UpdateType(UpdateType.TimeScaleIndependentUpdate).

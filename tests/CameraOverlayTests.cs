@@ -426,6 +426,25 @@ public class CameraOverlayTests
 	}
 
 	[Fact]
+	public void AFaderHiddenWhileItFadesInEndsHidden()
+	{
+		// In the menu no ship has told HOTween to let a new tween take a member over from an older one.
+		GameScene.Start(0);
+		GameObject go = new GameObject("Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(UIFader));
+		go.transform.SetParent(GameObject.Find("MessageCanvas").transform, false);
+		CanvasGroup panel = go.GetComponent<CanvasGroup>();
+		panel.alpha = 0f;
+		UIFader fader = go.GetComponent<UIFader>();
+		Engine.Step();
+		fader.visible_fade = true;
+		Engine.Run(0.1f);
+		fader.visible_fade = false;
+		Engine.Run(0.7f);
+		Assert.Equal(0f, panel.alpha);
+		Assert.False(fader.visible_fade);
+	}
+
+	[Fact]
 	public void WindowsAndTheMessageBoxMoveWithADrag()
 	{
 		GameScene.Start(0);
