@@ -116,7 +116,7 @@ public class selectionBox : MonoBehaviour {
             originalPos = Input.mousePosition;
             selectionLine.active = (true);
         }
-        if (Input.GetMouseButton(0) && !core.orders.isDuringOrder() && !core.orders.isImmediatelyAfterOrder() && !core.orders.isMouseOverPanel) {
+        if (Input.GetMouseButton(0) && selectionLine.active && !core.orders.isDuringOrder() && !core.orders.isImmediatelyAfterOrder() && !core.orders.isMouseOverPanel) {
             RaycastHit hit;
             hit = detectObjects();
             if (hit.collider != null) { //clicking somewhere that's an object - we aren't doing this
@@ -153,9 +153,10 @@ public class selectionBox : MonoBehaviour {
                 foreach (GameObject target in enemies) {
                     if (core.things[target].targetbox.isContainedWithin(originalPos, Input.mousePosition)) {
                         core.things[target].targetbox.enemySelected(true, true);
-                        // Can add duplicates across frames. Targets are deduplicated later in
-                        // addShipTargets.
-                        selectedEnemyShips.Add(target);
+                        // Added once, so an enemy that leaves the box is removed in full.
+                        if (!selectedEnemyShips.Contains(target)) {
+                            selectedEnemyShips.Add(target);
+                        }
                     }
                     // get rid of the labels of enemies set for targetting
                     else {

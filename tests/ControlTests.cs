@@ -111,6 +111,20 @@ public class ControlTests
 		}
 		Assert.DoesNotContain(enemy, core.things[diamond].mechanics.targetList);
 
+		// An enemy held in the box for some frames and then left outside it is no target.
+		Input.SetKey(KeyCode.LeftControl, true);
+		Input.SetMousePosition(e - new Vector2(25f, 25f));
+		Frames(1);
+		Input.SetMouseButton(0, true);
+		foreach (float d in new[] { -25f, 25f, 25f, 25f, -60f }) {
+			Input.SetMousePosition(e + new Vector2(d, d));
+			Frames(1);
+		}
+		Input.SetMouseButton(0, false);
+		Frames(1);
+		Input.SetKey(KeyCode.LeftControl, false);
+		Assert.Empty(core.things[cruiser].mechanics.targetList);
+
 		// Without a selected ship a Control box targets nothing (and fails nowhere).
 		string error = null;
 		Application.hostLog = (c, st, t) => { if (t == LogType.Exception) error = c; };
