@@ -46,13 +46,11 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
             current.Kill();
         }
         fWait = forceWait;
-        // forceWait locks the buttons until the message has finished typing.
-        if (fWait)
+        // forceWait locks the buttons until the message has finished typing; without it they are
+        // unlocked, also when a locked message is cut short.
+        foreach (UnityEngine.UI.Button b in buttons)
         {
-            foreach (UnityEngine.UI.Button b in buttons)
-            {
-                b.interactable = false;
-            }
+            b.interactable = !fWait;
         }
         message = m;
         dAction = a;

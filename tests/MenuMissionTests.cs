@@ -120,6 +120,20 @@ public class MenuMissionTests
 	}
 
 	[Fact]
+	public void AMessageThatReplacesALockedOneStillTypingLeavesItsButtonsFree()
+	{
+		Begin(0);
+		UIMessageBox box = Object.FindObjectOfType<AACoreMenu>().tutorialMessage;
+		box.show("Locked until typed out.", null, true);
+		Engine.Run(1.5f);
+		Assert.False(box.buttons[0].interactable);
+		box.show("Free at once.", null);
+		Wait(6f);
+		Assert.True(Shows("Free at once."));
+		Assert.All(box.buttons, b => Assert.True(b.interactable));
+	}
+
+	[Fact]
 	public void RestartFromTheEscapeMenuReloadsTheGame()
 	{
 		Begin(1);
