@@ -81,9 +81,9 @@ public class UIFleetIcon : MonoBehaviour {
     public void setVisible(bool amI)
     {
         icon1.enabled = amI;
-        // WithoutBar icons show a bar only in the tactical view, and only while the ship is
+        // The WithoutBar types show a bar only in the tactical view, and only while the ship is
         // damaged (forceBar).
-        if (iconType != IconType.WithoutBar || (uiTask == UITask.Tactical && forceBar ))
+        if ((iconType != IconType.WithoutBar && iconType != IconType.MissileWithoutBar && iconType != IconType.CarrierWithoutBar) || (uiTask == UITask.Tactical && forceBar ))
         {
             bar.enabled = amI;
         }
@@ -174,6 +174,8 @@ public class UIFleetIcon : MonoBehaviour {
         icon1.color = c;
         if (iconGO2)
         { icon2.color = c; }
+        if (iconGO3)
+        { icon3.color = c; }
 
 
 

@@ -60,8 +60,9 @@ public class UIFlotilla : MonoBehaviour {
 
     public void freeFlotillaIcon()
     {
-        // Freeing the button leaves the registry entries in place. It only unlinks the flotilla
-        // and greys the text.
+        // Freeing the button takes the flotilla off the number keys' register, unlinks it and
+        // greys the text.
+        Core.instance.ux.flotillaRegister.Remove(flotilla);
         flotilla = null;
         uifText.color = colourDisabled;
     }

@@ -237,9 +237,8 @@ public class UIPack : MonoBehaviour {
     }
 
     /// <summary>
-    /// The first ship in fw.wing is the leader, so fw.wing must not be empty. packMP counts the
-    /// leader's baseMP twice, since the loop below adds index 0 again: a leader of 10 and one
-    /// wingmate of 5 gives 25.
+    /// The first ship in fw.wing is the leader, so fw.wing must not be empty. packMP is the
+    /// leader's baseMP plus each wingmate's: a leader of 10 and one wingmate of 5 gives 15.
     /// </summary>
     public void setupWingContainerIcon(FlotillaWing fw, Mechanics.Factions faction) {
         if (core == null) {
@@ -256,10 +255,10 @@ public class UIPack : MonoBehaviour {
         foreach (FlotillaShip ship in fw.wing) {
             if (i != 0) { // this shouldn't be the first ship
                 ship.shipIcon.transform.SetParent(wingGridGO.transform, false);
+                mp += ship.shipAttributes.baseMP;
             }
             ship.shipIcon.GetComponent<UIFleetIcon>().ship = ship;
             i++;
-            mp += ship.shipAttributes.baseMP;
         }
         packMP = mp;
 
