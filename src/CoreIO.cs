@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 
 /// <summary>
@@ -41,25 +42,25 @@ public class CoreIO : MonoBehaviour
 
 
 
-			var.sdamage = float.Parse(arr[1]);
-			var.hdamage = float.Parse(arr[2]);
-			var.firingPause = float.Parse(arr[3]);
-			var.bulletLifetime = float.Parse(arr[4]);
-			var.firingCone = float.Parse(arr[5]);
-			var.burst = int.Parse(arr[6]);
-			var.burstPause = float.Parse(arr[7]);
-			var.bulletSpeed = float.Parse(arr[8]);
-			var.energyDrain = float.Parse(arr[9]);
-			var.turretTurnSpeed = float.Parse(arr[10]);
-			var.minRange = float.Parse(arr[11]);
-			var.maxRange = float.Parse(arr[12]);
+			var.sdamage = float.Parse(arr[1], CultureInfo.InvariantCulture);
+			var.hdamage = float.Parse(arr[2], CultureInfo.InvariantCulture);
+			var.firingPause = float.Parse(arr[3], CultureInfo.InvariantCulture);
+			var.bulletLifetime = float.Parse(arr[4], CultureInfo.InvariantCulture);
+			var.firingCone = float.Parse(arr[5], CultureInfo.InvariantCulture);
+			var.burst = int.Parse(arr[6], CultureInfo.InvariantCulture);
+			var.burstPause = float.Parse(arr[7], CultureInfo.InvariantCulture);
+			var.bulletSpeed = float.Parse(arr[8], CultureInfo.InvariantCulture);
+			var.energyDrain = float.Parse(arr[9], CultureInfo.InvariantCulture);
+			var.turretTurnSpeed = float.Parse(arr[10], CultureInfo.InvariantCulture);
+			var.minRange = float.Parse(arr[11], CultureInfo.InvariantCulture);
+			var.maxRange = float.Parse(arr[12], CultureInfo.InvariantCulture);
 			var.hullType = arr[13];
 			if(arr[14] == "yes") var.isPrecise = true;
 			else var.isPrecise = false;
-			var.HP = float.Parse(arr[15]);
+			var.HP = float.Parse(arr[15], CultureInfo.InvariantCulture);
 			var.turretType = arr[16];
-			var.chanceToHit = int.Parse(arr[17]);
-			var.mp = int.Parse(arr[18]);
+			var.chanceToHit = int.Parse(arr[17], CultureInfo.InvariantCulture);
+			var.mp = int.Parse(arr[18], CultureInfo.InvariantCulture);
 			
 			// A duplicate name throws ArgumentException, and so does a bad number during parsing.
 			weapons.Add(arr[0], var);
@@ -82,18 +83,18 @@ public class CoreIO : MonoBehaviour
 			string[] arr = StrLine.Split(delimiterChars);
 			
 			CoreVarShips var = new CoreVarShips();
-			var.scanRange = float.Parse(arr[1]);
-			var.bufferDistance = float.Parse(arr[2]);
-			var.maxSpeed = float.Parse(arr[3]);
-			var.rotationSpeed = float.Parse(arr[4]);
-			var.acceleration = float.Parse(arr[5]);
-			var.minCamDistance = float.Parse(arr[6]);
-			var.maxCamDistance = float.Parse(arr[7]);
-			var.maxHull = float.Parse(arr[8]);
-			var.maxShield = float.Parse(arr[9]);
-			var.maxEnergy = float.Parse(arr[10]);
-			var.radius = float.Parse(arr[11]);
-			var.mp = int.Parse(arr[12]);
+			var.scanRange = float.Parse(arr[1], CultureInfo.InvariantCulture);
+			var.bufferDistance = float.Parse(arr[2], CultureInfo.InvariantCulture);
+			var.maxSpeed = float.Parse(arr[3], CultureInfo.InvariantCulture);
+			var.rotationSpeed = float.Parse(arr[4], CultureInfo.InvariantCulture);
+			var.acceleration = float.Parse(arr[5], CultureInfo.InvariantCulture);
+			var.minCamDistance = float.Parse(arr[6], CultureInfo.InvariantCulture);
+			var.maxCamDistance = float.Parse(arr[7], CultureInfo.InvariantCulture);
+			var.maxHull = float.Parse(arr[8], CultureInfo.InvariantCulture);
+			var.maxShield = float.Parse(arr[9], CultureInfo.InvariantCulture);
+			var.maxEnergy = float.Parse(arr[10], CultureInfo.InvariantCulture);
+			var.radius = float.Parse(arr[11], CultureInfo.InvariantCulture);
+			var.mp = int.Parse(arr[12], CultureInfo.InvariantCulture);
 			
 			ships.Add(arr[0], var);
 			// VarShips must already exist, from the Inspector or serialization.

@@ -36,7 +36,8 @@ public class Gate : MonoBehaviour {
         set {
             Quaternion t = c_transform.localRotation;
             Vector3 e = t.eulerAngles;
-            e.Set(value, c_transform.rotation.y, c_transform.rotation.z);
+            e.Set(value, e.y, e.z);
+            c_transform.localRotation = Quaternion.Euler(e);
         }
     }
 
@@ -47,7 +48,8 @@ public class Gate : MonoBehaviour {
         set {
             Quaternion t = c_transform.localRotation;
             Vector3 e = t.eulerAngles;
-            e.Set(c_transform.rotation.x, value, c_transform.rotation.z);
+            e.Set(e.x, value, e.z);
+            c_transform.localRotation = Quaternion.Euler(e);
         }
     }
 

@@ -862,12 +862,12 @@ public class Move : MonoBehaviour
 		// physics layer.
 		int layerMask = 16384;
 		// Draws 25 random candidates around the target and keeps the first one with a clear
-		// straight line from this ship. If all 25 are blocked, the waypoint stays at Vector3.zero
-		// (the world origin), not near the target.
+		// straight line from this ship. If all 25 are blocked, the first candidate is kept.
 		for (int i = 0; i < 25; i++)
 		{
 			list.Add(this.core.things[target].movement.getWaypoint(this.thing.mechanics.weaponsRange));
 		}
+		vector = list[0];
 		foreach (Vector3 current in list)
 		{
 			float num = Vector3.Distance(this.thing.ctransform.position, current);
@@ -886,9 +886,14 @@ public class Move : MonoBehaviour
 		// The point lies within a sphere of the given range around this ship. With weaponsRange
 		// 40, it is at most 40 units from the ship, so guards stay within weapon reach of whatever
 		// they protect.
+		// A range at or below the agent radius leaves no point outside it, so the point goes on the
+		// radius.
+		if (range <= this.thing.agent.radius)
+		{
+			return base.transform.position + UnityEngine.Random.onUnitSphere * this.thing.agent.radius;
+		}
 		Vector3 vector = base.transform.position + UnityEngine.Random.insideUnitSphere * range;
-		// Resamples until the point lies at least the agent radius from the ship's centre. If the
-		// range is at or below the radius, every sample falls inside and this loop never ends.
+		// Resamples until the point lies at least the agent radius from the ship's centre.
 		while (Vector3.Distance(this.thing.ctransform.position, vector) < this.thing.agent.radius)
 		{
 			vector = base.transform.position + UnityEngine.Random.insideUnitSphere * range;

@@ -38,7 +38,7 @@ public class ObjPackGen : MonoBehaviour
         GenerateShips(LargeShips, SmallShips, ApproxLargeShipsPerPack, ApproxSmallShipsPerPack, NumberOfPacks, faction);
         if (NumberOfCarrierPacks > 0)
         {
-            GenerateSpecialShips(Carrier, LargeShips, SmallShips, ApproxCarriersPerPack, ApproxSmallShipsPerPack, NumberOfCarrierPacks, Mechanics.Factions.AIM);
+            GenerateSpecialShips(Carrier, LargeShips, SmallShips, ApproxCarriersPerPack, ApproxSmallShipsPerPack, NumberOfCarrierPacks, faction);
         }
     }
 
@@ -200,9 +200,11 @@ public class ObjPackGen : MonoBehaviour
     {
         foreach (List<GameObject> pack in gamePacks)
         {
+            if (pack.Count == 0)
+                continue;
 
-            // Only a ship slower than 100 can become leader; on a tie the first one found is kept.
-            float maxSpeed = 100;
+            // The slowest ship becomes leader; on a tie the first one found is kept.
+            float maxSpeed = float.MaxValue;
             foreach (GameObject ship in pack)
             {
                 if(ship.GetComponent<Thing>().shipAttributes.maxSpeed < maxSpeed)

@@ -47,6 +47,7 @@ public class RVOSimulator
         kdTree = new KDTree(this);
         agents = new List<Agent>();
         removalPending = new List<int>();
+        this.timeStep = timeStep;
         
         // Template agent whose neighbor, speed, radius, horizon and velocity values seed the
         // AddAgent overloads.
@@ -363,7 +364,7 @@ public class RVOSimulator
             }
         }
     }
-    public void SetAgentNeighborDist(int agentNo, int neighborDist)
+    public void SetAgentNeighborDist(int agentNo, float neighborDist)
     {
         for (var i = 0; i < agents.Count; i++)
         {

@@ -394,7 +394,9 @@ public ObjectAttributes shipAttributes;
 		Aimer aimth = turret.GetComponent<Aimer>();
 		
 		// Stats are keyed by the spawned turret's name, which spawnTurret sets to the prefab name;
-		// a name missing from core.io.weapons throws KeyNotFoundException.
+		// a name missing from core.io.weapons throws KeyNotFoundException. A mount that got no
+		// turret has no stats to set.
+		if (turret.childCount == 0) return;
 		turret = turret.GetChild(0);
 		TurretThing ttth = turret.GetComponent<TurretThing>();
 		
@@ -569,7 +571,7 @@ public ObjectAttributes shipAttributes;
 		List<Transform> newWeapons = new List<Transform>();
 
 		// A non-zero randomWeapon picks any prefab whose name contains that enum name. If none
-		// match, Random.Range(0,0) returns 0 and the index throws.
+		// match, no turret is spawned.
 		if ((int) tar.randomWeapon != 0) { 
 			gotRandom = true;
 			foreach (Transform weapon in core.turretPrefabs) {
@@ -581,7 +583,7 @@ public ObjectAttributes shipAttributes;
 			newWeapons = core.turretPrefabs;
 		}
 
-		if (gotRandom) {
+		if (gotRandom && newWeapons.Count > 0) {
 			Transform randomWeapon = newWeapons[UnityEngine.Random.Range(0,newWeapons.Count)];
 			spawnTurret(turret, aim, randomWeapon);
 		} else {
@@ -610,6 +612,7 @@ public ObjectAttributes shipAttributes;
 		targeterList.Clear ();
 		limiterList.Clear ();
 		mlauncherList.Clear ();
+		forcefields.Clear ();
 	}
 	
 	void spawnTurret(Transform turret, Aimer aimer, Transform turretPrefab)

@@ -235,6 +235,12 @@ public class CarrierTests
 		Assert.Equal(Move.ShipState.Guarding, leader.movement.shipState);
 		Assert.Same(station, leader.movement.currentTarget);
 		Assert.True(Vector3.Distance(gate.launchPos.transform.position, wingman.ctransform.position) > 3f);
+
+		// Turned by its angles, one axis at a time.
+		gate.rotationY = 45f;
+		gate.rotationX = 30f;
+		Assert.Equal(30f, gate.rotationX, 2);
+		Assert.Equal(45f, gate.rotationY, 2);
 	}
 
 	[Fact]
@@ -268,6 +274,30 @@ public class CarrierTests
 		}
 		Engine.Run(1f);
 		Assert.Equal(2, station.GetComponent<Thing>().guardedBy.Count);
+	}
+
+	[Fact]
+	public void ATCNCarrierPackIsTCNAndLedByItsCarrierWhenNoShipIsSlowerThanAHundred()
+	{
+		GameScene.Start(1);
+		Engine.Run(1f);
+		GameObject station = Station();
+		List<GameObject> before = Hub.things.Keys.ToList();
+		ObjPackGen gen = station.AddComponent<ObjPackGen>();
+		gen.faction = Mechanics.Factions.TCN;
+		gen.Carrier = ShipPrefab(Thing.HullShapes.CruiserLight1).gameObject;
+		gen.LargeShips = gen.SmallShips = new List<GameObject> { ShipPrefab(Thing.HullShapes.FrigateLight1).gameObject };
+		gen.NumberOfCarrierPacks = gen.ApproxCarriersPerPack = 1;
+		gen.ApproxSmallShipsPerPack = 3;
+		Engine.Run(1f);
+		List<Thing> pack = Hub.things.Values.Where(t => !before.Contains(t.gameObject) && t.faction != Mechanics.Factions.Player).ToList();
+		Assert.All(pack, t => Assert.True(t.tag == "TCN" && t.gameObject.layer == 18));
+		pack.ForEach(t => t.shipAttributes.maxSpeed = 100f);
+
+		Engine.Run(2.5f);
+		GameObject leader = Assert.Single(station.GetComponent<Thing>().guardedBy);
+		Assert.Equal(Thing.HullShapes.CruiserLight1, Hub.things[leader].hullShape);
+		Assert.Equal(pack.Count - 1, Hub.things[leader].formation.wing.Count);
 	}
 
 	[Fact]

@@ -314,4 +314,28 @@ public class CombatTests
 		Assert.True(cruiser.drainEnergy(4f));
 		Assert.Equal(6f, a.curEnergy);
 	}
+
+	[Fact]
+	public void AGuardWhoseWeaponsReachLessThanItsTargetsRadiusWaitsAtItsEdge()
+	{
+		GameScene.Start(1);
+		Engine.Run(3f);
+		Thing frigate = Ship(F.Player, Thing.HullShapes.FrigateLight1), station = Ship(F.TCN, Thing.HullShapes.MilitaryOutpost);
+		frigate.mechanics.weaponsRange = station.agent.radius / 2f;
+		// Run aside, so that a guard order that never ends fails the test instead of hanging it.
+		var guard = System.Threading.Tasks.Task.Run(() => frigate.movement.SetGuard(station.gameObject, Move.ShipState.Guarding));
+		Assert.True(guard.Wait(5000));
+		Assert.Equal(station.agent.radius, Vector3.Distance(frigate.movement.currentWaypoint, station.transform.position), 3);
+	}
+
+	[Fact]
+	public void TheSimulatorKeepsTheTimeStepItIsMadeWithAndMovesItsAgentsByIt()
+	{
+		RVOSimulator sim = new RVOSimulator(0.5f, 10f, 10, 2f, 1f, 5f, Vector3.zero);
+		int id = sim.AddAgent(Vector3.zero, 1f, 5f);
+		sim.SetAgentPrefVelocity(id, new Vector3(2f, 0f, 0f));
+		sim.Tick();
+		Assert.Equal(0.5f, sim.GetGlobalTime());
+		Assert.Equal(new Vector3(1f, 0f, 0f), sim.GetAgentPosition(id));
+	}
 }

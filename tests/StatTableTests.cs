@@ -28,6 +28,22 @@ public class StatTableTests
 	}
 
 	[Fact]
+	public void TheTablesReadTheSameWhereTheLocaleWritesDecimalsWithAComma()
+	{
+		GameScene.Start(1);
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		CoreIO io;
+		try {
+			io = new GameObject("io").AddComponent<CoreIO>();
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal(1.5f, io.weapons["CannonSmall"].firingPause);
+		Assert.Equal(0.2f, io.weapons["CannonSmall"].burstPause);
+	}
+
+	[Fact]
 	public void ADuplicateOrBadRowStopsTheLoad()
 	{
 		GameScene.Start(1);
