@@ -52,16 +52,15 @@ public class AACoreCamera : MonoBehaviour {
 	public void doAttach(GameObject atarget) 
 	{
 		setTarget(atarget);
-		// When the target is null, doFlight runs but execution continues, so the call below still
-		// receives a null target.
-		if (_target==null) doFlight();
+		// A null target falls back to free flight.
+		if (_target==null) { doFlight(); return; }
 		_cam.Attach(_target, new Vector3(0,12,-19), true, 3, 3);
 	}
 	
 	public void doTrack(GameObject atarget) 
 	{
 		setTarget(atarget);
-		if (_target==null) doFlight();
+		if (_target==null) { doFlight(); return; }
 		_cam.Track(_target, Vector3.zero, false, 1);
 	}
 	
@@ -69,8 +68,7 @@ public class AACoreCamera : MonoBehaviour {
 	public void doOrbit(GameObject atarget, float minDist, float maxDist)
 	{
 		setTarget(atarget);
-		// With a null target, the _target.transform access below throws after the flight switch.
-		if (_target==null) doFlight();
+		if (_target==null) { doFlight(); return; }
 
 		// The orbit settles at half of maxDist, e.g. 400 for 800. minDist sets only the lower
 		// limit.

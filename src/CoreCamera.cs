@@ -169,8 +169,8 @@ public class CoreCamera : MonoBehaviour
 	public void doAttach(GameObject atarget)
 	{
 		setTarget(atarget);
-		// A null target falls back to free flight, but the call below still runs with null.
-		if(_target == null) doFlight();
+		// A null target falls back to free flight.
+		if(_target == null) { doFlight(); return; }
 		_cam.Attach(_target, new Vector3(0,12,-19), true, 3, 3);
 	}
 	
@@ -178,7 +178,7 @@ public class CoreCamera : MonoBehaviour
 	public void doTrack(GameObject atarget)
 	{
 		setTarget(atarget);
-		if(_target == null) doFlight();
+		if(_target == null) { doFlight(); return; }
 		_cam.Track(_target, Vector3.zero, false, 1);
 	}
 	
@@ -201,7 +201,7 @@ public class CoreCamera : MonoBehaviour
 	public void doOrbit(GameObject atarget)
 	{
 		setTarget(atarget);
-		if(_target == null) doFlight();
+		if(_target == null) { doFlight(); return; }
 		float maxDist;
 		float minDist;
 		
@@ -224,7 +224,7 @@ public class CoreCamera : MonoBehaviour
 	public void doOrbit(GameObject atarget, float minDist, float maxDist)
 	{
 		setTarget(atarget);
-		if(_target == null) doFlight();
+		if(_target == null) { doFlight(); return; }
 		// This overload uses a 0.5 margin instead of 0.35.
 		float orbitMinDistance = minDist+0.5f;
 
@@ -334,9 +334,9 @@ public class CoreCamera : MonoBehaviour
 	{
 		if(on)
 		{
-			// Stores the current zoom speed so that unlocking can restore it. Locking twice in a
-			// row overwrites the stored value with 0.
-			oldMouseSpeed = _mouse.ZoomSpeed;
+			// Stores the current zoom speed so that unlocking can restore it. A second lock keeps
+			// the stored value.
+			if(_mouse.ZoomSpeed != 0) oldMouseSpeed = _mouse.ZoomSpeed;
 			_mouse.ZoomSpeed = 0;
 		}
 		else

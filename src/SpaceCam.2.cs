@@ -402,9 +402,7 @@ public class SpaceCam : MonoBehaviour
         if (!attach.Defaults.FixedTime)
         {
             var newPosition = OffsetPosition(attachTo.transform, attach.Defaults.Offset, attach.Settings.KeepRelative);
-            // AttachToPosition is read before Attach sets AttachTo. It therefore uses the previous
-            // attach object, or Vector3.zero if there is none.
-            var rotation = Quaternion.LookRotation(AttachToPosition - attachTo.transform.position);
+            var rotation = Quaternion.LookRotation(newPosition - attachTo.transform.position);
             positionTime = SpaceCamUtils.MoveTimeBySpeed(camera.transform.position, newPosition, attach.Defaults.MoveSpeed);
             rotationTime = SpaceCamUtils.RotationTimeBySpeed(camera.transform.rotation, rotation, attach.Defaults.MoveSpeed);
         }

@@ -62,9 +62,10 @@ public class AttachHandler : MonoBehaviour, ICamHandler {
     if (Settings.KeepRelative) {
       _desiredRotation = 0;
       
-      // The starting tilt matches the line from the offset back toward the attached object.
+      // The starting tilt matches the line from the offset back toward the attached object,
+      // wrapped to -180..180 so an upward look is not clamped as a steep downward one.
       Quaternion offsetRot = Quaternion.LookRotation(-_cam.AttachOffset, _cam.AttachTo.transform.up);
-      _desiredTilt = offsetRot.eulerAngles.x;
+      _desiredTilt = SpaceCamUtils.WrapAngle(offsetRot.eulerAngles.x);
     } else {
       _desiredRotation = 0;
       _desiredTilt = 0;

@@ -65,6 +65,13 @@ public class SpaceCamShake : MonoBehaviour
         // generate a new random shake amount when the interval has elapsed
         if (_shakeTime <= 0)
         {
+            // The last shake has run its interval.
+            if (_shakeCount <= 0)
+            {
+                _shakeEnabled = false;
+                return;
+            }
+
             // Each step picks a random direction. Strengths are multiplied by the falloff, so a
             // falloff below 1 shrinks them: 0.5 halves them each shake.
             _shakeOffset = UnityEngine.Random.onUnitSphere * _shakePosStr;
@@ -79,10 +86,6 @@ public class SpaceCamShake : MonoBehaviour
             
             _shakeTime = _shakeInterval;
             _shakeCount--;
-            
-            // A count of zero or less still performs one shake step before stopping.
-            if (_shakeCount <= 0)
-                _shakeEnabled = false;
         }
     }
 

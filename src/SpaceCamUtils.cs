@@ -339,9 +339,10 @@ public static class SpaceCamUtils
         }
 
         var p = cols[0].bounds.center;
-        // If the camera sits exactly on that collider's centre, the direction is zero and the
-        // search stays at the start point.
+        // If the camera sits exactly on that collider's centre, the direction is zero, so the
+        // search goes up instead.
         var dir = (cameraPosition - p).normalized;
+        if ( dir == Vector3.zero ) dir = Vector3.up;
         var offset = FindClear( cameraPosition, dir, 0.25f, cameraRadius, ignoreLayers );
 
         newPosition = cameraPosition + offset;

@@ -223,6 +223,47 @@ public class CameraOverlayTests
 	}
 
 	[Fact]
+	public void OrbitingAttachingOrTrackingNothingFreesTheCameraWhereItIs()
+	{
+		SpaceCam cam = Begin(2.44f, true);
+		CoreCamera work = Core.instance.camerawork;
+		AACoreCamera astro = new GameObject("AstroCamera").AddComponent<AACoreCamera>();
+		astro.main = Camera.main;
+		Engine.Step();
+		Quaternion look = cam.transform.rotation;
+		work.doOrbit(null);
+		work.doOrbit(null, 5f, 10f);
+		work.doAttach(null);
+		astro.doOrbit(null, 5f, 10f);
+		work.doTrack(null);
+		Engine.Run(1.1f);
+		Assert.Equal(SpaceCamMode.Flight, cam.Mode);
+		Assert.True(Quaternion.Angle(look, cam.transform.rotation) < 0.5f);
+	}
+
+	[Fact]
+	public void AttachingBelowAnObjectLooksUpAtIt()
+	{
+		SpaceCam cam = Begin(2.44f, true);
+		GameObject buoy = new GameObject("Buoy");
+		buoy.transform.position = cam.transform.position + new Vector3(0f, 0f, 50f);
+		cam.Attach(buoy, new Vector3(0f, -12f, -19f), true, 0.5f, 0.5f);
+		Engine.Run(3f);
+		Assert.Equal(SpaceCamMode.Attach, cam.Mode);
+		LooksAt(buoy.transform);
+	}
+
+	[Fact]
+	public void AFlyingCameraAtAColliderCentreMovesOutOfIt()
+	{
+		SpaceCam cam = Begin(0.1f);
+		GameObject rock = new GameObject("Rock", typeof(BoxCollider));
+		rock.transform.position = cam.transform.position;
+		Engine.Step();
+		Assert.True(cam.DesiredPosition.y > rock.transform.position.y + 2f);
+	}
+
+	[Fact]
 	public void TheStandaloneCameraComponentsDoTheirOwnMoves()
 	{
 		Engine.Reset();
