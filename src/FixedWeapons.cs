@@ -158,7 +158,7 @@ public class FixedWeapons : MonoBehaviour {
 			&& Time.time -barrel.m_lastShot > barrel.burstPause)
 		{		
 			//Fire
-			if(barrel.burstCounter < barrel.burst + 1)
+			if(barrel.burstCounter < barrel.burst)
 			{					
 				barrel.m_lastShot = Time.time;
 				Fire(barrel);

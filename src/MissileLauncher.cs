@@ -111,7 +111,7 @@ public class MissileLauncher : MonoBehaviour {
 
 	private int MLTimer = -1;
 	public void OnDespawned() {
-		FF.Time.RemoveTimer (MLTimer);
+		autoFire = false;
 	}
 
 	public void fire() {
@@ -272,11 +272,12 @@ public class MissileLauncher : MonoBehaviour {
 		}
 
 		//if only one valid target, just return that
-		if(availableList.Count == 1 && IsValidTargetShip(availableList[0])) {
+		if(availableList.Count == 1 && mt.TargetHullType.Contains(core.things[availableList[0]].hullType) && IsValidTargetShip(availableList[0])) {
 			return availableList[0];
 		}
 
 		float closestDistance = float.PositiveInfinity;
+		newTarget = null;
 		// Iterates a copy so the enemy list can change while it is walked.
 		foreach(GameObject availableTarget in availableList.ToArray()) {
 			Thing availableThing = core.things[availableTarget];

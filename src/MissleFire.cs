@@ -47,6 +47,7 @@ public class MissleFire : MonoBehaviour {
     void OnSpawned() {
         destroyed = false;
         isHit = false;
+        startPos = transform.position;
         distanceTraveled = 0;
         distanceToTarget = 0;
     }

@@ -33,8 +33,11 @@ public class WeaponsTests
 
 	/// <summary>
 	/// A wingman frigate (it leads no one into the run) makes an attack run at an enemy cruiser spawned ahead of it,
-	/// with every turret in the scene silenced so that only its guns deal damage. Returns the most rounds in flight.
+	/// with every turret in the scene silenced so that only its guns deal damage. Returns the most rounds in flight;
+	/// mostInBurst is the most shots a barrel fired in one burst.
 	/// </summary>
+	static int mostInBurst;
+
 	static int AttackRun(out Thing ship, out Thing target, bool blocked)
 	{
 		StartGame();
@@ -48,10 +51,11 @@ public class WeaponsTests
 		ship.movement.shipState = Move.ShipState.Attacking;
 		core.ai.OrderChange(ship.gameObject);
 		Assert.Equal(Move.ShipState.AttackRun, ship.movement.shipState);
-		int rounds = 0;
+		int rounds = mostInBurst = 0;
 		for (int i = 0; i < 250 && ship.movement.shipState == Move.ShipState.AttackRun; i++) {
 			Engine.Step();
 			rounds = Mathf.Max(rounds, Object.FindObjectsOfType(typeof(Projectile)).Length);
+			mostInBurst = Mathf.Max(mostInBurst, ship.fixedweapons.barrels.Max(b => b.burstCounter));
 		}
 		return rounds;
 	}
@@ -63,6 +67,7 @@ public class WeaponsTests
 		int rounds = AttackRun(out ship, out target, false);
 		FixedWeapons guns = ship.fixedweapons;
 		Assert.True(rounds > 1);
+		Assert.Equal(guns.barrels[0].burst, mostInBurst);
 		Assert.All(guns.barrels, b => Assert.True(b.m_lastShot > 3f));
 		Assert.True(ship.shipAttributes.curEnergy < 290f);
 		float dealt = target.shipAttributes.maxShield - target.shipAttributes.curShield;
@@ -138,6 +143,35 @@ public class WeaponsTests
 		nearStation.launchMissiles();
 		Assert.Equal(1, core.allMissiles.Count);
 		Assert.False(a.readyToFire);
+	}
+
+	[Fact]
+	public void ALauncherPassesOverTheOnlyEnemyWhenItsHullIsNotOneItCanHit()
+	{
+		StartGame();
+		Thing cruiser = PlayerShip(Thing.HullShapes.CruiserLight1, true);
+		Thing frigate = Spawn(Thing.HullShapes.FrigateLight1, cruiser.ctransform.position + new Vector3(0f, 0f, -150f), Quaternion.identity, Mechanics.Factions.AIM);
+		Engine.Step();
+		Assert.Equal(new[] { frigate.gameObject }, core.getEnemyList(Mechanics.Factions.Player));
+		Assert.Null(cruiser.mlauncherList[0].getTarget());
+	}
+
+	[Fact]
+	public void AShipAndItsMissilesBackFromThePoolFireAfresh()
+	{
+		StartGame();
+		Thing ship = Spawn(Thing.HullShapes.FrigateLight1, new Vector3(150f, 0f, 0f), Quaternion.identity, Mechanics.Factions.AIM);
+		Engine.Run(8f);
+		Assert.Empty(core.allMissiles);
+		ship.mechanics.takeDamage(ship.shipAttributes.curShield, ship.shipAttributes.curHull, ship.ctransform.position);
+		Engine.Run(5f);
+		Assert.Same(ship, Spawn(Thing.HullShapes.FrigateLight1, new Vector3(0f, 0f, 150f), Quaternion.identity, Mechanics.Factions.AIM));
+		ship.mlauncherList[0].readyToFire = true;
+		ship.mechanics.autoLaunchMissiles = true;
+		for (int i = 0; i < 250 && core.allMissiles.Count == 0; i++) Engine.Step();
+		// The missile measures its flight from its new launch, not its first one.
+		Assert.Single(core.allMissiles);
+		Assert.True(core.allMissiles[0].distanceTraveled < 30f);
 	}
 
 	[Fact]
