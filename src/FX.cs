@@ -126,7 +126,7 @@ public class FX : MonoBehaviour {
 
         BeginShipExplosion();
         // The despawn waits for the dissolve to finish, e.g. 10 seconds for a Capital, so
-        // explosions scheduled past that delay would fire after the ship is pooled.
+        // explosions scheduled past that delay are dropped once the ship is pooled.
         HOTween.To(this, destroyDelay, new TweenParms().Prop("dissolve", 1f).OnStepComplete(destroyGameObject));
 
     }
@@ -324,6 +324,9 @@ public class FX : MonoBehaviour {
 
     void SpawnNextExplosion()
     {
+        // A blast still pending once the ship is back in the pool, or out of it again, is dropped.
+        if (!gameObject.activeSelf || !thing.mechanics.isDestroyed)
+            return;
         Transform explodingMesh = core.fx.shipExplosions[Random.Range(0, core.fx.shipExplosions.Count)];
         // Each call takes the next slot in turn.
         PoolManager.Pools["Particles"].Spawn(explodingMesh, ExplosionSlots[shipExplosionCounter].transform.position, Quaternion.identity, thing.ctransform);

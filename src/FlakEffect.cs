@@ -90,7 +90,7 @@ public class FlakEffect : MonoBehaviour
 		m_aimer = transform.parent.GetComponent<Aimer>();
 		m_limiter = transform.parent.GetComponent<Limiter>();
 		
-        if (m_aimer && m_aimer.enabled)
+        if (m_aimer)
         {
             m_shotTransform = m_aimer.m_gunObject.transform;
 
@@ -188,7 +188,7 @@ public class FlakEffect : MonoBehaviour
 	
 	void Fire()
     {
-		// m_shotTransform is set only when an enabled Aimer was present at Start.
+		// m_shotTransform is set only when an Aimer was present at Start.
 		if (!m_shotTransform)
 		{
 			muzzleFlash.SetActive(false);
@@ -235,6 +235,8 @@ public class FlakEffect : MonoBehaviour
             // Exit points are used in turn, wrapping back to the first.
             m_fireIndex = ((m_fireIndex + 1) % m_exitPoints.Length);
         }
+        flakFire.transform.position = startPos;
+        flakFire.transform.rotation = startRotation;
 
         if (m_firingAnimation)
         {

@@ -74,7 +74,7 @@ public class LaserEffect : MonoBehaviour {
         m_aimer = transform.parent.GetComponent<Aimer>();
         m_limiter = transform.parent.GetComponent<Limiter>();
 
-        if (m_aimer && m_aimer.enabled) {
+        if (m_aimer) {
             m_shotTransform = m_aimer.m_gunObject.transform;
             m_enableGravity = (m_aimer.m_projectileType == Aimer.ProjectilePredictionType.Parabolic);
         }
@@ -207,7 +207,7 @@ public class LaserEffect : MonoBehaviour {
 
                 if (m_exitPoints.Length > 0) {
                     ExitPoint exit = m_exitPoints[m_fireIndex];
-                    Vector3 startPos = exit.calculatedStartPos;
+                    startPos = m_shotTransform.TransformPoint(exit.calculatedStartPos);
                     if (exit.firingAnimation) {
                         exit.firingAnimation.Play();
                     }

@@ -268,6 +268,41 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void BeamsLeaveFromTheTurretsExitPointAndFlakPlaysAtTheMuzzleThoughTheAimersWereOffAtFirst()
+	{
+		GameScene.Start(1);
+		Engine.Run(3f);
+		var errors = new List<string>();
+		Application.hostLog = (c, s, t) => { if (t == LogType.Exception) errors.Add(c); };
+		core.turretPrefabs[0].GetComponent<LaserEffect>().m_exitPoints = new[] { new LaserEffect.ExitPoint { firingPoint = new Vector3(0.3f, 0f, 0f) } };
+		Thing station = Ship(F.TCN, Thing.HullShapes.MilitaryOutpost);
+		Transform prefab = core.flotilla.shipPrefabs.First(s => s.hullShape == Thing.HullShapes.CruiserLight1).ShipRealPrefab;
+		Thing cruiser = core.things[core.generateShips(new List<Transform> { prefab }, 1, station.transform.position + new Vector3(0f, 0f, 80f), Quaternion.identity, F.AIM)[0]];
+		Aimer[] aimers = cruiser.GetComponentsInChildren<Aimer>();
+		foreach (Aimer a in aimers) a.enabled = false;
+		Engine.Step();
+		foreach (Aimer a in aimers) a.enabled = true;
+		cruiser.mechanics.controlAllTurrets(true);
+		LaserEffect laser = cruiser.GetComponentInChildren<LaserEffect>();
+		FlakEffect flak = cruiser.GetComponentInChildren<FlakEffect>();
+		bool beamed = false, flakked = false;
+		for (int f = 0; f < 500 && !(beamed && flakked); f++) {
+			Engine.Step();
+			F3DBeam beam = laser.GetComponentInChildren<F3DBeam>();
+			if (beam && !beamed) {
+				Assert.Equal(0.3f, Vector3.Distance(beam.transform.position, laser.transform.Find("Body/Barrel").position), 3);
+				beamed = true;
+			}
+			if (flak.flakFire.GetComponent<ParticleSystem>().isPlaying) {
+				Assert.Equal(flak.transform.Find("Body/Barrel").position, flak.flakFire.transform.position);
+				flakked = true;
+			}
+		}
+		Assert.True(beamed && flakked);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void ShieldsSoakHitsUntilDownASubsystemTakesItsShareAndEnergyIsNeverEmptied()
 	{
 		GameScene.Start(1);
