@@ -1049,7 +1049,7 @@ public class Mechanics : MonoBehaviour {
 	public void engageTarget()
 	{
 		List<GameObject> targetList = getEnemyShipList();
-		if (targetList.Count == 0)
+		if (targetList.Count == 0 || !targetList.Exists(t => bbcore.things[t].movement.isAvailable()))
 			return;
 		// Picks at random, rerolling until the movement reports the pick as available.
 		GameObject targetItem = targetList[UnityEngine.Random.Range(0, targetList.Count)];
@@ -1084,7 +1084,7 @@ public class Mechanics : MonoBehaviour {
     }
 	
 	public GameObject engageTarget (GameObject newTarget) {
-		if (newTarget == null)
+		if (newTarget == null || !bbcore.things.ContainsKey(newTarget))
 			return null;
 		// Re-engaging the same target changes nothing and keeps the current orders.
 		if (thing.movement.currentTarget == newTarget)

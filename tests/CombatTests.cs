@@ -165,6 +165,21 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AShipWithNoAvailableEnemyOrANonShipTargetEngagesNothingAndGoesOn()
+	{
+		Wave();
+		Thing cruiser = Ship(F.Player, Thing.HullShapes.CruiserLight1);
+		GameObject target = cruiser.mechanics.target, moveTarget = cruiser.movement.currentTarget;
+		// Every listed enemy docked: the random pick has nothing to land on.
+		foreach (GameObject e in cruiser.mechanics.getEnemyShipList()) core.things[e].movement.shipState = Move.ShipState.Docked;
+		Assert.True(System.Threading.Tasks.Task.Run(() => cruiser.mechanics.engageTarget()).Wait(5000));
+		// An asteroid is no ship to attack.
+		Assert.Null(cruiser.mechanics.engageTarget(core.asteroidList[0]));
+		Assert.Same(target, cruiser.mechanics.target);
+		Assert.Same(moveTarget, cruiser.movement.currentTarget);
+	}
+
+	[Fact]
 	public void ShipsSentThroughEachOtherTurnBankAndPassWithoutOverlapping()
 	{
 		GameScene.Start(1);
