@@ -87,8 +87,8 @@ public class CoreAI : MonoBehaviour {
 							thing.movement.SetPackGuard(thing.formation.wingLeader, Move.ShipState.Guarding);
 							break;
 						case Formation.Position.Wing:
-							// Wing members copy a mining leader; otherwise they fall in behind it.
-							if(wl.movement.shipState == Move.ShipState.Mining)
+							// Wing members that can mine copy a mining leader; otherwise they fall in behind it.
+							if(wl.movement.shipState == Move.ShipState.Mining && thing.abilities)
 							{
 								thing.abilities.setMine();
 							}

@@ -77,6 +77,7 @@ public class Mechanics : MonoBehaviour {
 		bbcore = GameObject.Find("_CoreScripts").GetComponent<Core>();
 		aacore = GameObject.Find("_AACore").GetComponent<AACore>();
 		thing = GetComponent<Thing>();
+		scanRange = thing.shipAttributes.scanRange;
         mainCamera = Camera.main;
         
 		// Sets up HOTween here, so it is ready before any tween this ship uses.
@@ -854,7 +855,7 @@ public class Mechanics : MonoBehaviour {
 		// missile launch also counts.
 		enemyList = getEnemyShipList();
         if (enemyList.Count == 0)
-            return false;
+            return enemyMissileLaunchDetected();
 		float checkRange = 750;
 		foreach (GameObject obj in enemyList)
 		{
@@ -959,12 +960,14 @@ public class Mechanics : MonoBehaviour {
 				float curDistance = Vector3.Distance(t.transform.position, transform.position);
 				if (curDistance < distance)
 				{
-					distance = curDistance;
 					Mechanics targetS = bbcore.things[t.transform.root.gameObject].mechanics;
 					if (targetS.getHull() > 10)
 					{
-						if (thing.movement.currentTarget != t && bbcore.things[t].hullType == Thing.HullTypes.Medium || bbcore.things[t].hullType == Thing.HullTypes.Capital || bbcore.things[t].hullType == Thing.HullTypes.Station)
+						if (thing.movement.currentTarget != t && (bbcore.things[t].hullType == Thing.HullTypes.Medium || bbcore.things[t].hullType == Thing.HullTypes.Capital || bbcore.things[t].hullType == Thing.HullTypes.Station))
+						{
+							distance = curDistance;
 							closest = t;
+						}
 					}
 				}
 			}
@@ -973,8 +976,7 @@ public class Mechanics : MonoBehaviour {
 			return target;
 		}
 		else
-			autoEngageTarget(setTarget);
-		return null;
+			return autoEngageTarget(setTarget);
 	}
 	
 	/// <summary>
@@ -1008,14 +1010,12 @@ public class Mechanics : MonoBehaviour {
 			float curDistance = Vector3.Distance(t.transform.position, thing.ctransform.position);
 			if (curDistance < distance)
 			{
-				// The best distance shrinks even when the closer ship turns out to be invalid. So
-				// a nearby docked ship can keep a farther valid one from being picked.
-				distance = curDistance;
 			    if (bbcore.things.ContainsKey(t.transform.root.gameObject))
 			    {
                     Thing targetThing = bbcore.things[t.transform.root.gameObject];
                     if (!targetThing.mechanics.isDestroyed && targetThing.movement.shipState != Move.ShipState.Docked && thing.movement.currentTarget != t)
                     {
+                        distance = curDistance;
                         closest = t;
                     }
 			    }
@@ -1023,6 +1023,7 @@ public class Mechanics : MonoBehaviour {
 			    {
                     if (thing.movement.currentTarget != t)
                     {
+                        distance = curDistance;
                         closest = t;
                     }
 			    }

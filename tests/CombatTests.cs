@@ -180,6 +180,17 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AShipLookingForALargeTargetTakesTheNearestInItsScanRange()
+	{
+		Thing raider = Wave().First();
+		raider.mechanics.target = null;
+		raider.movement.currentTarget = null;
+		GameObject outpost = Ship(F.TCN, Thing.HullShapes.MilitaryOutpost).gameObject;
+		Assert.Same(outpost, raider.mechanics.autoEngageTarget(true, Thing.HullTypes.Medium));
+		Assert.Same(outpost, raider.movement.currentTarget);
+	}
+
+	[Fact]
 	public void ShipsSentThroughEachOtherTurnBankAndPassWithoutOverlapping()
 	{
 		GameScene.Start(1);
