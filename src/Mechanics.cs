@@ -1050,7 +1050,7 @@ public class Mechanics : MonoBehaviour {
 	public void engageTarget()
 	{
 		List<GameObject> targetList = getEnemyShipList();
-		if (targetList.Count == 0 || !targetList.Exists(t => bbcore.things[t].movement.isAvailable()))
+		if (targetList.Count == 0 || !targetList.Exists(t => bbcore.things.ContainsKey(t) && bbcore.things[t].movement.isAvailable()))
 			return;
 		// Picks at random, rerolling until the movement reports the pick as available.
 		GameObject targetItem = targetList[UnityEngine.Random.Range(0, targetList.Count)];
