@@ -55,6 +55,8 @@ public class BBTargetBox : MonoBehaviour
 		
 		void Start ()
 		{
+		// setNaturalColour may have built the box already; then Unity's own Start has nothing to do.
+		if(targetBox != null) return;
 
 		tbcanvas = GameObject.Find("UITargetBoxes").transform;
 		// Each ship gets its own box instance from Resources, parented under the shared
@@ -252,9 +254,9 @@ public class BBTargetBox : MonoBehaviour
 			}
 
 		set {
-			// Like the target box setter, this writes only when the value changes. It dereferences
-			// ebHPimage, which stays null when noBars is set.
-			if (ebHPimage.enabled != value) {
+			// Like the target box setter, this writes only when the value changes. A ship with
+			// noBars has no bar to write.
+			if (!noBars && ebHPimage.enabled != value) {
 				ebHPimage.enabled = value;
 				ebHPimageFill.enabled = value;
 				} 
@@ -576,8 +578,8 @@ public class BBTargetBox : MonoBehaviour
 		{
 		if(tbCorners[0] == null)
 		{
-		// Builds the box on demand when colour is set before Start has run. This means Start can
-		// run twice for the same component.
+		// Builds the box on demand when colour is set before Start has run. Unity's later call to
+		// Start then returns at once.
 		Start();
 		}
 		ColourDefault = myColour;
@@ -616,7 +618,7 @@ public class BBTargetBox : MonoBehaviour
 		
 		// A negative z means the point is behind the camera. WorldToScreenPoint still returns
 		// mirrored x and y for it, so the box is hidden.
-		if (!visible || !onScreen || screenPoint.z < 0) {
+		if (!drawTB || !visible || !onScreen || screenPoint.z < 0) {
 			showTargetBox = false;
 			
 			return;

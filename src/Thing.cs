@@ -482,6 +482,7 @@ public ObjectAttributes shipAttributes;
 		}
 		
 		// Divides by maxShield + maxHull; if both are zero the fill is NaN.
+		if (!targetbox.noBars)
 		targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 	}
 	
@@ -789,6 +790,7 @@ public ObjectAttributes shipAttributes;
 		if (shipAttributes.curShield > 0) {
 
 			shipAttributes.curShield -= sdamage;
+			if (!targetbox.noBars)
 			targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 			updateBars();
 			if (shipAttributes.curShield > 0) {
@@ -799,6 +801,7 @@ public ObjectAttributes shipAttributes;
 
 		if (shipAttributes.curShield <= 0 && shipAttributes.curHull > 0){
 			shipAttributes.curHull -= hdamage;
+			if (!targetbox.noBars)
 			targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 			updateBars();
 			return false;

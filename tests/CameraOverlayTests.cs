@@ -288,6 +288,28 @@ public class CameraOverlayTests
 	}
 
 	[Fact]
+	public void EachShipBuildsOneTargetBoxAndAShipWithoutBarsPlacesItsBoxAndTakesHits()
+	{
+		Begin(2.44f);
+		Assert.Equal(Core.instance.things.Count + Object.FindObjectsOfType(typeof(AATargetBox)).Length, GameObject.Find("UITargetBoxes").transform.childCount);
+		Transform prefab = GameObject.Find("_AACore").GetComponent<AACore>().shipPrefabs.Find(s => s.hullShape == Thing.HullShapes.FrigateLight1).ShipRealPrefab;
+		prefab.GetComponent<BBTargetBox>().noBars = true;
+		BBTimedSpawn spawn = new GameObject("Spawn", typeof(BBTimedSpawn)).GetComponent<BBTimedSpawn>();
+		spawn.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 60f;
+		spawn.toSpawn = prefab;
+		spawn.faction = Mechanics.Factions.AIM;
+		spawn.secondsWait = 0.02f;
+		Engine.Run(0.1f);
+		Thing ship = Core.instance.things[spawn.SUBJECT.gameObject];
+		ship.mechanics.takeDamage(10f, 10f, ship.transform.position);
+		Engine.Step();
+		Vector3 sp = Camera.main.WorldToScreenPoint(ship.transform.position);
+		Near(new Vector3(sp.x, sp.y), ship.targetbox.targetBox.transform.position);
+		Assert.True(ship.shipAttributes.curShield < ship.shipAttributes.maxShield);
+		Assert.False(CCErrorHandler.instance.called);
+	}
+
+	[Fact]
 	public void HoverOrDamageShowsTheHPBarAndSelectedBoxesPulse()
 	{
 		Core core = AtTheFleet();
