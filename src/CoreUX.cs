@@ -420,7 +420,7 @@ public class CoreUX : MonoBehaviour {
 		Debug.Log("Caught!");
 		if(core.getWLs(Mechanics.Factions.Player).Count > 0) {
 			if(Input.GetKey (KeyCode.LeftShift)) {
-				if(tabCounter > 0) {
+				if(tabCounter > 0 && tabCounter <= core.getWLs(Mechanics.Factions.Player).Count) {
 					tabCounter--;
 				}
 				else tabCounter = core.getWLs(Mechanics.Factions.Player).Count - 1;
@@ -448,7 +448,7 @@ public class CoreUX : MonoBehaviour {
 	private void TabSelectorFlotilla(int skipped = 0) {
 		if(core.getWLs(Mechanics.Factions.Player).Count > 0) {
 			if(Input.GetKey (KeyCode.LeftShift)) {
-				if(tabCounter > 0) {
+				if(tabCounter > 0 && tabCounter <= core.getWLs(Mechanics.Factions.Player).Count) {
 					tabCounter--;
 				}
 				else tabCounter = core.getWLs(Mechanics.Factions.Player).Count - 1;

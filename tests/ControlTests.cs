@@ -335,7 +335,16 @@ public class ControlTests
 		// With only small wings left, Tab finds no flotilla to select.
 		Click(Screen(cruiser), KeyCode.RightControl);
 		Click(Screen(carrier), KeyCode.RightControl);
+		foreach (GameObject s in core.things[diamond].formation.wing.Append(diamond).ToList()) {
+			core.things[s].mechanics.takeDamage(1e6f, 1e6f, s.transform.position);
+		}
 		Frames(20);
+		// Two wing leaders are left: Ctrl+Shift+Tab with the counter (3) past them steps back from the end.
+		Input.SetKey(KeyCode.LeftControl, true);
+		Key(KeyCode.Tab, KeyCode.LeftShift);
+		Input.SetKey(KeyCode.LeftControl, false);
+		Assert.Equal(core.getWLs(Mechanics.Factions.Player)[1].gameObject, core.orders.selectedShip);
+		core.orders.clearSelectedShips();
 		Click(new Vector2(300f, 650f));
 		Key(KeyCode.Tab);
 		Assert.Null(core.orders.selectedShip);
