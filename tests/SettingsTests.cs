@@ -184,6 +184,20 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void IntegerLerpsReachTheirTargetAtTheFrameRate()
+	{
+		Engine.Reset();
+		Engine.Step();
+		int up = 0, down = 20;
+		for (int i = 0; i < 100; i++) {
+			up = FCTween.LerpValue(up, 20);
+			down = FCTween.LerpValueFixed(down, 0);
+		}
+		Assert.Equal(20, up);
+		Assert.Equal(0, down);
+	}
+
+	[Fact]
 	public void TheFpsLabelAveragesOverASecond()
 	{
 		Engine.Reset();
