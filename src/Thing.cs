@@ -484,6 +484,7 @@ public ObjectAttributes shipAttributes;
 		}
 		
 		// Divides by maxShield + maxHull; if both are zero the fill is NaN.
+		if (!targetbox.noBars)
 		targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 	}
 	
@@ -792,6 +793,7 @@ public ObjectAttributes shipAttributes;
 		if (shipAttributes.curShield > 0) {
 
 			shipAttributes.curShield -= sdamage;
+			if (!targetbox.noBars)
 			targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 			updateBars();
 			if (shipAttributes.curShield > 0) {
@@ -802,6 +804,7 @@ public ObjectAttributes shipAttributes;
 
 		if (shipAttributes.curShield <= 0 && shipAttributes.curHull > 0){
 			shipAttributes.curHull -= hdamage;
+			if (!targetbox.noBars)
 			targetbox.ebHPimageFill.fillAmount = (shipAttributes.curShield + shipAttributes.curHull)/(shipAttributes.maxShield + shipAttributes.maxHull);
 			updateBars();
 			return false;
