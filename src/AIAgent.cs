@@ -96,10 +96,10 @@ public class AIAgent : MonoBehaviour {
         // A returning agent keeps its earlier id, so its simulator slot stays the same.
         if (agentId == -1)
         {
-            agentId = AISimulator.sim.AddAgent(thing.ctransform.position, radius, maxSpeed);
+            agentId = AISimulator.sim.AddAgent(thing.ctransform.position, radius, Mathf.Abs(maxSpeed));
         }
         else {
-            AISimulator.sim.AddAgent(agentId, thing.ctransform.position, radius, maxSpeed); 
+            AISimulator.sim.AddAgent(agentId, thing.ctransform.position, radius, Mathf.Abs(maxSpeed));
         }
         isLive = true;
     }

@@ -219,6 +219,15 @@ public class MenuMissionTests
 		List<Thing> ships = enemy.ships.Select(s => s.GetComponent<Thing>()).ToList();
 		Assert.Equal(3, ships.Count);
 		Assert.All(ships, s => Assert.True(Vector3.Distance(s.transform.position, east.transform.position) < 100f));
+		// A wing ship that warps in while its speed is reversed (its waypoint behind it) still heads in with the wave.
+		Thing wingman = ships.First(s => s.formation.wingLeader != null && s.formation.wingLeader != s.gameObject);
+		Vector3 stationAt = gc.Stage1Prop.transform.position;
+		wingman.agent.inSimulation = false;
+		wingman.agent.maxSpeed = -wingman.shipAttributes.maxSpeed / 2f;
+		wingman.fx.Appear();
+		float far = Vector3.Distance(wingman.transform.position, stationAt);
+		Wait(6f);
+		Assert.True(Vector3.Distance(wingman.transform.position, stationAt) < far);
 
 		// No next wave while an enemy flotilla remains.
 		Wait(3.5f);
