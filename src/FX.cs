@@ -285,6 +285,9 @@ public class FX : MonoBehaviour {
 		}
 
         thing.movement.shipState = Move.ShipState.None;
+        // Its agent leaves the simulation too: left there, it drifts on and pulls the ship to it when the
+        // pool brings the ship back.
+        thing.agent.inSimulation = false;
         // The ship is moved under the core transform before despawn so it does not go into the
         // pool still attached to another parent.
         transform.parent = Core.instance.ctransform;

@@ -1064,7 +1064,7 @@ public class Mechanics : MonoBehaviour {
    
     public void gatherFlotilla()
     {
-        if (thing == null || thing.flotilla == null || thing.flotilla.flotillaWingsLive == null) return;
+        if (thing == null || thing.flotilla == null || thing.flotilla.flotillaWingsLive == null || thing.flotilla.flotillaWingsLive.Count == 0) return;
 
         // Only the first ship of the first live flotilla wing gathers the flotilla.
         if (thing.flotilla.flotillaWingsLive[0].wing[0].shipReal.gameObject == gameObject)

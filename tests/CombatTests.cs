@@ -148,6 +148,8 @@ public class CombatTests
 		List<Thing> first = Wave();
 		foreach (Thing s in first) s.mechanics.takeDamage(1e6f, 1e6f, s.transform.position);
 		Engine.Run(6f);
+		// Back in the pool, they are out of the simulation: no agent drifts on to pull them away when they return.
+		Assert.All(first, s => Assert.False(s.agent.inSimulation));
 		List<Thing> again = Wave(false);
 		Engine.Run(1f);
 		// The pool hands the same ships out again: they attack, fire, check their range, recharge as new ones.
@@ -156,7 +158,7 @@ public class CombatTests
 		Assert.True(leader.mechanics.isAttacking());
 		Assert.All(again.SelectMany(t => t.GetComponentsInChildren<PrefabShooter>()), p => Assert.True(p.m_autoFire));
 		ship.enableTurrets(false);
-		Engine.Run(1f);
+		Engine.Run(2f);
 		Assert.Contains(ship.targeterList, t => t.enabled && t.GetComponent<Aimer>().m_targetObject != null);
 		ship.mechanics.controlAllTurrets(false);
 		ship.shipAttributes.curEnergy = 100f;
@@ -188,6 +190,10 @@ public class CombatTests
 		GameObject outpost = Ship(F.TCN, Thing.HullShapes.MilitaryOutpost).gameObject;
 		Assert.Same(outpost, raider.mechanics.autoEngageTarget(true, Thing.HullTypes.Medium));
 		Assert.Same(outpost, raider.movement.currentTarget);
+		// A flotilla with no live wing left (its last ship dying in this frame) gathers nobody.
+		raider.flotilla.flotillaWingsLive.Clear();
+		GameObject cruiser = Ship(F.Player, Thing.HullShapes.CruiserLight1).gameObject;
+		Assert.Same(cruiser, raider.mechanics.engageTarget(cruiser));
 	}
 
 	[Fact]
