@@ -1071,9 +1071,10 @@ public class Mechanics : MonoBehaviour {
 	    {
             foreach (AAFlotilla.FlotillaWing flotillaWing in thing.flotilla.flotillaWingsLive)
 	        {
-	            // Skips empty wings, the flotilla leader's own wing, and wings that belong to a
-	            // carrier.
-	            if (flotillaWing.wing[0] != null && flotillaWing.wing[0] != thing.flotilla.flotillaLeader &&
+	            // Skips empty wings, the flotilla leader's own wing (this ship's, the first; the
+	            // flotilla's leader field may still name a ship that died this frame), and wings that
+	            // belong to a carrier.
+	            if (flotillaWing.wing[0] != null && flotillaWing != thing.flotilla.flotillaWingsLive[0] &&
 	                flotillaWing.homeCarrier == null)
 	                
 	            {

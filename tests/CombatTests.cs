@@ -140,6 +140,12 @@ public class CombatTests
 			runClosest = Mathf.Min(runClosest, d);
 		}
 		Assert.True(runStart > 0f && runClosest < runStart - 10f);
+
+		// Its leader lost, the next ship leads the wing and the flotilla: it follows no flotilla leader, itself least.
+		leader.mechanics.takeDamage(1e6f, 1e6f, leader.transform.position);
+		Thing next = wingmen.Single(t => t.isWingLeader);
+		Assert.Same(next.transform, next.flotilla.flotillaLeader.shipReal);
+		Assert.False(next.movement.isFollowingFL);
 	}
 
 	[Fact]
