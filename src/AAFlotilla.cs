@@ -243,8 +243,8 @@ public class AAFlotilla : MonoBehaviour
 		}
 
 		// get our formation points first
-		Transform tt = ctransform.FindChild ("Wings");
-		foreach (Transform ft in tt)
+		Transform wings = ctransform.FindChild ("Wings");
+		foreach (Transform ft in wings)
 		{
 			wingFormationPoints.Add(ft);
 		}
@@ -289,11 +289,11 @@ public class AAFlotilla : MonoBehaviour
 				fw.activeWingAbilty = Abilities.AbilitiesList.Mining;
 			}
 			
-			List<Transform> tempt = new List<Transform>();
+			List<Transform> formationPoints = new List<Transform>();
 			
 			foreach (Transform t in newwingFormation)
 			{
-				tempt.Add(t);
+				formationPoints.Add(t);
 			}
 			
 			int count = 0;
@@ -313,7 +313,7 @@ public class AAFlotilla : MonoBehaviour
 				fs.wing = fw;
 				// The formation prefab needs at least as many children as the wing has ships; ship
 				// n sits on child n.
-				fs.parentTransform = tempt[count];
+				fs.parentTransform = formationPoints[count];
 				
 				fw.wing.Add (fs);
 				count++;
@@ -570,27 +570,27 @@ public class AAFlotilla : MonoBehaviour
 	
 	public void sortWing (FlotillaWing wing, bool reactivateAI = false)
 	{
-		List<GameObject> pg = new List<GameObject>();
+		List<GameObject> packShips = new List<GameObject>();
 		
 		foreach (FlotillaShip fs in wing.wing)
 		{
 			// A docked ship has no real instance; its carrier packs it when it launches.
-			if (fs.shipReal != null) pg.Add (fs.shipReal.gameObject);
+			if (fs.shipReal != null) packShips.Add (fs.shipReal.gameObject);
 		}
 		
-		if (pg.Count == 0) return;
+		if (packShips.Count == 0) return;
 		
-		GameObject qk = bbcore.createPack(pg);
+		GameObject packLeader = bbcore.createPack(packShips);
 		
-		Debug.Log ("Sorted wing: "+qk);
+		Debug.Log ("Sorted wing: "+packLeader);
 		
 		if (faction == Mechanics.Factions.Player)
 		{
-			wing.WICScript.ship = qk;
+			wing.WICScript.ship = packLeader;
 			setupWingContainer(wing);
 		}
 
-		bbcore.ai.EnteredSystem(qk);
+		bbcore.ai.EnteredSystem(packLeader);
 	}
 
 	public void addToWing (FlotillaShip wingLeader, FlotillaShip ship)
@@ -821,11 +821,11 @@ public class AAFlotilla : MonoBehaviour
 				continue;
 			}		
 			// create the pack for this wing
-			List<GameObject> pg = new List<GameObject>();
+			List<GameObject> packShips = new List<GameObject>();
 			
 			foreach (FlotillaShip fs in f.wing)
 			{
-				pg.Add (fs.shipReal.gameObject);
+				packShips.Add (fs.shipReal.gameObject);
 				
 				Thing t = bbcore.things[fs.shipReal.gameObject];
 				t.setupFleetGridIcon(fs.shipIcon);
@@ -848,11 +848,11 @@ public class AAFlotilla : MonoBehaviour
 			}
 			
 			// output from createPack and set values accordingly
-			GameObject eek = bbcore.createPack(pg);
+			GameObject packLeader = bbcore.createPack(packShips);
 			
 			if (f.WICScript)
 			{
-				f.WICScript.ship = eek;
+				f.WICScript.ship = packLeader;
 				
 				foreach (FlotillaShip fs in f.wing)
 				{
