@@ -52,8 +52,7 @@ namespace UnityEngine
 			MethodInfo m = Messages.FindMethod(GetType(), methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			Coroutine co = StartCoroutine(e);
-			return co;
+			return StartCoroutine(e);
 		}
 
 		// ---- Invoke ----
