@@ -1,4 +1,4 @@
-// Part of the plain stand-in of Unity's API (not Unity): Debug, Application, Resources and PlayerPrefs.
+// Part of the plain stand-in of Unity's API (not Unity): Debug, Application and Resources.
 using System;
 using System.Collections.Generic;
 
