@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
@@ -57,8 +56,6 @@ public static class SpaceCamUtils
         return Quaternion.Euler( 0, rotation, 0 ) * new Vector3( 0, height, -distance );
     }
     
-
-    static Func<GameObject, bool> cm;
 
     /// <summary>
     /// Zooms out until all targets are visible (if allowZoomOut is true), while zooming in until any target is no longer visible (if allowZoomIn is true).
