@@ -286,18 +286,18 @@ public static class SpaceCamUtils
         // Compares squared lengths to skip the square root; on ties the earliest vector wins. An
         // empty array throws.
         float distance = float.MaxValue;
-        int thisone = 0;
+        int closestIndex = 0;
         for ( int i = 0; i < v.Length; ++i )
         {
             float d = v[i].sqrMagnitude;
             if ( d < distance )
             {
-                thisone = i;
+                closestIndex = i;
                 distance = d;
             }
         }
 
-        return v[thisone];
+        return v[closestIndex];
     }
 
     /// <summary>
