@@ -6,29 +6,29 @@ public class CameraFlyController : MonoBehaviour {
 	private Vector3 mpStart;		//mousepositon at start
 	private Vector3 originalRotation;
 	float speed = 4.0f;
-	float t;
+	float lastTime;
 	
 	void Awake(){
 		tr = GetComponent<Transform>();		
-		t = Time.realtimeSinceStartup;
+		lastTime = Time.realtimeSinceStartup;
 		}
 
 	void Update(){
-		float h = 0;
-		if(Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow)) h++;
-		if(Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) h--;
-		float v = 0;
-		if(Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) v++;
-		if(Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) v--;
+		float forward = 0;
+		if(Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow)) forward++;
+		if(Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) forward--;
+		float right = 0;
+		if(Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) right++;
+		if(Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) right--;
 		float vertical = 0;
 		if(Input.GetKey(KeyCode.E) || Input.GetKey(KeyCode.Space)) vertical++;
 		if(Input.GetKey(KeyCode.Q) || Input.GetKey(KeyCode.C)) vertical--;
 		
 		// Real time is used instead of Time.deltaTime, so the camera still flies when timeScale is
 		// zero or reduced.
-		float deltaT = Time.realtimeSinceStartup - t;
-		t = Time.realtimeSinceStartup;
-		tr.position += tr.TransformDirection(new Vector3(v, vertical, h) * speed * (Input.GetKey(KeyCode.LeftShift)? 2 : 1) * deltaT);
+		float deltaT = Time.realtimeSinceStartup - lastTime;
+		lastTime = Time.realtimeSinceStartup;
+		tr.position += tr.TransformDirection(new Vector3(right, vertical, forward) * speed * (Input.GetKey(KeyCode.LeftShift)? 2 : 1) * deltaT);
 				
 		//Right mouse rotation
 		Vector3 mp = Input.mousePosition;
