@@ -96,9 +96,9 @@ public class AACoreCamera : MonoBehaviour {
 	public void doRandomPosition() 
 	{
 		// Picks a random point 100 units from the origin, looking back at the origin.
-		Vector3 theirPos = UnityEngine.Random.onUnitSphere * 100;
-		Quaternion theirRot = Quaternion.LookRotation(-theirPos, Vector3.up);
-		_cam.MoveTo(theirPos, theirRot, 3, 3);
+		Vector3 camPos = UnityEngine.Random.onUnitSphere * 100;
+		Quaternion camRot = Quaternion.LookRotation(-camPos, Vector3.up);
+		_cam.MoveTo(camPos, camRot, 3, 3);
 	}
 	
 	public void doFlight()
@@ -126,18 +126,18 @@ public class AACoreCamera : MonoBehaviour {
 	{
 		 // The camera sits dist above and backdist behind lookat along world -Z, looking back at
 		 // it. A zero dist and zero backdist gives a zero look vector.
-		 Vector3 theirPos = lookat + Vector3.up*dist + -Vector3.forward*backdist;
-		 Vector3 vDiff = lookat-theirPos;
-		 Quaternion theirRot = Quaternion.LookRotation(vDiff);
-		 _cam.MoveTo(theirPos, theirRot, posTime, rotTime);
+		 Vector3 camPos = lookat + Vector3.up*dist + -Vector3.forward*backdist;
+		 Vector3 vDiff = lookat-camPos;
+		 Quaternion camRot = Quaternion.LookRotation(vDiff);
+		 _cam.MoveTo(camPos, camRot, posTime, rotTime);
 	}
 
 	public void doMoveCameraBack(float backdist) {
 		 // Moves back and to the right by the same amount. _target must already be set.
-		 Vector3 theirPos = _cam.CurrentPosition + -_cam.transform.forward*backdist + _cam.transform.right*backdist;
-		 Vector3 vDiff = _target.transform.position-theirPos;
-		 Quaternion theirRot = Quaternion.LookRotation(vDiff);
-		 _cam.MoveTo(theirPos, theirRot, 1, 3);
+		 Vector3 camPos = _cam.CurrentPosition + -_cam.transform.forward*backdist + _cam.transform.right*backdist;
+		 Vector3 vDiff = _target.transform.position-camPos;
+		 Quaternion camRot = Quaternion.LookRotation(vDiff);
+		 _cam.MoveTo(camPos, camRot, 1, 3);
 		 isCamLocked = false;
 	}
 
