@@ -93,8 +93,8 @@ public class CoreCamera : MonoBehaviour
 		ctransform = main.transform;
 	}
 	public GameObject camJob;
-	private float max = 10.0f;
-	private float normal = 60.0f;
+	private float zoomedFov = 10.0f;
+	private float normalFov = 60.0f;
 	private float zoomSpeed = 5.0f;
 	private float prevdist;
 	
@@ -111,23 +111,23 @@ public class CoreCamera : MonoBehaviour
 		{
 			// Holding Z narrows the view toward 10 degrees. Letting go eases it back to 60, and
 			// that only runs while the view differs from 60.
-			Zoom (max, 1);
+			Zoom (zoomedFov, 1);
 			cameraZooming = true;
 
 		}
-		else if(main && main.fieldOfView != normal)
+		else if(main && main.fieldOfView != normalFov)
 		{
-			Zoom (normal, 2);
+			Zoom (normalFov, 2);
 			cameraZooming = false;
 		}
 		
 	}
 	
-	void Zoom (float t, float mult)
+	void Zoom (float targetFov, float mult)
 	{
 		float fov = main.fieldOfView;
 		// The Lerp runs on the core's internal delta time, not Time.deltaTime. mult is not used.
-		main.fieldOfView = Mathf.Lerp (fov, t, bbcore.internalDeltaTime * zoomSpeed);
+		main.fieldOfView = Mathf.Lerp (fov, targetFov, bbcore.internalDeltaTime * zoomSpeed);
 	}
 	
 	public void setEnabled(bool b)
