@@ -14,7 +14,7 @@ public class MovementController : MonoBehaviour
 	
 	private float counter;
 	
-	private Vector3 initialOffsets;
+	private Vector3 initialPosition;
 	
 	
 	private void Awake(){
@@ -22,7 +22,7 @@ public class MovementController : MonoBehaviour
 		
 		// The start position is captured once. Moving the object later has no effect, because
 		// Update overwrites the position every frame.
-		initialOffsets = tr.position;
+		initialPosition = tr.position;
 		
 		counter = 0;
 	}
@@ -34,9 +34,9 @@ public class MovementController : MonoBehaviour
 		
 		// Each enabled axis swings around its start position by its amplitude. With speed 1.2, one
 		// full cycle takes about 5.2 seconds (2π / 1.2).
-		Vector3 newPosition = new Vector3(moveX ? initialOffsets.x + (amplitude.x * Mathf.Sin(counter)) : initialOffsets.x,
-		                                  moveY ? initialOffsets.y + (amplitude.y * Mathf.Sin(counter)) : initialOffsets.y,
-		                                  moveZ ? initialOffsets.z + (amplitude.z * Mathf.Sin(counter)) : initialOffsets.z);
+		Vector3 newPosition = new Vector3(moveX ? initialPosition.x + (amplitude.x * Mathf.Sin(counter)) : initialPosition.x,
+		                                  moveY ? initialPosition.y + (amplitude.y * Mathf.Sin(counter)) : initialPosition.y,
+		                                  moveZ ? initialPosition.z + (amplitude.z * Mathf.Sin(counter)) : initialPosition.z);
 		
 		tr.position = newPosition;
 	}
