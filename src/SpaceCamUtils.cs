@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
@@ -57,8 +56,6 @@ public static class SpaceCamUtils
         return Quaternion.Euler( 0, rotation, 0 ) * new Vector3( 0, height, -distance );
     }
     
-
-    static Func<GameObject, bool> cm;
 
     /// <summary>
     /// Zooms out until all targets are visible (if allowZoomOut is true), while zooming in until any target is no longer visible (if allowZoomIn is true).
@@ -289,18 +286,18 @@ public static class SpaceCamUtils
         // Compares squared lengths to skip the square root; on ties the earliest vector wins. An
         // empty array throws.
         float distance = float.MaxValue;
-        int thisone = 0;
+        int closestIndex = 0;
         for ( int i = 0; i < v.Length; ++i )
         {
             float d = v[i].sqrMagnitude;
             if ( d < distance )
             {
-                thisone = i;
+                closestIndex = i;
                 distance = d;
             }
         }
 
-        return v[thisone];
+        return v[closestIndex];
     }
 
     /// <summary>
