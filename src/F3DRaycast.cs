@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class F3DRaycast : MonoBehaviour {
 
-    public F3DRaycast() {
-    }
-
     void Update() {
         // Left click casts once per press, while holding the right button casts every frame.
         if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(1)) {

@@ -10,9 +10,6 @@ public class F3DRotate : MonoBehaviour {
 
     private Vector3 defaultPos;
 
-    public F3DRotate() {
-    }
-
     void Start() {
         defaultPos = transform.position;
     }

@@ -6,9 +6,6 @@ using UnityEngine;
 public class F3DShotgun : MonoBehaviour {
     ParticleSystem.CollisionEvent[] collisionEvents = new ParticleSystem.CollisionEvent[16];
 
-    public F3DShotgun() {
-    }
-
     void OnParticleCollision(GameObject other) {
 
         // Update our collisionEvents buffer if needed

@@ -13,9 +13,6 @@ public class F3DTurret : MonoBehaviour {
 
     private float curElevationAngle; // Current elevation angle.
 
-    public F3DTurret() {
-    }
-
     /// <summary>
     /// The hub aims only with the part of the direction lying across its up axis, so it only yaws.
     /// The barrel uses the part across hub.right, so it only pitches.

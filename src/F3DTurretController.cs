@@ -7,9 +7,6 @@ public class F3DTurretController : MonoBehaviour {
 
     bool isFiring;
 
-    public F3DTurretController() {
-    }
-
     void TrackTurret() {
         if (Turret) {
             Ray camRay = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class SunRotate : MonoBehaviour {
 
-    public SunRotate() { }
-
 	// Update is called once per frame
 	void Update () {
 
