@@ -180,7 +180,6 @@ public class LaserEffect : MonoBehaviour {
 
     void FiringSequence() {
         float timeFired = Time.time - fireTime;
-        int secondsFired = (int)timeFired % 60;
 
         if (m_autoFire && thing.movement.isAvailable()) {
 
@@ -200,7 +199,6 @@ public class LaserEffect : MonoBehaviour {
             // With the defaults (pause 0.5, lifetime 2.5), the window restarts at 0.5 s. The else
             // branch is reached only when the pause is at least the lifetime.
             if (timeFired < m_bulletLifetime) {
-                Vector3 targetactualPoint = m_aimer.m_targetObject.transform.position;
                 Quaternion initRotation = m_shotTransform.rotation;
 
                 startPos = m_shotTransform.position;
