@@ -186,11 +186,11 @@ public class LaserEffect : MonoBehaviour {
             float targetDist = (m_aimer.m_targetObject.transform.position - m_shotTransform.position).magnitude;
 
 
-            Vector3 direction = (m_shotTransform.forward * targetDist) + m_shotTransform.position;
+            Vector3 aimPoint = (m_shotTransform.forward * targetDist) + m_shotTransform.position;
             RaycastHit aimhit;
 
             // Any other object in the line blocks the shot. Hitting nothing lets it fire.
-            if (Physics.Linecast(m_shotTransform.position, direction, out aimhit)) {
+            if (Physics.Linecast(m_shotTransform.position, aimPoint, out aimhit)) {
                 if (aimhit.collider.transform.root.gameObject != m_aimer.m_targetObject) {
                     return;
                 }
