@@ -170,11 +170,11 @@ public class MissileLauncher : MonoBehaviour {
 		// launchPoints and clearPoints are paired by index, so clearPoints needs at least as many
 		// entries as launchPoints.
 		lpCounter = UnityEngine.Random.Range(0, launchPoints.Count);
-		GameObject target1 = clearPoints[lpCounter];
+		GameObject clearPoint = clearPoints[lpCounter];
 
 		// Aiming from the launch point toward its clear point makes the missile leave parallel
 		// without clipping the hull.
-		Vector3 dest = target1.transform.position - launchPoints[lpCounter].transform.position;
+		Vector3 dest = clearPoint.transform.position - launchPoints[lpCounter].transform.position;
 		//SORT OF A HACK
 		Quaternion rot = Quaternion.LookRotation (dest);
 		Transform newProjectile = PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(
@@ -294,9 +294,9 @@ public class MissileLauncher : MonoBehaviour {
 
 			//check distance
 			//return the correct available target
-			float tt__distance = Vector3.Distance(availableTarget.transform.position, transform.position);	
-			if(tt__distance < closestDistance) {
-				closestDistance = tt__distance;
+			float distance = Vector3.Distance(availableTarget.transform.position, transform.position);	
+			if(distance < closestDistance) {
+				closestDistance = distance;
 				newTarget = availableTarget;
 			}
 
