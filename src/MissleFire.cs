@@ -58,9 +58,9 @@ public class MissleFire : MonoBehaviour {
     void Update() {
 
         Vector3 dest = transform.forward * Time.deltaTime * _velocity; //We forward to the forward position of the projectile and multiply it by time
-        Vector3 ymdirection = _target.transform.position - transform.position;
-        Quaternion targetRotation = Quaternion.LookRotation(ymdirection);
-        Quaternion slerp = Quaternion.Lerp(transform.rotation, targetRotation, _torque * Time.deltaTime);
+        Vector3 targetDirection = _target.transform.position - transform.position;
+        Quaternion targetRotation = Quaternion.LookRotation(targetDirection);
+        Quaternion turnedRotation = Quaternion.Lerp(transform.rotation, targetRotation, _torque * Time.deltaTime);
         
         transform.position += dest;
 
@@ -70,7 +70,7 @@ public class MissleFire : MonoBehaviour {
         // No steering during the first 30 units keeps the missile on its launch heading until
         // clear of the ship.
         if (distanceTraveled > 30) {
-            transform.rotation = slerp;
+            transform.rotation = turnedRotation;
         }
 		// The ray reaches twice this frame's step so fast missiles don't pass through thin
 		// colliders between frames.
@@ -128,7 +128,7 @@ public class MissleFire : MonoBehaviour {
 		destroyed = true;
 		
 		//EXPLOSION PARTICLES
-		Transform fx = PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosion, ctransform.position, ctransform.rotation);
+		PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosion, ctransform.position, ctransform.rotation);
 		
         core.removeMissile(gameObject);
         PathologicalGames.PoolManager.Pools["Projectiles"].Despawn(ctransform);
@@ -146,12 +146,11 @@ public class MissleFire : MonoBehaviour {
 		}
 		
 		//EXPLOSION PARTICLES
-		Transform fx;
 		if(impact == false) {
-			fx = PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosion, ctransform.position, ctransform.rotation);
+			PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosion, ctransform.position, ctransform.rotation);
 		}
 		else {
-			fx = PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosionImpact, ctransform.position, ctransform.rotation);
+			PathologicalGames.PoolManager.Pools["Projectiles"].Spawn(explosionImpact, ctransform.position, ctransform.rotation);
 		}
 		
         core.removeMissile(gameObject);
