@@ -28,7 +28,7 @@ public class MissleLauncher : MonoBehaviour
 				// The counter runs from 0 to burst, so each burst spawns burst + 1 missiles.
 				if(burstCounter < burst +1){
 					m_lastShot = Time.time;
-					GameObject projectile = Instantiate( m_misslePrefab, transform.position, transform.rotation ) as GameObject;
+					Instantiate( m_misslePrefab, transform.position, transform.rotation );
 					burstCounter++;
 				}
 
