@@ -50,23 +50,23 @@ public class FX : MonoBehaviour {
         ctransform = transform.root;
         hullMat = thing.hull.renderer.material;
 
-        Transform flash = transform.FindChild("FX");
+        Transform fxPoints = transform.FindChild("FX");
 
-        if (flash != null)
+        if (fxPoints != null)
         {
 
             // Every child of "FX" becomes one explosion slot, so a ship with four children gets
             // four staggered blasts on death.
-            foreach (Transform child in flash)
+            foreach (Transform child in fxPoints)
             {
                 ExplosionSlots.Add(child);
             }
         }
 
-        wpStart.transform.parent = flash;
-        wpEnd.transform.parent = flash;
+        wpStart.transform.parent = fxPoints;
+        wpEnd.transform.parent = fxPoints;
 
-        if (flash == null)
+        if (fxPoints == null)
         {
             Debug.Log("No explosion FX points set for: " + gameObject.name);
         }
@@ -332,7 +332,7 @@ public class FX : MonoBehaviour {
             return;
         Transform explodingMesh = core.fx.shipExplosions[Random.Range(0, core.fx.shipExplosions.Count)];
         // Each call takes the next slot in turn.
-        PoolManager.Pools["Particles"].Spawn(explodingMesh, ExplosionSlots[shipExplosionCounter].transform.position, Quaternion.identity, thing.ctransform);
+        PoolManager.Pools["Particles"].Spawn(explodingMesh, ExplosionSlots[shipExplosionCounter].position, Quaternion.identity, thing.ctransform);
         F3DAudioController.instance.Explosion(thing.ctransform.position);
         shipExplosionCounter++;
     }
