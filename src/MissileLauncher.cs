@@ -34,7 +34,7 @@ public class MissileLauncher : MonoBehaviour {
 	/// <summary>
 	/// Points at an entry of storedMissiles, so spending ammo here also lowers the stored count.
 	/// </summary>
-	public MissileLauncher.MissileAmmo loadedMissile; //should store amount of ammo and type
+	public MissileAmmo loadedMissile; //should store amount of ammo and type
 
 	private Core core;
 	private Thing thing;
