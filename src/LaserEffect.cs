@@ -180,18 +180,17 @@ public class LaserEffect : MonoBehaviour {
 
     void FiringSequence() {
         float timeFired = Time.time - fireTime;
-        int secondsFired = (int)timeFired % 60;
 
         if (m_autoFire && thing.movement.isAvailable()) {
 
             float targetDist = (m_aimer.m_targetObject.transform.position - m_shotTransform.position).magnitude;
 
 
-            Vector3 direction = (m_shotTransform.forward * targetDist) + m_shotTransform.position;
+            Vector3 aimPoint = (m_shotTransform.forward * targetDist) + m_shotTransform.position;
             RaycastHit aimhit;
 
             // Any other object in the line blocks the shot. Hitting nothing lets it fire.
-            if (Physics.Linecast(m_shotTransform.position, direction, out aimhit)) {
+            if (Physics.Linecast(m_shotTransform.position, aimPoint, out aimhit)) {
                 if (aimhit.collider.transform.root.gameObject != m_aimer.m_targetObject) {
                     return;
                 }
@@ -200,7 +199,6 @@ public class LaserEffect : MonoBehaviour {
             // With the defaults (pause 0.5, lifetime 2.5), the window restarts at 0.5 s. The else
             // branch is reached only when the pause is at least the lifetime.
             if (timeFired < m_bulletLifetime) {
-                Vector3 targetactualPoint = m_aimer.m_targetObject.transform.position;
                 Quaternion initRotation = m_shotTransform.rotation;
 
                 startPos = m_shotTransform.position;
