@@ -123,7 +123,7 @@ public class Move : MonoBehaviour
 				if (this.attackTimerID == -1)
 				{
 					// Re-checks targets once per second instead of every frame.
-					this.attackTimerID = FF.Time.AddTimer(1f, new Action(this.UpdateAttack));
+					this.attackTimerID = FF.Time.AddTimer(1f, this.UpdateAttack);
 				}
 			}
 			else if (this.attackTimerID != -1)
@@ -147,7 +147,7 @@ public class Move : MonoBehaviour
 			{
 				if (this.fFLTimerID == -1)
 				{
-					this.fFLTimerID = FF.Time.AddTimer(1f, new Action(this.startMovingWingleader));
+					this.fFLTimerID = FF.Time.AddTimer(1f, this.startMovingWingleader);
 				}
 			}
 			else if (this.fFLTimerID != -1)
@@ -171,7 +171,7 @@ public class Move : MonoBehaviour
 			{
 				if (this.fWLTimerID == -1)
 				{
-					this.fWLTimerID = FF.Time.AddTimer(1f, new Action(this.startMovingMember));
+					this.fWLTimerID = FF.Time.AddTimer(1f, this.startMovingMember);
 				}
 			}
 			else if (this.fWLTimerID != -1)
@@ -270,7 +270,7 @@ public class Move : MonoBehaviour
 		}
 		// Speed eases to zero over 3 seconds before the state is cleared. OnStepComplete fires
 		// when the tween's single step ends.
-		HOTween.To(this.thing.agent, 3f, new TweenParms().Prop("maxSpeed", 0f).OnStepComplete(new TweenDelegate.TweenCallback(this.setShipStateNone)));
+		HOTween.To(this.thing.agent, 3f, new TweenParms().Prop("maxSpeed", 0f).OnStepComplete(this.setShipStateNone));
 	}
 
 	private void setShipStateNone()
@@ -479,7 +479,7 @@ public class Move : MonoBehaviour
 	{
 		Debug.Log("STOOOP");
 		// Also clears the route and state once the 1.5-second slowdown ends.
-		HOTween.To(this.thing.agent, 1.5f, new TweenParms().Prop("maxSpeed", 0).OnStepComplete(new TweenDelegate.TweenCallback(this.ceaseMovement)));
+		HOTween.To(this.thing.agent, 1.5f, new TweenParms().Prop("maxSpeed", 0).OnStepComplete(this.ceaseMovement));
 	}
 
 	public void ceaseMovement()
@@ -502,7 +502,7 @@ public class Move : MonoBehaviour
 				// destinationReached runs before the state becomes Invisible, so its ship-state
 				// checks still see WarpOut.
 				this.destinationReached();
-				((Behaviour)this.thing.agent).enabled = true;
+				this.thing.agent.enabled = true;
 				this.thing.agent.setPosition(this.thing.ctransform.position);
 				this.thing.isInvincible = false;
 				this.thing.mechanics.setShipVisible(false);
@@ -546,10 +546,10 @@ public class Move : MonoBehaviour
 		{
 			// Only the first docking frame disables the agent, makes the ship invincible and
 			// releases its turrets.
-			if (((Behaviour)this.thing.agent).enabled)
+			if (this.thing.agent.enabled)
 			{
 				this.thing.isInvincible = true;
-				((Behaviour)this.thing.agent).enabled = false;
+				this.thing.agent.enabled = false;
 				this.thing.mechanics.controlAllTurrets(false);
 			}
 			Vector3 normalized = (this.launchPoint.position - this.thing.ctransform.position).normalized;
