@@ -232,10 +232,10 @@ public class Move : MonoBehaviour
 			{
 				// A wingman that arrives mirrors its leader: it rotates to match an idle leader
 				// and keeps moving if the leader is still moving.
-				ShipState shipState = this.core.things[this.thing.formation.wingLeader].movement.shipState;
-				if (shipState != ShipState.None)
+				ShipState leaderState = this.core.things[this.thing.formation.wingLeader].movement.shipState;
+				if (leaderState != ShipState.None)
 				{
-					if (shipState == ShipState.Moving)
+					if (leaderState == ShipState.Moving)
 					{
 						this.shipState = ShipState.Moving;
 					}
@@ -352,10 +352,10 @@ public class Move : MonoBehaviour
 		// its list, when the target is friendly, or when its hull is at 5 or below.
 		if (this.thing.mechanics.target == null || (this.thing.mechanics.manualTarget && !this.thing.mechanics.targetList.Contains(this.currentTarget)) || (this.thing.mechanics.returnFire && !this.thing.mechanics.targetedByList.Contains(this.currentTarget)) || this.currentTarget == null || this.core.things[this.currentTarget].faction == this.thing.faction || this.core.things[this.thing.mechanics.target].shipAttributes.curHull <= 5f)
 		{
-			bool flag = this.thing.mechanics.targetsInRange(this.thing.ctransform.position);
+			bool enemiesInRange = this.thing.mechanics.targetsInRange(this.thing.ctransform.position);
 			// Only wing leaders with enemies in range start a pack attack. Every other case just
 			// drops the current target.
-			if (this.thing.isWingLeader && flag)
+			if (this.thing.isWingLeader && enemiesInRange)
 			{
 				this.thing.movement.isFollowingFL = false;
 				this.thing.mechanics.packAttack();
@@ -374,16 +374,16 @@ public class Move : MonoBehaviour
 
 	public void gatherWing()
 	{
-		foreach (GameObject current in this.thing.formation.wing)
+		foreach (GameObject wingman in this.thing.formation.wing)
 		{
-			Move component = this.core.things[current].movement;
+			Move wingmanMove = this.core.things[wingman].movement;
 			// Only ships in an available state are pulled into formation, so launching, docking or
 			// warping members are left alone.
-			if (component.isAvailable())
+			if (wingmanMove.isAvailable())
 			{
-				component.isFollowingWL = true;
-				component.shipState = Move.ShipState.Moving;
-				component.autoAttack = false;
+				wingmanMove.isFollowingWL = true;
+				wingmanMove.shipState = Move.ShipState.Moving;
+				wingmanMove.autoAttack = false;
 			}
 		}
 	}
@@ -396,8 +396,7 @@ public class Move : MonoBehaviour
 			return;
 		}
 		this.movePoint = this.currentWaypoint;
-		float maxSpeed = this.thing.shipAttributes.maxSpeed;
-		this.thing.agent.setSpeed(maxSpeed);
+		this.thing.agent.setSpeed(this.thing.shipAttributes.maxSpeed);
 		this.Rotate(this.currentWaypoint);
 		// Reaching the guard waypoint hands control back to the AI, which may pick a new point.
 		if (this.distanceToMovePoint < this.bufferDistance)
@@ -415,12 +414,12 @@ public class Move : MonoBehaviour
 		}
 		this.currentWaypoint = this.core.things[this.currentTarget].ctransform.position;
 		this.movePoint = this.currentWaypoint;
-		float num = this.thing.shipAttributes.maxSpeed / 2f;
-		Vector3 normalized = (this.movePoint - this.thing.ctransform.position).normalized;
+		float halfSpeed = this.thing.shipAttributes.maxSpeed / 2f;
+		Vector3 direction = (this.movePoint - this.thing.ctransform.position).normalized;
 		// Speed scales with how well the ship faces the target. For example, maxSpeed 10 facing 60
 		// degrees off gives 5 * 0.5 = 2.5.
-		float d = Vector3.Dot(normalized, this.thing.ctransform.forward);
-		this.thing.agent.setSpeed(num * d);
+		float facing = Vector3.Dot(direction, this.thing.ctransform.forward);
+		this.thing.agent.setSpeed(halfSpeed * facing);
 		this.Rotate(this.currentWaypoint);
 		if (this.distanceToMovePoint < this.thing.fixedweapons.minDistance)
 		{
@@ -448,9 +447,9 @@ public class Move : MonoBehaviour
 		if (this.distanceToMovePoint > this.thing.mechanics.weaponsRange * 0.75f)
 		{
 			float maxSpeed = this.thing.shipAttributes.maxSpeed;
-			Vector3 normalized = (this.movePoint - this.thing.ctransform.position).normalized;
-			float d = Vector3.Dot(normalized, this.thing.ctransform.forward);
-			this.thing.agent.setSpeed(maxSpeed * d);
+			Vector3 direction = (this.movePoint - this.thing.ctransform.position).normalized;
+			float facing = Vector3.Dot(direction, this.thing.ctransform.forward);
+			this.thing.agent.setSpeed(maxSpeed * facing);
 			this.Rotate(this.currentWaypoint);
 		}
 		else
@@ -493,8 +492,7 @@ public class Move : MonoBehaviour
 	{
 		if (this.shipState == Move.ShipState.WarpOut)
 		{
-			Vector3 translation = base.transform.forward * Time.deltaTime * this.warpSpeed;
-			this.thing.ctransform.position += translation;
+			this.thing.ctransform.position += base.transform.forward * Time.deltaTime * this.warpSpeed;
 			// A warp out ends within 10 times the buffer distance, because at warp speed the ship
 			// could overshoot the normal buffer in a single frame.
 			if (this.distanceToMovePoint < this.bufferDistance * 10f)
@@ -524,12 +522,11 @@ public class Move : MonoBehaviour
 		if (this.shipState == Move.ShipState.Launching)
 		{
 			this.launchDirection = (this.launchPoint.position - this.thing.ctransform.position).normalized;
-			float num = Vector3.Distance(this.launchPoint.position, this.ctransform.position);
+			float distanceToLaunchPoint = Vector3.Distance(this.launchPoint.position, this.ctransform.position);
 			// Launching and docking crawl at 0.7 units per second straight toward the launch
 			// point, ignoring the agent.
-			Vector3 translation2 = this.launchDirection * Time.deltaTime * 0.7f;
-			this.thing.ctransform.position += translation2;
-			if (num < this.bufferDistance)
+			this.thing.ctransform.position += this.launchDirection * Time.deltaTime * 0.7f;
+			if (distanceToLaunchPoint < this.bufferDistance)
 			{
 				this.shipState = ShipState.None;
 				this.thing.isInvincible = false;
@@ -552,11 +549,10 @@ public class Move : MonoBehaviour
 				this.thing.agent.enabled = false;
 				this.thing.mechanics.controlAllTurrets(false);
 			}
-			Vector3 normalized = (this.launchPoint.position - this.thing.ctransform.position).normalized;
-			float num2 = Vector3.Distance(this.launchPoint.position, this.ctransform.position);
-			Vector3 translation3 = normalized * Time.deltaTime * 0.7f;
-			this.thing.ctransform.position += translation3;
-			if (num2 < this.bufferDistance * 2f)
+			Vector3 direction = (this.launchPoint.position - this.thing.ctransform.position).normalized;
+			float distanceToDock = Vector3.Distance(this.launchPoint.position, this.ctransform.position);
+			this.thing.ctransform.position += direction * Time.deltaTime * 0.7f;
+			if (distanceToDock < this.bufferDistance * 2f)
 			{
 				this.core.things[this.thing.formation.homeCarrier].carrier.setDocked(base.gameObject, true);
 				return;
@@ -568,45 +564,44 @@ public class Move : MonoBehaviour
 			{
 				this.movePoint = this.launchPoint.position;
 			}
-			Vector3 normalized = (this.movePoint - this.thing.ctransform.position).normalized;
+			Vector3 direction = (this.movePoint - this.thing.ctransform.position).normalized;
 			// The speed factor is the cosine between heading and the direction to the target: 1
 			// when facing it, 0 at 90 degrees, and negative when it is behind, which reverses the
 			// agent.
-			float num3 = Vector3.Dot(normalized, this.thing.ctransform.forward);
+			float speedFactor = Vector3.Dot(direction, this.thing.ctransform.forward);
 			// Inside the ship's own buffer distance, steering stops and speed is fixed at 20% of
 			// maxSpeed. This keeps the ship from circling a point it overshot.
 			if (this.distanceToMovePoint < this.thing.shipAttributes.bufferDistance)
 			{
-				num3 = 0.2f;
+				speedFactor = 0.2f;
 			}
 			else
 			{
 				this.Rotate(this.movePoint);
 			}
-			float num4 = this.thing.shipAttributes.maxSpeed;
+			float speed = this.thing.shipAttributes.maxSpeed;
 			if (this.thing.formation.position == Formation.Position.Wingman)
 			{
 				// Wingmen get ten times maxSpeed so they can catch up to their formation slots.
-				num4 *= 10f;
+				speed *= 10f;
 			}
 			if (this.thing.agent.inSimulation)
 			{
-				this.thing.agent.setSpeed(num4 * num3);
+				this.thing.agent.setSpeed(speed * speedFactor);
 			}
 			else
 			{
-				Vector3 translation4 = base.transform.forward * Time.deltaTime * (num4 * num3);
-				this.thing.ctransform.position += translation4;
+				this.thing.ctransform.position += base.transform.forward * Time.deltaTime * (speed * speedFactor);
 			}
-			if (num3 > 0.9f && !this.thing.fx.isEngineRunning && this.shipState != ShipState.Mining)
+			if (speedFactor > 0.9f && !this.thing.fx.isEngineRunning && this.shipState != ShipState.Mining)
 			{
 				this.thing.fx.enginesUp();
 			}
-			else if (num3 <= 0.9f && this.thing.fx.isEngineRunning)
+			else if (speedFactor <= 0.9f && this.thing.fx.isEngineRunning)
 			{
 				this.thing.fx.enginesDown();
 			}
-			if (num3 > 0.99f && this.warpWhenReady)
+			if (speedFactor > 0.99f && this.warpWhenReady)
 			{
 				Debug.Log("READY FOR WARP!");
 				this.thing.movement.warpWhenReady = false;
@@ -668,8 +663,8 @@ public class Move : MonoBehaviour
 			// range, and follow again once none are.
 			this.isFollowingFL = !this.thing.mechanics.targetsInRange(this.thing.ctransform.position);
 		}
-		Thing thing = Core.instance.things[this.thing.formation.flotillaLeader];
-		if (thing.movement.isMoving() && this.shipState != ShipState.Moving)
+		Thing leader = Core.instance.things[this.thing.formation.flotillaLeader];
+		if (leader.movement.isMoving() && this.shipState != ShipState.Moving)
 		{
 			this.shipState = ShipState.Moving;
 		}
@@ -686,8 +681,8 @@ public class Move : MonoBehaviour
 		{
 			return;
 		}
-		Thing thing = Core.instance.things[this.thing.formation.wingLeader];
-		if (thing.movement.isMoving() && this.shipState != ShipState.Moving)
+		Thing leader = Core.instance.things[this.thing.formation.wingLeader];
+		if (leader.movement.isMoving() && this.shipState != ShipState.Moving)
 		{
 			this.shipState = ShipState.Moving;
 		}
@@ -708,11 +703,11 @@ public class Move : MonoBehaviour
 	public void wingReturnHome()
 	{
 		this.SetPackGuard(base.GetComponent<Formation>().homeCarrier, ShipState.Guarding);
-		foreach (GameObject current in base.GetComponent<Formation>().wing)
+		foreach (GameObject wingman in base.GetComponent<Formation>().wing)
 		{
-			Move component = current.GetComponent<Move>();
-			component.isFollowingWL = true;
-			component.shipState = ShipState.Moving;
+			Move wingmanMove = wingman.GetComponent<Move>();
+			wingmanMove.isFollowingWL = true;
+			wingmanMove.shipState = ShipState.Moving;
 		}
 	}
 
@@ -754,13 +749,13 @@ public class Move : MonoBehaviour
 		this.isFollowingWL = false;
 		if (this.thing.isWingLeader)
 		{
-			foreach (GameObject current in this.thing.formation.wing)
+			foreach (GameObject wingman in this.thing.formation.wing)
 			{
-				Move component = this.core.things[current].movement;
-				if (component.isAvailable())
+				Move wingmanMove = this.core.things[wingman].movement;
+				if (wingmanMove.isAvailable())
 				{
-					component.getWaypoint(target);
-					component.shipState = ss;
+					wingmanMove.getWaypoint(target);
+					wingmanMove.shipState = ss;
 				}
 			}
 		}
@@ -827,15 +822,15 @@ public class Move : MonoBehaviour
 
 	public void SetPassiveGuard(bool backToCarrier = false)
 	{
-		GameObject gameObject = this.thing.formation.homeCarrier;
+		GameObject guardTarget = this.thing.formation.homeCarrier;
 		// Guards the last friendly target unless backToCarrier is set. If neither that target nor
 		// a carrier exists, only the mentality changes.
 		if (this.friendlyGuardTarget && !backToCarrier)
 		{
-			gameObject = this.friendlyGuardTarget;
+			guardTarget = this.friendlyGuardTarget;
 		}
 		this.thing.mechanics.setWingMentality(Mechanics.Mentality.Guard);
-		if (gameObject == null)
+		if (guardTarget == null)
 		{
 			return;
 		}
@@ -843,7 +838,7 @@ public class Move : MonoBehaviour
 		{
 			this.thing.wingIconContainer.setIcon(CoreUX.IconTypes.GuardPassive, false);
 		}
-		this.getWaypoint(gameObject);
+		this.getWaypoint(guardTarget);
 		this.shipState = ShipState.Guarding;
 		this.gatherWing();
 	}
@@ -855,9 +850,9 @@ public class Move : MonoBehaviour
 			return;
 		}
 		this.currentTarget = target;
-		List<Vector3> list = new List<Vector3>();
-		Vector3 vector = default(Vector3);
-		RaycastHit raycastHit;
+		List<Vector3> candidates = new List<Vector3>();
+		Vector3 waypoint;
+		RaycastHit hit;
 		// Layer mask 16384 is bit 14 only, so the clear-path raycast tests against that single
 		// physics layer.
 		int layerMask = 16384;
@@ -865,20 +860,20 @@ public class Move : MonoBehaviour
 		// straight line from this ship. If all 25 are blocked, the first candidate is kept.
 		for (int i = 0; i < 25; i++)
 		{
-			list.Add(this.core.things[target].movement.getWaypoint(this.thing.mechanics.weaponsRange));
+			candidates.Add(this.core.things[target].movement.getWaypoint(this.thing.mechanics.weaponsRange));
 		}
-		vector = list[0];
-		foreach (Vector3 current in list)
+		waypoint = candidates[0];
+		foreach (Vector3 candidate in candidates)
 		{
-			float num = Vector3.Distance(this.thing.ctransform.position, current);
-			Vector3 normalized = (current - this.thing.ctransform.position).normalized;
-			if (!Physics.Raycast(this.thing.ctransform.position, normalized, out raycastHit, num, layerMask))
+			float distance = Vector3.Distance(this.thing.ctransform.position, candidate);
+			Vector3 direction = (candidate - this.thing.ctransform.position).normalized;
+			if (!Physics.Raycast(this.thing.ctransform.position, direction, out hit, distance, layerMask))
 			{
-				vector = current;
+				waypoint = candidate;
 				break;
 			}
 		}
-		this.currentWaypoint = vector;
+		this.currentWaypoint = waypoint;
 	}
 
 	public Vector3 getWaypoint(float range)
@@ -892,13 +887,13 @@ public class Move : MonoBehaviour
 		{
 			return base.transform.position + UnityEngine.Random.onUnitSphere * this.thing.agent.radius;
 		}
-		Vector3 vector = base.transform.position + UnityEngine.Random.insideUnitSphere * range;
+		Vector3 point = base.transform.position + UnityEngine.Random.insideUnitSphere * range;
 		// Resamples until the point lies at least the agent radius from the ship's centre.
-		while (Vector3.Distance(this.thing.ctransform.position, vector) < this.thing.agent.radius)
+		while (Vector3.Distance(this.thing.ctransform.position, point) < this.thing.agent.radius)
 		{
-			vector = base.transform.position + UnityEngine.Random.insideUnitSphere * range;
+			point = base.transform.position + UnityEngine.Random.insideUnitSphere * range;
 		}
-		return vector;
+		return point;
 	}
 
 	public void OnMouseDown()
@@ -966,14 +961,14 @@ public class Move : MonoBehaviour
 		{
 			return;
 		}
-		Thing thing = this.core.things[this.thing.formation.wingLeader];
+		Thing leader = this.core.things[this.thing.formation.wingLeader];
 		// Turning continues until the ship is within 1.1 degrees of the leader's heading.
-		float num = Quaternion.Angle(this.thing.ctransform.rotation, thing.ctransform.rotation);
+		float angle = Quaternion.Angle(this.thing.ctransform.rotation, leader.ctransform.rotation);
 		if (this.thing.formation.wingLeader != null)
 		{
-			if (num > 1.1f)
+			if (angle > 1.1f)
 			{
-				this.UpdateRotation(thing.ctransform.rotation);
+				this.UpdateRotation(leader.ctransform.rotation);
 			}
 		}
 		else
@@ -984,20 +979,20 @@ public class Move : MonoBehaviour
 
 	private void RotateToDock()
 	{
-		Thing thing = this.core.things[this.thing.formation.homeCarrier];
+		Thing homeCarrier = this.core.things[this.thing.formation.homeCarrier];
 		// Docking always uses bay index 1 of the home carrier. The ship waits until it is within
 		// 1.6 degrees of that bay's rotation before the bay opens.
-		float num = Quaternion.Angle(this.ctransform.rotation, thing.carrier.bays[1].dockPos.transform.rotation);
-		if (num > 1.6f)
+		float angle = Quaternion.Angle(this.ctransform.rotation, homeCarrier.carrier.bays[1].dockPos.transform.rotation);
+		if (angle > 1.6f)
 		{
-			this.UpdateRotation(thing.carrier.bays[1].dockPos.transform.rotation);
+			this.UpdateRotation(homeCarrier.carrier.bays[1].dockPos.transform.rotation);
 			return;
 		}
-		thing.carrier.dockBusy = false;
-		thing.carrier.bays[1].bayAnimator.open(thing.carrier.bays[1]);
+		homeCarrier.carrier.dockBusy = false;
+		homeCarrier.carrier.bays[1].bayAnimator.open(homeCarrier.carrier.bays[1]);
 		this.shipState = ShipState.Docking;
 		// The bay's dock position becomes the launch point, which Docking then moves toward.
-		this.launchPoint = thing.carrier.bays[1].dockPos.transform;
+		this.launchPoint = homeCarrier.carrier.bays[1].dockPos.transform;
 	}
 
 	protected void UpdateRotationVector(Vector3 targetPoint)
