@@ -389,73 +389,73 @@ public ObjectAttributes shipAttributes;
 	
 	void setAttributes(Transform turret){
 		
-		Targeter tath = turret.GetComponent<Targeter>();
-		Limiter limth = turret.GetComponent<Limiter>();
-		Aimer aimth = turret.GetComponent<Aimer>();
+		Targeter targeter = turret.GetComponent<Targeter>();
+		Limiter limiter = turret.GetComponent<Limiter>();
+		Aimer aimer = turret.GetComponent<Aimer>();
 		
 		// Stats are keyed by the spawned turret's name, which spawnTurret sets to the prefab name;
 		// a name missing from core.io.weapons throws KeyNotFoundException. A mount that got no
 		// turret has no stats to set.
 		if (turret.childCount == 0) return;
 		turret = turret.GetChild(0);
-		TurretThing ttth = turret.GetComponent<TurretThing>();
+		TurretThing turretThing = turret.GetComponent<TurretThing>();
 		
-		LaserEffect laserth = turret.GetComponent <LaserEffect>();
-		PrefabShooter prefth = turret.GetComponent<PrefabShooter>();
-		FlakEffect flakth = turret.GetComponent<FlakEffect>();
+		LaserEffect laser = turret.GetComponent <LaserEffect>();
+		PrefabShooter shooter = turret.GetComponent<PrefabShooter>();
+		FlakEffect flak = turret.GetComponent<FlakEffect>();
 		
 		
-		limth.m_maximumRange = core.io.weapons[(turret).name].maxRange;
-		limth.m_minimumRange = core.io.weapons[(turret).name].minRange;
-		limth.m_maxTurnSpeed = core.io.weapons[(turret).name].turretTurnSpeed;
+		limiter.m_maximumRange = core.io.weapons[turret.name].maxRange;
+		limiter.m_minimumRange = core.io.weapons[turret.name].minRange;
+		limiter.m_maxTurnSpeed = core.io.weapons[turret.name].turretTurnSpeed;
 		
 		// Enum.Parse throws if the stored hullType text matches no HullTypes member.
-		tath.m_hullType = (HullTypes)Enum.Parse(typeof(HullTypes), core.io.weapons[(turret).name].hullType);
-		tath.isPrecise = core.io.weapons[(turret).name].isPrecise;
+		targeter.m_hullType = (HullTypes)Enum.Parse(typeof(HullTypes), core.io.weapons[turret.name].hullType);
+		targeter.isPrecise = core.io.weapons[turret.name].isPrecise;
 		
 		
-		if (ttth != null) {
-			shipAttributes.MP = shipAttributes.MP + core.io.weapons[(turret).name].mp;
-			ttth.maxHull = core.io.weapons[(turret).name].HP;
-			ttth.turretSize = (TurretThing.TurretSize)Enum.Parse(typeof(TurretThing.TurretSize), core.io.weapons[(turret).name].turretType);
+		if (turretThing != null) {
+			shipAttributes.MP = shipAttributes.MP + core.io.weapons[turret.name].mp;
+			turretThing.maxHull = core.io.weapons[turret.name].HP;
+			turretThing.turretSize = (TurretThing.TurretSize)Enum.Parse(typeof(TurretThing.TurretSize), core.io.weapons[turret.name].turretType);
 			// Only Large and VeryL turrets get their own hull points and count as subsystems.
-			if (ttth.turretSize == TurretThing.TurretSize.Large || ttth.turretSize == TurretThing.TurretSize.VeryL) {
-				ttth.initTurretThing();
+			if (turretThing.turretSize == TurretThing.TurretSize.Large || turretThing.turretSize == TurretThing.TurretSize.VeryL) {
+				turretThing.initTurretThing();
 				subsystems.Add(turret.gameObject);
 			}
 		}
 		
-		if (laserth != null) {
+		if (laser != null) {
 			// Up to one second of random extra pause, so lasers on the same ship do not all fire
 			// on the same frame.
-			laserth.m_firingPause = core.io.weapons[(turret).name].firingPause + UnityEngine.Random.Range(0f,1f);
-			laserth.m_bulletLifetime = core.io.weapons[(turret).name].bulletLifetime;
-			laserth.energyDrain = core.io.weapons[(turret).name].energyDrain;
-			laserth.sdamage = core.io.weapons[(turret).name].sdamage;
-			laserth.hdamage = core.io.weapons[(turret).name].hdamage;
-			laserth.maxRange = core.io.weapons[(turret).name].maxRange;
-			laserth.speed = core.io.weapons[(turret).name].bulletSpeed;
+			laser.m_firingPause = core.io.weapons[turret.name].firingPause + UnityEngine.Random.Range(0f,1f);
+			laser.m_bulletLifetime = core.io.weapons[turret.name].bulletLifetime;
+			laser.energyDrain = core.io.weapons[turret.name].energyDrain;
+			laser.sdamage = core.io.weapons[turret.name].sdamage;
+			laser.hdamage = core.io.weapons[turret.name].hdamage;
+			laser.maxRange = core.io.weapons[turret.name].maxRange;
+			laser.speed = core.io.weapons[turret.name].bulletSpeed;
 		}
 		
-		if (prefth != null) {
-			prefth.m_firingPause = core.io.weapons[(turret).name].firingPause;
-			prefth.m_bulletLifetime = core.io.weapons[(turret).name].bulletLifetime;
-			prefth.energyDrain = core.io.weapons[(turret).name].energyDrain;
-			prefth.m_sdamage = core.io.weapons[(turret).name].sdamage;
-			prefth.m_hdamage = core.io.weapons[(turret).name].hdamage;
-			prefth.burst = core.io.weapons[(turret).name].burst;
-			prefth.burstPause = core.io.weapons[(turret).name].burstPause;
-			prefth.m_chanceToHit = core.io.weapons[(turret).name].chanceToHit;
+		if (shooter != null) {
+			shooter.m_firingPause = core.io.weapons[turret.name].firingPause;
+			shooter.m_bulletLifetime = core.io.weapons[turret.name].bulletLifetime;
+			shooter.energyDrain = core.io.weapons[turret.name].energyDrain;
+			shooter.m_sdamage = core.io.weapons[turret.name].sdamage;
+			shooter.m_hdamage = core.io.weapons[turret.name].hdamage;
+			shooter.burst = core.io.weapons[turret.name].burst;
+			shooter.burstPause = core.io.weapons[turret.name].burstPause;
+			shooter.m_chanceToHit = core.io.weapons[turret.name].chanceToHit;
 			
-			aimth.m_projectileSpeed = core.io.weapons[(turret).name].bulletSpeed;
+			aimer.m_projectileSpeed = core.io.weapons[turret.name].bulletSpeed;
 		}
 		
-		if (flakth != null) {
+		if (flak != null) {
 			
-			flakth.sdamage = core.io.weapons[(turret).name].sdamage;
-			flakth.hdamage = core.io.weapons[(turret).name].hdamage;
-			flakth.m_firingPause = core.io.weapons[(turret).name].firingPause;
-			flakth.m_bulletLifetime = core.io.weapons[(turret).name].bulletLifetime;
+			flak.sdamage = core.io.weapons[turret.name].sdamage;
+			flak.hdamage = core.io.weapons[turret.name].hdamage;
+			flak.m_firingPause = core.io.weapons[turret.name].firingPause;
+			flak.m_bulletLifetime = core.io.weapons[turret.name].bulletLifetime;
 		}
 	}
 	
@@ -573,7 +573,7 @@ public ObjectAttributes shipAttributes;
 
 		// A non-zero randomWeapon picks any prefab whose name contains that enum name. If none
 		// match, no turret is spawned.
-		if ((int) tar.randomWeapon != 0) { 
+		if (tar.randomWeapon != Targeter.RandomWeapon.None) { 
 			gotRandom = true;
 			foreach (Transform weapon in core.turretPrefabs) {
 				if (weapon.name.Contains(tar.randomWeapon.ToString())){
