@@ -22,7 +22,7 @@ public class ObjPackGen : MonoBehaviour
 
     List<GameObject> tempPack;
 
-    Core _GUIHooksScript;
+    Core core;
 
     float launchTime;
     bool launched;
@@ -33,7 +33,7 @@ public class ObjPackGen : MonoBehaviour
     void Start()
     {
         // Requires an object named "_CoreScripts" with a Core component in the scene.
-        _GUIHooksScript = GameObject.Find("_CoreScripts").GetComponent<Core>();
+        core = GameObject.Find("_CoreScripts").GetComponent<Core>();
         launchTime = Time.time;
         GenerateShips(LargeShips, SmallShips, ApproxLargeShipsPerPack, ApproxSmallShipsPerPack, NumberOfPacks, faction);
         if (NumberOfCarrierPacks > 0)
@@ -89,7 +89,7 @@ public class ObjPackGen : MonoBehaviour
                     go.tag = "TCN";
                     // Only TCN ships get the tag and layer 18; other factions keep the prefab's
                     // values.
-                    SetLayerRecursively(go, 18);
+                    SetLayerRecursively(go, (int)Mechanics.Factions.TCN);
                 }
                 tempPack.Add(go);
                 b++;
@@ -104,7 +104,7 @@ public class ObjPackGen : MonoBehaviour
                 if(faction == Mechanics.Factions.TCN)
                 {
                     go.tag = "TCN";
-                    SetLayerRecursively(go, 18);
+                    SetLayerRecursively(go, (int)Mechanics.Factions.TCN);
                 }
                     
                 tempPack.Add(go);
@@ -140,7 +140,7 @@ public class ObjPackGen : MonoBehaviour
                 if (faction == Mechanics.Factions.TCN)
                 {
                     go.tag = "TCN";
-                    SetLayerRecursively(go, 18);
+                    SetLayerRecursively(go, (int)Mechanics.Factions.TCN);
                 }
 
                 tempPack.Add(go);
@@ -157,7 +157,7 @@ public class ObjPackGen : MonoBehaviour
                 if (faction == Mechanics.Factions.TCN)
                 {
                     go.tag = "TCN";
-                    SetLayerRecursively(go, 18);
+                    SetLayerRecursively(go, (int)Mechanics.Factions.TCN);
                 }
                 tempPack.Add(go);
                 b++;
@@ -171,7 +171,7 @@ public class ObjPackGen : MonoBehaviour
                 if (faction == Mechanics.Factions.TCN)
                 {
                     go.tag = "TCN";
-                    SetLayerRecursively(go, 18);
+                    SetLayerRecursively(go, (int)Mechanics.Factions.TCN);
                 }
 
                 tempPack.Add(go);
