@@ -331,9 +331,9 @@ public class Mechanics : MonoBehaviour {
 			setTrailActive(true);
 
 		isVisible = amI;
-		foreach (Renderer obj in meshRenderers)
+		foreach (Renderer meshRenderer in meshRenderers)
 		{
-		    obj.enabled = amI;
+		    meshRenderer.enabled = amI;
 		}
 	}
     
@@ -639,8 +639,6 @@ public class Mechanics : MonoBehaviour {
 		thing.damageShip(sdamage,hdamage);
 		float hull = thing.getHull();
 		float shield = thing.getShield();
-		float maxHull = thing.getMaxHull();
-		float maxShield = thing.getMaxShield();
 		foreach (Forcefield field in Forcefields)
 			field.OnHit(point, sdamage / 100, 1);
 		// lowerShields runs only once, because of the shieldsDown flag.
@@ -857,16 +855,16 @@ public class Mechanics : MonoBehaviour {
         if (enemyList.Count == 0)
             return enemyMissileLaunchDetected();
 		float checkRange = 750;
-		foreach (GameObject obj in enemyList)
+		foreach (GameObject enemy in enemyList)
 		{
-            if (obj == null)
+            if (enemy == null)
             {
                 Debug.LogError("NULL REFERENCE IN ENEMY LIST");
                 continue;
             }
-		    if (bbcore.things.ContainsKey(obj))
+		    if (bbcore.things.ContainsKey(enemy))
 		    {
-                float dist = Vector3.Distance(bbcore.things[obj].ctransform.position, testVector);
+                float dist = Vector3.Distance(bbcore.things[enemy].ctransform.position, testVector);
                 if (dist <= checkRange)
                 {
                     return true;
@@ -875,7 +873,7 @@ public class Mechanics : MonoBehaviour {
 		    }
 		    else
 		    {
-                float dist = Vector3.Distance(obj.transform.position, testVector);
+                float dist = Vector3.Distance(enemy.transform.position, testVector);
                 if (dist <= checkRange)
                 {
                     return true;
@@ -960,8 +958,8 @@ public class Mechanics : MonoBehaviour {
 				float curDistance = Vector3.Distance(t.transform.position, transform.position);
 				if (curDistance < distance)
 				{
-					Mechanics targetS = bbcore.things[t.transform.root.gameObject].mechanics;
-					if (targetS.getHull() > 10)
+					Mechanics targetMechanics = bbcore.things[t.transform.root.gameObject].mechanics;
+					if (targetMechanics.getHull() > 10)
 					{
 						if (thing.movement.currentTarget != t && (bbcore.things[t].hullType == Thing.HullTypes.Medium || bbcore.things[t].hullType == Thing.HullTypes.Capital || bbcore.things[t].hullType == Thing.HullTypes.Station))
 						{
@@ -987,7 +985,7 @@ public class Mechanics : MonoBehaviour {
 	//Finds the closest enemy to shoot and sets it as the new target
 	{
 		if (setTarget)
-			thing.movement.autoAttack = true;;
+			thing.movement.autoAttack = true;
 		List<GameObject> targetList = getEnemyShipList();
 		if (targetList.Count == 0){
 			return null;
