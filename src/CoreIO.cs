@@ -30,42 +30,40 @@ public class CoreIO : MonoBehaviour
 	{
 		StreamReader reader = new StreamReader(Application.dataPath + "/weapons.csv");
 
-		int itcount = 0;
 		// The first line is a header and is skipped.
 		string StrLine = reader.ReadLine();
 		while((StrLine = reader.ReadLine()) != null)
 		{
 			string[] arr = StrLine.Split(delimiterChars);
 			
-			CoreVarWeapons var = new CoreVarWeapons();
+			CoreVarWeapons weapon = new CoreVarWeapons();
 
 
 
 
-			var.sdamage = float.Parse(arr[1], CultureInfo.InvariantCulture);
-			var.hdamage = float.Parse(arr[2], CultureInfo.InvariantCulture);
-			var.firingPause = float.Parse(arr[3], CultureInfo.InvariantCulture);
-			var.bulletLifetime = float.Parse(arr[4], CultureInfo.InvariantCulture);
-			var.firingCone = float.Parse(arr[5], CultureInfo.InvariantCulture);
-			var.burst = int.Parse(arr[6], CultureInfo.InvariantCulture);
-			var.burstPause = float.Parse(arr[7], CultureInfo.InvariantCulture);
-			var.bulletSpeed = float.Parse(arr[8], CultureInfo.InvariantCulture);
-			var.energyDrain = float.Parse(arr[9], CultureInfo.InvariantCulture);
-			var.turretTurnSpeed = float.Parse(arr[10], CultureInfo.InvariantCulture);
-			var.minRange = float.Parse(arr[11], CultureInfo.InvariantCulture);
-			var.maxRange = float.Parse(arr[12], CultureInfo.InvariantCulture);
-			var.hullType = arr[13];
-			if(arr[14] == "yes") var.isPrecise = true;
-			else var.isPrecise = false;
-			var.HP = float.Parse(arr[15], CultureInfo.InvariantCulture);
-			var.turretType = arr[16];
-			var.chanceToHit = int.Parse(arr[17], CultureInfo.InvariantCulture);
-			var.mp = int.Parse(arr[18], CultureInfo.InvariantCulture);
+			weapon.sdamage = float.Parse(arr[1], CultureInfo.InvariantCulture);
+			weapon.hdamage = float.Parse(arr[2], CultureInfo.InvariantCulture);
+			weapon.firingPause = float.Parse(arr[3], CultureInfo.InvariantCulture);
+			weapon.bulletLifetime = float.Parse(arr[4], CultureInfo.InvariantCulture);
+			weapon.firingCone = float.Parse(arr[5], CultureInfo.InvariantCulture);
+			weapon.burst = int.Parse(arr[6], CultureInfo.InvariantCulture);
+			weapon.burstPause = float.Parse(arr[7], CultureInfo.InvariantCulture);
+			weapon.bulletSpeed = float.Parse(arr[8], CultureInfo.InvariantCulture);
+			weapon.energyDrain = float.Parse(arr[9], CultureInfo.InvariantCulture);
+			weapon.turretTurnSpeed = float.Parse(arr[10], CultureInfo.InvariantCulture);
+			weapon.minRange = float.Parse(arr[11], CultureInfo.InvariantCulture);
+			weapon.maxRange = float.Parse(arr[12], CultureInfo.InvariantCulture);
+			weapon.hullType = arr[13];
+			if(arr[14] == "yes") weapon.isPrecise = true;
+			else weapon.isPrecise = false;
+			weapon.HP = float.Parse(arr[15], CultureInfo.InvariantCulture);
+			weapon.turretType = arr[16];
+			weapon.chanceToHit = int.Parse(arr[17], CultureInfo.InvariantCulture);
+			weapon.mp = int.Parse(arr[18], CultureInfo.InvariantCulture);
 			
 			// A duplicate name throws ArgumentException, and so does a bad number during parsing.
-			weapons.Add(arr[0], var);
+			weapons.Add(arr[0], weapon);
 
-			itcount++;
 		}
 		
 		reader.Close();
@@ -74,7 +72,6 @@ public class CoreIO : MonoBehaviour
 	{
 		StreamReader reader = new StreamReader(Application.dataPath + "/ships.csv");
 		
-		int itcount = 0;
 		string StrLine = reader.ReadLine();
 		while((StrLine = reader.ReadLine()) != null)
 		{
@@ -82,24 +79,23 @@ public class CoreIO : MonoBehaviour
 			StrLine = StrLine.Trim(trimChars);
 			string[] arr = StrLine.Split(delimiterChars);
 			
-			CoreVarShips var = new CoreVarShips();
-			var.scanRange = float.Parse(arr[1], CultureInfo.InvariantCulture);
-			var.bufferDistance = float.Parse(arr[2], CultureInfo.InvariantCulture);
-			var.maxSpeed = float.Parse(arr[3], CultureInfo.InvariantCulture);
-			var.rotationSpeed = float.Parse(arr[4], CultureInfo.InvariantCulture);
-			var.acceleration = float.Parse(arr[5], CultureInfo.InvariantCulture);
-			var.minCamDistance = float.Parse(arr[6], CultureInfo.InvariantCulture);
-			var.maxCamDistance = float.Parse(arr[7], CultureInfo.InvariantCulture);
-			var.maxHull = float.Parse(arr[8], CultureInfo.InvariantCulture);
-			var.maxShield = float.Parse(arr[9], CultureInfo.InvariantCulture);
-			var.maxEnergy = float.Parse(arr[10], CultureInfo.InvariantCulture);
-			var.radius = float.Parse(arr[11], CultureInfo.InvariantCulture);
-			var.mp = int.Parse(arr[12], CultureInfo.InvariantCulture);
+			CoreVarShips ship = new CoreVarShips();
+			ship.scanRange = float.Parse(arr[1], CultureInfo.InvariantCulture);
+			ship.bufferDistance = float.Parse(arr[2], CultureInfo.InvariantCulture);
+			ship.maxSpeed = float.Parse(arr[3], CultureInfo.InvariantCulture);
+			ship.rotationSpeed = float.Parse(arr[4], CultureInfo.InvariantCulture);
+			ship.acceleration = float.Parse(arr[5], CultureInfo.InvariantCulture);
+			ship.minCamDistance = float.Parse(arr[6], CultureInfo.InvariantCulture);
+			ship.maxCamDistance = float.Parse(arr[7], CultureInfo.InvariantCulture);
+			ship.maxHull = float.Parse(arr[8], CultureInfo.InvariantCulture);
+			ship.maxShield = float.Parse(arr[9], CultureInfo.InvariantCulture);
+			ship.maxEnergy = float.Parse(arr[10], CultureInfo.InvariantCulture);
+			ship.radius = float.Parse(arr[11], CultureInfo.InvariantCulture);
+			ship.mp = int.Parse(arr[12], CultureInfo.InvariantCulture);
 			
-			ships.Add(arr[0], var);
+			ships.Add(arr[0], ship);
 			// VarShips must already exist, from the Inspector or serialization.
-			VarShips.Add(var);
-			itcount++;
+			VarShips.Add(ship);
 		}
 		reader.Close ();
 	}
