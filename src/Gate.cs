@@ -34,8 +34,7 @@ public class Gate : MonoBehaviour {
             return c_transform.localRotation.eulerAngles.x;
         }
         set {
-            Quaternion t = c_transform.localRotation;
-            Vector3 e = t.eulerAngles;
+            Vector3 e = c_transform.localRotation.eulerAngles;
             e.Set(value, e.y, e.z);
             c_transform.localRotation = Quaternion.Euler(e);
         }
@@ -46,8 +45,7 @@ public class Gate : MonoBehaviour {
             return c_transform.localRotation.eulerAngles.y;
         }
         set {
-            Quaternion t = c_transform.localRotation;
-            Vector3 e = t.eulerAngles;
+            Vector3 e = c_transform.localRotation.eulerAngles;
             e.Set(e.x, value, e.z);
             c_transform.localRotation = Quaternion.Euler(e);
         }
@@ -113,8 +111,7 @@ public class Gate : MonoBehaviour {
         // passed since the last launch. With launchDelay 2, a wing of five takes just over ten
         // seconds.
         if (launchList.Count > 0) {
-            float ts = Time.time - launchTime;
-            if (ts > launchDelay) {
+            if (Time.time - launchTime > launchDelay) {
                 GameObject selectedShip = launchList[0];
                 launchShip(selectedShip);
                 launchList.Remove(selectedShip);
@@ -151,8 +148,7 @@ public class Gate : MonoBehaviour {
 
     IEnumerator generateShips() {
         var ships = core.generateShips(shipPrefabs, largePerPack, transform.position, transform.rotation, thing.faction);
-        var bShips = core.generateShips(escortPrefabs, smallPerPack, transform.position, transform.rotation, thing.faction);
-        ships.AddRange(bShips);
+        ships.AddRange(core.generateShips(escortPrefabs, smallPerPack, transform.position, transform.rotation, thing.faction));
         yield return new WaitForSeconds(0.3f);
         foreach (var ship in ships) {
             core.things[ship].formation.homeCarrier = gameObject;
@@ -189,13 +185,13 @@ public class Gate : MonoBehaviour {
                 wingMan.GetComponent<TrailRenderer>().enabled = isDock;
             }
         }
-        Thing w = core.things[wingLeader];
-        w.mechanics.setShipVisible(!isDock);
-        w.movement.shipState = Move.ShipState.Docked;
-        w.transform.rotation = thing.ctransform.rotation;
-        w.agent.enabled = false;
-        w.targetbox.visible = !isDock;
-        w.tacticalIcon.setVisible(!isDock);
+        Thing leader = core.things[wingLeader];
+        leader.mechanics.setShipVisible(!isDock);
+        leader.movement.shipState = Move.ShipState.Docked;
+        leader.transform.rotation = thing.ctransform.rotation;
+        leader.agent.enabled = false;
+        leader.targetbox.visible = !isDock;
+        leader.tacticalIcon.setVisible(!isDock);
         if (wingLeader.GetComponent<TrailRenderer>()) {
             wingLeader.GetComponent<TrailRenderer>().enabled = isDock;
         }
