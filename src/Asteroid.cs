@@ -99,12 +99,12 @@ public class Asteroid : MonoBehaviour
 
 		public float extractOre(float damage)
 		{
-			float temp = Random.Range(damage / 2f, damage);
+			float extracted = Random.Range(damage / 2f, damage);
 
 			// MetalOre is not clamped, so it can drop below zero; hasDeposits treats that as
 			// empty.
-			this.MetalOre -= temp;
-			return temp;
+			this.MetalOre -= extracted;
+			return extracted;
 
 		}
 	}

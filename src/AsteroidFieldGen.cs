@@ -69,8 +69,8 @@ public class AsteroidFieldGen : MonoBehaviour
 
 	bool tooCloseAsteroidFields(Vector3 coords){
 	
-		foreach (Vector3 fields in asteroidFields) {
-			float distance = Vector3.Distance(fields, coords);
+		foreach (Vector3 field in asteroidFields) {
+			float distance = Vector3.Distance(field, coords);
 
 			if (distance <= asteroidsMinimumDistance){
 				return true;
@@ -82,8 +82,8 @@ public class AsteroidFieldGen : MonoBehaviour
 
 	bool tooCloseAsteroidClusters(Vector3 coords, float minimumDistance){
 		
-		foreach (Vector3 fields in asteroidClusters) {
-			float distance = Vector3.Distance(fields, coords);
+		foreach (Vector3 cluster in asteroidClusters) {
+			float distance = Vector3.Distance(cluster, coords);
 			
 			if (distance <= clustersMinimumDistance){
 				return true;

@@ -143,23 +143,23 @@ public class CoreAI : MonoBehaviour {
 		Thing thing = core.things[ship];
 	    // Starts at infinity so that the first field always becomes the closest.
 	    float closest = Mathf.Infinity;
-		AsteroidFieldGen smallestAst = null;
+		AsteroidFieldGen closestField = null;
 		
-		foreach (AsteroidFieldGen wp in core.asteroidFieldsList)
+		foreach (AsteroidFieldGen field in core.asteroidFieldsList)
 		{
-			float dist = Vector3.Distance(wp.ctransform.position, thing.ctransform.position);
+			float dist = Vector3.Distance(field.ctransform.position, thing.ctransform.position);
 			if (dist < closest)
 			{
 				closest = dist;
-				smallestAst = wp;
+				closestField = field;
 			}
 		}
 		
-		// If asteroidFieldsList is empty, smallestAst stays null and this line throws. The result
+		// If asteroidFieldsList is empty, closestField stays null and this line throws. The result
 		// is a random point within xTheatreMax of the nearest field's centre; with xTheatreMax 50
 		// it can land up to 50 units away in any direction.
-		return smallestAst.ctransform.position + Random
-				.insideUnitSphere * (smallestAst.xTheatreMax);
+		return closestField.ctransform.position + Random
+				.insideUnitSphere * closestField.xTheatreMax;
 	}
     public void Attack(GameObject ship)
     {
