@@ -71,10 +71,6 @@ public class Asteroid : MonoBehaviour
 		public float CrystalOre2;
 		public float MetalOre;
 
-		public AsteroidStats()
-		{
-		}
-
 		public void RandomizeStats()
 		{
 			// Int overload of Random.Range, so each stat is a whole number from 500 to 1499; the

@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class FactionPackGen : MonoBehaviour {
 	
-	public FactionPackGen() { }
-	
 	void Start () {
 	
 	}

@@ -1,5 +1,4 @@
 using Holoville.HOTween;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
