@@ -38,7 +38,7 @@ public class AIAgent : MonoBehaviour {
             // A zero target means no target, so no velocity is requested.
             if (!isObstacle && targetPosition != new Vector3(0, 0, 0))
             {
-                float slerp = 1f;
+                float catchUpRate = 1f;
 
                 if (thing.formation.position != Formation.Position.Wingleader)
                 {
@@ -46,11 +46,11 @@ public class AIAgent : MonoBehaviour {
                     dist = Mathf.Clamp(dist, 0, 10f);
                     // Distance clamped to 0–10 maps linearly onto a catch-up rate of 1–5. A
                     // wingman 5 units off gets 3. The wing leader uses 1.
-                    slerp = ScaleRange(dist, 0f, 10f, 1f, 5f);
+                    catchUpRate = ScaleRange(dist, 0f, 10f, 1f, 5f);
                 }
 	
                 // The transform eases towards the simulated position instead of snapping to it.
-                thing.ctransform.position = Vector3.Lerp(thing.ctransform.position, AISimulator.sim.GetAgentPosition(agentId), Time.deltaTime * slerp);
+                thing.ctransform.position = Vector3.Lerp(thing.ctransform.position, AISimulator.sim.GetAgentPosition(agentId), Time.deltaTime * catchUpRate);
 
 
                 Vector3 targetVelocity = new Vector3();
