@@ -71,10 +71,6 @@ public class Asteroid : MonoBehaviour
 		public float CrystalOre2;
 		public float MetalOre;
 
-		public AsteroidStats()
-		{
-		}
-
 		public void RandomizeStats()
 		{
 			// Int overload of Random.Range, so each stat is a whole number from 500 to 1499; the
@@ -99,12 +95,12 @@ public class Asteroid : MonoBehaviour
 
 		public float extractOre(float damage)
 		{
-			float temp = Random.Range(damage / 2f, damage);
+			float extracted = Random.Range(damage / 2f, damage);
 
 			// MetalOre is not clamped, so it can drop below zero; hasDeposits treats that as
 			// empty.
-			this.MetalOre -= temp;
-			return temp;
+			this.MetalOre -= extracted;
+			return extracted;
 
 		}
 	}
