@@ -131,7 +131,7 @@ public class RVOSimulator
         for (var i = 0; i < agents.Count; ++i)
         {
             agents[i].ComputeNeighbors();
-            agents[i].CompunteNewVelocity();
+            agents[i].ComputeNewVelocity();
         }
 
         for (var i = 0; i < agents.Count; ++i)

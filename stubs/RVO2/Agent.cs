@@ -67,7 +67,7 @@ public class Agent
 		if (agentNeighbors.Count == maxNeighbors) rangeSq = agentNeighbors[agentNeighbors.Count - 1].distSq;
 	}
 
-	public void CompunteNewVelocity()
+	public void ComputeNewVelocity()
 	{
 		orcaPlanes.Clear();
 		float invTimeHorizon = timeHorizon > 0f ? 1f / timeHorizon : 0f;
