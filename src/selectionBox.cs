@@ -46,18 +46,18 @@ public class selectionBox : MonoBehaviour {
 	}
 
     private bool compareVectors(Vector3 A, Vector3 B) {
-        bool b = false;
+        bool differs = false;
         float epsilon = 0.1f;
         if (A.x > B.x + epsilon || A.x < B.x - epsilon) {
-            b = true;
+            differs = true;
         }
         if (A.y > B.y + epsilon || A.y < B.y - epsilon) {
-            b = true;
+            differs = true;
         }
         if (A.z > B.z + epsilon || A.z < B.z - epsilon) {
-            b = true;
+            differs = true;
         }
-        return !b;
+        return !differs;
     }
 
     public void animatePulsingFloat() {
@@ -87,17 +87,16 @@ public class selectionBox : MonoBehaviour {
             return;
         }
 
-        bool crtl = Input.GetKey(KeyCode.LeftControl);
+        bool ctrl = Input.GetKey(KeyCode.LeftControl);
         if (Input.GetMouseButtonDown(0) && !core.orders.isDuringOrder() && !core.orders.isImmediatelyAfterOrder() && !core.orders.isMouseOverPanel) {
-            RaycastHit hit;
-            hit = detectObjects();
+            RaycastHit hit = detectObjects();
             // A click that hits a collider is left to object handling and starts no box.
             if (hit.collider != null) { //clicking somewhere that's an object - we aren't doing this.
                 return;
             }
             isSelecting = true;
             // Gets rid of a bug
-            if (crtl) {
+            if (ctrl) {
                 // Targeting needs a selected ship to receive the targets.
                 if (core.orders.selectedShip == null) {
                     return;
@@ -110,15 +109,14 @@ public class selectionBox : MonoBehaviour {
                 selectionLine.color = lineColour;
                 selectedFriendlyShips.Clear();
             }
-            if (crtl == false) {
+            if (ctrl == false) {
                 core.orders.clearSelectedShips(false);
             }
             originalPos = Input.mousePosition;
-            selectionLine.active = (true);
+            selectionLine.active = true;
         }
         if (Input.GetMouseButton(0) && selectionLine.active && !core.orders.isDuringOrder() && !core.orders.isImmediatelyAfterOrder() && !core.orders.isMouseOverPanel) {
-            RaycastHit hit;
-            hit = detectObjects();
+            RaycastHit hit = detectObjects();
             if (hit.collider != null) { //clicking somewhere that's an object - we aren't doing this
                 return;
             }
@@ -126,7 +124,7 @@ public class selectionBox : MonoBehaviour {
             selectionLine.MakeRect(originalPos, Input.mousePosition);
             selectionLine.SetColor(new Color(selectionLine.color.r, selectionLine.color.g, selectionLine.color.b, alphaFloat));
             selectionLine.Draw();
-            if (!crtl) {                            // normal select ship command
+            if (!ctrl) {                            // normal select ship command
                 foreach (GameObject target in core.getFactionList(Mechanics.Factions.Player)) {
                     if (core.things.ContainsKey(target) == true) {
                         Thing thing = core.things[target];
@@ -174,7 +172,7 @@ public class selectionBox : MonoBehaviour {
         else if (Input.GetMouseButtonUp(0)) {                                       //Ended things
             if (selectionLine.active == true) {         // you haven't released the MouseUp. Useful for determining where it is (for the window dragging)
                 selectionLine.active = false;
-                if(crtl == true) {                         // deselect ship priority target mode
+                if(ctrl == true) {                         // deselect ship priority target mode
                     if (core.orders.selectedShip == null) {
                         return;
                     }
@@ -212,13 +210,13 @@ public class selectionBox : MonoBehaviour {
 	}
 
     void setManual(GameObject ship) {
-        Thing s = core.things[ship];
+        Thing thing = core.things[ship];
         // Manual targeting turns off automatic targeting and return fire, then re-picks turret
         // targets.
-        s.mechanics.manualTarget = true; // THIS IS IMPORTANT
-        s.mechanics.autoTarget = false;
-        s.mechanics.returnFire = false;
-        s.assessTurretTargets();
+        thing.mechanics.manualTarget = true; // THIS IS IMPORTANT
+        thing.mechanics.autoTarget = false;
+        thing.mechanics.returnFire = false;
+        thing.assessTurretTargets();
     }
 
     void clearShipTargets() {
