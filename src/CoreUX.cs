@@ -139,8 +139,8 @@ public class CoreUX : MonoBehaviour {
 	/// cursor. Other pivot values keep the previous pivot. The tooltip shows at once, and a 1 s
 	/// one-shot timer refreshes it, started only if none is pending.
 	/// </summary>
-	public void startTooltipTimer(RectTransform re, UITooltipHook.Pivot pivot) {
-		referer = re;
+	public void startTooltipTimer(RectTransform target, UITooltipHook.Pivot pivot) {
+		referer = target;
 		switch(pivot) {
 			case UITooltipHook.Pivot.BottomLeft:
 				tooltipUI.rt.pivot = new Vector2(0.0f, 0.0f);
@@ -224,18 +224,18 @@ public class CoreUX : MonoBehaviour {
 	private void timeSkew() {
 		if(speedUp) {
 			Debug.Log("Normal time..." + Time.timeScale);
-			var t = Time.realtimeSinceStartup - lastTime;
+			var elapsed = Time.realtimeSinceStartup - lastTime;
 			lastTime = Time.realtimeSinceStartup;
-			Time.timeScale = Mathf.MoveTowards(Time.timeScale, 1.0f, t * speed);
+			Time.timeScale = Mathf.MoveTowards(Time.timeScale, 1.0f, elapsed * speed);
 			if(Time.timeScale == 1.0f) {
 				speedUp = false;
 			}
 		}
 		if(slowDown) {
 			Debug.Log("Slowing time..." + Time.timeScale);
-			var t = Time.realtimeSinceStartup - lastTime;
+			var elapsed = Time.realtimeSinceStartup - lastTime;
 			lastTime = Time.realtimeSinceStartup;
-			Time.timeScale = Mathf.MoveTowards(Time.timeScale, timeSlowFactor, t * speed);
+			Time.timeScale = Mathf.MoveTowards(Time.timeScale, timeSlowFactor, elapsed * speed);
 			if (Time.timeScale == timeSlowFactor) {
 				slowDown = false;
 			}	
@@ -432,15 +432,15 @@ public class CoreUX : MonoBehaviour {
 				else tabCounter = 0;		
 			}
 			
-			GameObject tmp = core.getWLs(Mechanics.Factions.Player)[tabCounter].gameObject;
+			GameObject wingLeader = core.getWLs(Mechanics.Factions.Player)[tabCounter].gameObject;
 			
 			core.orders.clearSelectedShips();
-			core.orders.updatePanel(tmp);
+			core.orders.updatePanel(wingLeader);
 			if(core.camerawork.isCamLocked) {
-				core.things[tmp].setCamera();
+				core.things[wingLeader].setCamera();
 			}
 			else {
-				core.orders.PrepareCameraForMove(core.things[tmp].ctransform);
+				core.orders.PrepareCameraForMove(core.things[wingLeader].ctransform);
 			}
 		}
 	}
@@ -459,20 +459,20 @@ public class CoreUX : MonoBehaviour {
 				}
 				else tabCounter = 0;		
 			}
-			GameObject tmp = core.getWLs(Mechanics.Factions.Player)[tabCounter].gameObject;
+			GameObject wingLeader = core.getWLs(Mechanics.Factions.Player)[tabCounter].gameObject;
 			// Entries whose formation marks a flotilla leader, and small hulls, are skipped by
 			// recursing, and each skip advances the counter one more step, until every entry was tried.
-			if((!Input.GetKey(KeyCode.LeftControl) && core.things[tmp].formation.flotillaLeader) || 
-				(!Input.GetKey(KeyCode.LeftControl) && core.things[tmp].hullType == Thing.HullTypes.Small)) {
+			if((!Input.GetKey(KeyCode.LeftControl) && core.things[wingLeader].formation.flotillaLeader) || 
+				(!Input.GetKey(KeyCode.LeftControl) && core.things[wingLeader].hullType == Thing.HullTypes.Small)) {
 				if(skipped < core.getWLs(Mechanics.Factions.Player).Count - 1) TabSelectorFlotilla(skipped + 1);
 				return;
 			}
-			core.things[tmp].flotilla.selectFlotilla(true);
+			core.things[wingLeader].flotilla.selectFlotilla(true);
 			if(core.camerawork.isCamLocked) {
-			core.things[tmp].setCamera();
+			core.things[wingLeader].setCamera();
 			}
 			else {
-				core.orders.PrepareCameraForMove(core.things[tmp].ctransform);
+				core.orders.PrepareCameraForMove(core.things[wingLeader].ctransform);
 			}
 		}
 	}
@@ -480,9 +480,9 @@ public class CoreUX : MonoBehaviour {
 	/// <summary>
 	/// The Escape path passes false, so the label keeps its previous text.
 	/// </summary>
-	public void pauseTime (bool m = false) {
+	public void pauseTime (bool showLabel = false) {
 		game_paused = true;
-		if(m) {
+		if(showLabel) {
 			timeText.text = "PAUSED";
 		}
 		timeSlowed = true;
