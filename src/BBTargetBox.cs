@@ -66,9 +66,9 @@ public class BBTargetBox : MonoBehaviour
 		setupEventTriggers();
 				
 		colliders = GetComponentsInChildren<Collider>();
-		aacore = (GameObject.Find("_AACore").GetComponent<AACore>());
-		core = (GameObject.Find("_CoreScripts").GetComponent<Core>());
-		thing = ((Thing) transform.root.GetComponent(typeof (Thing)));
+		aacore = GameObject.Find("_AACore").GetComponent<AACore>();
+		core = GameObject.Find("_CoreScripts").GetComponent<Core>();
+		thing = (Thing) transform.root.GetComponent(typeof (Thing));
 
 		tbTransform = targetBox.GetComponent<RectTransform>();
 		tbClick = targetBox.transform.GetChild(0);
@@ -161,13 +161,13 @@ public class BBTargetBox : MonoBehaviour
 			
 			
 		
-		Vector3 currentPos = core.orders.predictedMovePoint;
+		Vector3 movePoint = core.orders.predictedMovePoint;
 		Vector3 pos = thing.ctransform.position;
 		
 		
 		// Measures from the predicted move point of the selected ship, not its current position,
 		// so the check previews range after the move.
-		if (Vector3.Distance (currentPos, pos) < core.things [core.orders.selectedShip].mechanics.weaponsRange) {
+		if (Vector3.Distance (movePoint, pos) < core.things [core.orders.selectedShip].mechanics.weaponsRange) {
 			return true;
 		}
 		
@@ -272,7 +272,7 @@ public class BBTargetBox : MonoBehaviour
 	public void drawHeightIndicator ()
 		{
 		
-		Vector3 here = new Vector3 (thing.ctransform.position.x, thing.ctransform.position.y, thing.ctransform.position.z);
+		Vector3 here = thing.ctransform.position;
 		// Drops the ship position onto the battle grid plane, keeping x and z, so YLine is a
 		// vertical drop from ship to grid.
 		Vector3 gridLevelPos = new Vector3 (thing.ctransform.position.x, core.ux.grid.transform.position.y, thing.ctransform.position.z);
@@ -434,9 +434,9 @@ public class BBTargetBox : MonoBehaviour
 	
 		// The ship counts as on screen if any one mesh renderer is visible. It returns false when
 		// there are no renderers.
-		foreach (Renderer childCollider in thing.meshRenderers)
+		foreach (Renderer meshRenderer in thing.meshRenderers)
 			{
-			if (childCollider.isVisible) 
+			if (meshRenderer.isVisible) 
 				{
 				onScreen = true;
 				}
@@ -480,8 +480,6 @@ public class BBTargetBox : MonoBehaviour
 		
 	public void selected(bool amI, bool amIwing = true)
 		{
-		const bool a=true;
-		const bool b=false;
 		
 		// Returns early when the corners are not set up yet, so calls made before Start do
 		// nothing.
@@ -501,14 +499,14 @@ public class BBTargetBox : MonoBehaviour
 		switch(amI)
 		{
 		
-		case(b): foreach(Image thisCorner in tbCorners)
+		case false: foreach(Image thisCorner in tbCorners)
 				{
 				
 				thisCorner.color = ColourDefault;
 				}
 		break;
 					
-		case(a): foreach(Image thisCorner in tbCorners)
+		case true: foreach(Image thisCorner in tbCorners)
 			{
 					
 			thisCorner.color = ColourSelected;
@@ -531,8 +529,6 @@ public class BBTargetBox : MonoBehaviour
 		
 	public void enemySelected(bool amI, bool amIwing = true)
 		{
-		const bool a=true;
-		const bool b=false;
 		
 		if(mtbCorners[0] == null)
 		{
@@ -549,7 +545,7 @@ public class BBTargetBox : MonoBehaviour
 		switch(amI)
 		{
 		
-		case(b): foreach(Image thisCorner in mtbCorners)
+		case false: foreach(Image thisCorner in mtbCorners)
 				{
 				
 				thisCorner.enabled = false;
@@ -557,7 +553,7 @@ public class BBTargetBox : MonoBehaviour
 				}
 		break;
 					
-		case (a): foreach (Image thisCorner in mtbCorners) {
+		case true: foreach (Image thisCorner in mtbCorners) {
 					
 				thisCorner.enabled = true;
 				thisCorner.color = ColourSelected;
@@ -584,16 +580,16 @@ public class BBTargetBox : MonoBehaviour
 		}
 		ColourDefault = myColour;
 		
-		Color32 transprntColour = new Color32 (ColourDefault.r, ColourDefault.g, ColourDefault.b, 80);
+		Color32 transparentColour = new Color32 (ColourDefault.r, ColourDefault.g, ColourDefault.b, 80);
 		
 		foreach(Image thisCorner in tbCorners)
 
 		{
 			// Recolouring stops at the first corner that already has the colour. In that case the
 			// lines are also left unchanged, on the assumption that everything was already set.
-			if(thisCorner.color != transprntColour)
+			if(thisCorner.color != transparentColour)
 			{
-			thisCorner.color = transprntColour;
+			thisCorner.color = transparentColour;
 			}
 			
 			else
@@ -602,9 +598,9 @@ public class BBTargetBox : MonoBehaviour
 			}
 		}
 
-		YLine.SetColor(transprntColour);
-		Cross1.SetColor(transprntColour);
-		Cross2.SetColor(transprntColour);
+		YLine.SetColor(transparentColour);
+		Cross1.SetColor(transparentColour);
+		Cross2.SetColor(transparentColour);
 		
 		}
 		
