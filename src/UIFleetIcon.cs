@@ -28,8 +28,8 @@ public class UIFleetIcon : MonoBehaviour {
     public AAFlotilla.FlotillaShip ship;
 
     GameObject iconGO;
-    GameObject iconGO2;
-    GameObject iconGO3;
+    GameObject missileIconGO;
+    GameObject carrierIconGO;
     GameObject barGO;
     Image selectedImage;
 
@@ -59,20 +59,20 @@ public class UIFleetIcon : MonoBehaviour {
         // The missile and carrier icons are optional children. "Icon" and "Bar" are required, and
         // FindChild on them fails if they are missing.
         if (transform.FindChild("MissileIcon"))
-        { iconGO2 = transform.FindChild("MissileIcon").gameObject; }
+        { missileIconGO = transform.FindChild("MissileIcon").gameObject; }
         if (transform.FindChild("CarrierIcon"))
-        { iconGO3 = transform.FindChild("CarrierIcon").gameObject; }
+        { carrierIconGO = transform.FindChild("CarrierIcon").gameObject; }
         iconGO = transform.FindChild("Icon").gameObject;
         barGO = transform.FindChild("Bar").gameObject;
         
         icon1 = iconGO.GetComponent<Image>();
-        if (iconGO2)
+        if (missileIconGO)
         {
-            icon2 = iconGO2.GetComponent<Image>();
+            icon2 = missileIconGO.GetComponent<Image>();
         }
-        if (iconGO3)
+        if (carrierIconGO)
         {
-            icon3 = iconGO3.GetComponent<Image>();
+            icon3 = carrierIconGO.GetComponent<Image>();
         }
         bar = barGO.GetComponent<Image>();
 
@@ -150,13 +150,13 @@ public class UIFleetIcon : MonoBehaviour {
         }
         iconcolour = c;
         icon1.color = c;
-        if (iconGO2)
+        if (missileIconGO)
         { icon2.color = c;}
-        if (iconGO3)
+        if (carrierIconGO)
         { icon3.color = c; }
     }
 
-    public void setShip(Color32 color, IconType iT, UITask uiT)
+    public void setShip(Color32 color, IconType type, UITask task)
     {
         // setShip can be called right after instantiation, before Start has found the child
         // images.
@@ -166,22 +166,21 @@ public class UIFleetIcon : MonoBehaviour {
         }
 
 
-        iconType = iT;
-        uiTask = uiT;
+        iconType = type;
+        uiTask = task;
 
-        Color32 c = color;
-        iconcolour = c;
-        icon1.color = c;
-        if (iconGO2)
-        { icon2.color = c; }
-        if (iconGO3)
-        { icon3.color = c; }
+        iconcolour = color;
+        icon1.color = color;
+        if (missileIconGO)
+        { icon2.color = color; }
+        if (carrierIconGO)
+        { icon3.color = color; }
 
 
 
         // Only the missile and carrier types swap the main icon for their own child. The
         // WithoutBar types just hide the bar.
-        switch (iT)
+        switch (type)
         {
             case IconType.WithoutBar:
 
@@ -195,8 +194,8 @@ public class UIFleetIcon : MonoBehaviour {
                 break;
             case IconType.MissileWithBar:
 
-                if (iconGO2)
-                { iconGO2.SetActive(true); }
+                if (missileIconGO)
+                { missileIconGO.SetActive(true); }
 
                 iconGO.SetActive(false);
 
@@ -204,23 +203,23 @@ public class UIFleetIcon : MonoBehaviour {
 
             case IconType.WithBar:
 
-                if (iconGO2)
-                { iconGO2.SetActive(false); }
+                if (missileIconGO)
+                { missileIconGO.SetActive(false); }
 
                 iconGO.SetActive(true);
 
                 break;
             case IconType.CarrierWithBar:
 
-                if (iconGO3)
-                { iconGO3.SetActive(true); }
+                if (carrierIconGO)
+                { carrierIconGO.SetActive(true); }
                 iconGO.SetActive(false);
 
                 break;
 
             case IconType.CarrierWithoutBar:
-                if (iconGO3)
-                { iconGO3.SetActive(true); }
+                if (carrierIconGO)
+                { carrierIconGO.SetActive(true); }
                 iconGO.SetActive(false);
 
                 break;
