@@ -210,8 +210,7 @@ public class UIPack : MonoBehaviour {
             return;
         }
         // Keeps the dimmed look on exit when the ship is still selected.
-        bool b = core.orders.isSelectedShip(ship);
-        if (!b) {
+        if (!core.orders.isSelectedShip(ship)) {
             selected(false); // unselect it
         }
     }
@@ -273,23 +272,23 @@ public class UIPack : MonoBehaviour {
         if (core == null) {
             Start();
         }
-        Thing wp = core.things[wl];
+        Thing leader = core.things[wl];
         int mp = 0;
 				
         // Creating wing representation
-        wp.fleetIcon.transform.SetParent(packLeaderGO.transform, false);
+        leader.fleetIcon.transform.SetParent(packLeaderGO.transform, false);
         // packMP is the leader's MP plus each wingmate's: a leader of 10 with two wingmates of 5
         // gives 20.
-        mp = wp.shipAttributes.MP;
+        mp = leader.shipAttributes.MP;
         foreach (GameObject ship in core.things[wl].formation.wing) {
-            Thing shp = core.things[ship]; shp._fleetIcon.transform.SetParent(wingGridGO.transform, false);
-            mp += shp.shipAttributes.MP;
+            Thing wingmate = core.things[ship]; wingmate._fleetIcon.transform.SetParent(wingGridGO.transform, false);
+            mp += wingmate.shipAttributes.MP;
         }
         packMP = mp;
         // From here on the icon is bound to a ship, so hover and click act on it.
         this.ship = wl;
 				
-        Transform parentTransform = core.getPackGrid(wp.faction).transform;
+        Transform parentTransform = core.getPackGrid(leader.faction).transform;
         
         // States not listed keep whatever icon was set before.
         switch (core.things[wl].movement.shipState) {
@@ -316,16 +315,16 @@ public class UIPack : MonoBehaviour {
         FF.Time.AddTimer(1, 1, core.checkBGWindow);
     }
 
-    public void addToPackIcon(GameObject wl, GameObject sp) {
+    public void addToPackIcon(GameObject wl, GameObject wingShip) {
         if (core == null) {
             Start();
         }
-        Thing wp = core.things[wl];
-        wp.fleetIcon.transform.parent = packLeaderGO.transform;
+        Thing leader = core.things[wl];
+        leader.fleetIcon.transform.parent = packLeaderGO.transform;
         // A wingmate is only reparented when it belongs to wl's formation.
-        if (core.things[wl].formation.wing.Contains(sp)) {
-            Thing shp = core.things[sp];
-            shp._fleetIcon.transform.parent = wingGridGO.transform;
+        if (core.things[wl].formation.wing.Contains(wingShip)) {
+            Thing wingmate = core.things[wingShip];
+            wingmate._fleetIcon.transform.parent = wingGridGO.transform;
         }
     }
 
