@@ -49,15 +49,15 @@ public class CoreCarrier : MonoBehaviour {
 		fader.visible_fade = true;
 	}
 	
-	public void selectRow(UIWingRow nwr)
+	public void selectRow(UIWingRow row)
 	{
 		foreach(UIWingRow wr in WingRows)
 		{
-			if(wr != nwr) wr.selected(false);
+			if(wr != row) wr.selected(false);
 		}
 		
-		_selectedWingLeader = nwr.wingleader;
-		_selectedRow = nwr;
+		_selectedWingLeader = row.wingleader;
+		_selectedRow = row;
 	}
 	public void selectRow(GameObject wl)
 	{
@@ -81,32 +81,32 @@ public class CoreCarrier : MonoBehaviour {
 		clearWingRows();
 		_selectedCarrier = aCarrier;
 		
-		foreach(GameObject go in aCarrier.wingLeaders)
+		foreach(GameObject wingLeader in aCarrier.wingLeaders)
 		{
-			GameObject neww = Instantiate(WingRow) as GameObject;
-			UIWingRow nwr = neww.GetComponent<UIWingRow>();
-			WingRows.Add(nwr);
+			GameObject rowObject = Instantiate(WingRow) as GameObject;
+			UIWingRow row = rowObject.GetComponent<UIWingRow>();
+			WingRows.Add(row);
 			
-			nwr.wingleader = go;
+			row.wingleader = wingLeader;
 
-			nwr.addToGrid(core.things[go]._carrierIcon);
+			row.addToGrid(core.things[wingLeader]._carrierIcon);
 			
-			foreach(GameObject go2 in core.things[go].formation.wing)
+			foreach(GameObject wingmate in core.things[wingLeader].formation.wing)
 			{
-				nwr.addToGrid(core.things[go2]._carrierIcon);
+				row.addToGrid(core.things[wingmate]._carrierIcon);
 			}
 			
 			
-			if(core.things[go].movement.shipState == Move.ShipState.Docked)
+			if(core.things[wingLeader].movement.shipState == Move.ShipState.Docked)
 			{
-				nwr.wrStatus.sprite = iconDocked;
+				row.wrStatus.sprite = iconDocked;
 			}
 			else
 			{
-				nwr.wrStatus.sprite = iconLaunched;
+				row.wrStatus.sprite = iconLaunched;
 			}
 			// Rows are placed under WingGrid only after they are filled.
-			neww.transform.parent = WingGrid.transform;
+			rowObject.transform.parent = WingGrid.transform;
 		}
 	}
 	
@@ -127,9 +127,9 @@ public class CoreCarrier : MonoBehaviour {
 	
 	public void dockAll()
 	{
-		foreach(GameObject go in _selectedCarrier.wingLeaders)
+		foreach(GameObject wingLeader in _selectedCarrier.wingLeaders)
 		{
-			_selectedCarrier.dock(go);
+			_selectedCarrier.dock(wingLeader);
 		}
 		foreach(UIWingRow wr in WingRows)
 		{
@@ -140,7 +140,7 @@ public class CoreCarrier : MonoBehaviour {
 	public void launchAll()
 	{
 		_selectedCarrier.launchAll();
-		foreach(GameObject go in _selectedCarrier.wingLeaders)
+		foreach(GameObject wingLeader in _selectedCarrier.wingLeaders)
 		{
             foreach (UIWingRow wr in WingRows)
             {
