@@ -14,9 +14,9 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
     public Text Body;
     public CanvasGroup cg;
     public List<UnityEngine.UI.Button> buttons;
-    private System.Action dAction;
+    private System.Action doneAction;
     private RectTransform m_transform;
-    private bool fWait;
+    private bool lockedUntilTyped;
     private string message;
     Holoville.HOTween.Tweener current;
 
@@ -38,22 +38,22 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
         FadeOut();
 	}
 
-    public void show(string m, System.Action a, bool forceWait = false) 
+    public void show(string text, System.Action action, bool forceWait = false) 
     {
         if (current != null)
         {
             // Stops any typing still running from the previous message before the new one starts.
             current.Kill();
         }
-        fWait = forceWait;
+        lockedUntilTyped = forceWait;
         // forceWait locks the buttons until the message has finished typing; without it they are
         // unlocked, also when a locked message is cut short.
         foreach (UnityEngine.UI.Button b in buttons)
         {
-            b.interactable = !fWait;
+            b.interactable = !lockedUntilTyped;
         }
-        message = m;
-        dAction = a;
+        message = text;
+        doneAction = action;
         // The body is cleared so the typing tween builds the text up from empty.
         Body.text = string.Empty;
         HOTween.To(cg, 0.75f, new TweenParms().Prop("alpha", 1f).OnComplete(DoneFadingIn).UpdateType(UpdateType.TimeScaleIndependentUpdate));
@@ -106,9 +106,9 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
     {
         cg.blocksRaycasts = false;
         // The action runs only after the fade-out finishes and clicks pass through again.
-        if (dAction != null)
+        if (doneAction != null)
         {
-            dAction();
+            doneAction();
         }
     }
 
@@ -119,7 +119,7 @@ public class UIMessageBox : MonoBehaviour, IDragHandler {
 
     public void DoneTyping()
     {
-        if (fWait)
+        if (lockedUntilTyped)
         {
             foreach (UnityEngine.UI.Button b in buttons)
             {
