@@ -27,19 +27,19 @@ public class UIBBShipIcon : MonoBehaviour {
         barEP.fillAmount = cur / max;
     }
 
-    private bool s;
+    private bool isSelected;
 
     public bool selected
     {
         get
         {
-            return s;
+            return isSelected;
         }
 
 
         set
         {
-            s = value;
+            isSelected = value;
             // The highlight object is switched on and off with the selection flag so the two stay
             // in step.
             Highlight.active = value;
@@ -56,10 +56,10 @@ public class UIBBShipIcon : MonoBehaviour {
         ctransform = transform;
     }
 
-    public void setupIcon(GameObject s)
+    public void setupIcon(GameObject ship)
     {
         Init();
-        shipRepresenting = s;
+        shipRepresenting = ship;
     }
 
     /// <summary>
