@@ -23,9 +23,9 @@ using System.Collections.Generic;
     /// Create a new line object
     /// </summary>
     public TLLine createLineGL() {
-		TLLine tempLine = new TLLine();
-		TLLines.Add(tempLine);
-		return tempLine;
+		TLLine line = new TLLine();
+		TLLines.Add(line);
+		return line;
 	}
 	
     /// <summary>
@@ -34,11 +34,11 @@ using System.Collections.Generic;
     /// <param name="c">colour of line</param>
     /// <param name="p">pulsating lines alpha increases and decreases</param>
     public TLLine createLineGL(Color c, bool p=false) {
-		TLLine tempLine = new TLLine();
-		TLLines.Add(tempLine);
-		tempLine.SetColor(c);
-		tempLine.pulse = p;
-		return tempLine;
+		TLLine line = new TLLine();
+		TLLines.Add(line);
+		line.SetColor(c);
+		line.pulse = p;
+		return line;
 	}
 	
     /// <summary>
@@ -47,7 +47,6 @@ using System.Collections.Generic;
     /// <param name="tll">the line you want to destroy</param>
     public void destroyLine(TLLine tll) {
 		TLLines.Remove (tll);
-		tll = null;
 	}
 
 	/// <summary>
