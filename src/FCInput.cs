@@ -117,7 +117,7 @@ public class FCInput : MonoBehaviour
         MousePos = new Vector2(Screen.width / 2.0f, Screen.height / 2.0f);
 
         // Every KeyCode value is polled each frame for each subscribed event kind.
-        keyCodes = ((KeyCode[])System.Enum.GetValues(typeof(KeyCode)));
+        keyCodes = (KeyCode[])System.Enum.GetValues(typeof(KeyCode));
         virtualKeyMap = new List<VirtualMap>();
 
         MapVirtualKeys();

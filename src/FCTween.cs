@@ -30,7 +30,7 @@ public class FCTween : MonoBehaviour
     public static int LerpValue(int from, int to, float speed = 1.0f)
     {
         // The step is rounded up to a whole unit towards the target, and gaps of 1 or less snap to the target.
-        float value = Mathf.Lerp((float)from, (float)to, Time.deltaTime * speed);
+        float value = Mathf.Lerp(from, to, Time.deltaTime * speed);
         return ((Mathf.Abs(to - from) > 1)) ? (to > from ? Mathf.CeilToInt(value) : Mathf.FloorToInt(value)) : to;
     }
 
@@ -39,7 +39,7 @@ public class FCTween : MonoBehaviour
     public static int LerpValueFixed(int from, int to, float speed = 1.0f)
     {
         // For FixedUpdate: the step uses fixedDeltaTime.
-        float value = Mathf.Lerp((float)from, (float)to, Time.fixedDeltaTime * speed);
+        float value = Mathf.Lerp(from, to, Time.fixedDeltaTime * speed);
         return ((Mathf.Abs(to - from) > 1)) ? (to > from ? Mathf.CeilToInt(value) : Mathf.FloorToInt(value)) : to;
     }
 
