@@ -22,10 +22,10 @@ public class BBCoreUI : MonoBehaviour {
 	public GameObject getSWIcon(Thing.HullShapes hs) {
 
 		// With duplicate hull shapes, the first matching entry wins.
-		foreach (SWIcon a in this.SWIcons) {
+		foreach (SWIcon icon in this.SWIcons) {
 
-			if (a.hullShape == hs) {
-				return a.prefab;
+			if (icon.hullShape == hs) {
+				return icon.prefab;
 			}
 		}
 		// Also reached when the list is empty.

@@ -19,7 +19,7 @@ public class Orbit : MonoBehaviour {
 	void Start ()
 	{ 	
 		// Requires an object named "BattleGrid" in the scene.
-		GridRef = GameObject.Find("BattleGrid").gameObject;
+		GridRef = GameObject.Find("BattleGrid");
 		axis = GridRef.transform.up;
 	
         if (debug)
