@@ -686,6 +686,7 @@ public class Mechanics : MonoBehaviour {
 
 	    thing.movement.isFollowingWL = false;
         thing.movement.isFollowingFL = false;
+        thing.movement.autoAttack = false;
         
 
 		if (thing.MISSION_ACTION != null)
@@ -786,6 +787,7 @@ public class Mechanics : MonoBehaviour {
 
         thing.movement.isFollowingWL = false;
         thing.movement.isFollowingFL = false;
+        thing.movement.autoAttack = false;
 
         thing.movement.shipState = Move.ShipState.None;
         thing.targetbox.showTargetBox = false;

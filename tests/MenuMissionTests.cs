@@ -238,8 +238,15 @@ public class MenuMissionTests
 		Assert.Equal(0, east.traffic[0].curNumberOfFlotillas);
 		Assert.StartsWith("Wave 2 Incoming ETA: ", gc.secondsCounting.text);
 		Assert.Single(gc.spawnPoints, jp => jp.Arrow.gameObject.activeSelf);
-
+		// Ships back in the pool run no attack checks; the next wave's leader, handed back from it, attacks the station.
+		Assert.All(ships, s => Assert.False(s.movement.autoAttack));
+		AAFlotilla next = null;
+		Wait(70f, () => (next = Object.FindObjectsOfType<AAFlotilla>().SingleOrDefault(f => f.faction == Mechanics.Factions.AIM && f.flotillaLeader?.shipReal != null)) != null);
+		Thing leader = next.flotillaLeader.shipReal.GetComponent<Thing>();
+		Assert.Contains(leader, ships);
 		Thing station = gc.Stage1Prop.GetComponent<Thing>();
+		Wait(30f, () => leader.movement.currentTarget == station.gameObject && leader.movement.shipState != Move.ShipState.None);
+		Assert.Equal(station.gameObject, leader.movement.currentTarget);
 		station.mechanics.takeDamage(1e6f, 1e6f, station.transform.position);
 		Wait(5f);
 		Assert.True(Shows("Nova station has been destroyed!"));

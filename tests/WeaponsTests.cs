@@ -268,8 +268,10 @@ public class WeaponsTests
 		int sounds = F3DAudioController.instance.soundCount;
 		bool missionAction = false;
 		ship.MISSION_ACTION = () => missionAction = true;
+		ship.movement.autoAttack = true;
 
 		Assert.Same(fs, ship.mechanics.despawnShip());
+		Assert.False(ship.movement.autoAttack);
 		Assert.False(ship.gameObject.activeSelf);
 		Assert.All(turrets, t => Assert.False(t.gameObject.activeSelf));
 		Assert.DoesNotContain(ship.gameObject, core.allShips);
