@@ -247,6 +247,7 @@ public class MenuMissionTests
 		Thing station = gc.Stage1Prop.GetComponent<Thing>();
 		Wait(30f, () => leader.movement.currentTarget == station.gameObject && leader.movement.shipState != Move.ShipState.None);
 		Assert.Equal(station.gameObject, leader.movement.currentTarget);
+		Assert.NotEqual(Move.ShipState.None, leader.movement.shipState);
 		station.mechanics.takeDamage(1e6f, 1e6f, station.transform.position);
 		Wait(5f);
 		Assert.True(Shows("Nova station has been destroyed!"));
